@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum StageType
+{
+    Normal = 0,
+    NormalHunter,
+    TimeAttack,
+    TimeAttackHunter,
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+public abstract class InteractiveBlock : Block
+{
+    public BaseAction action;
+
+}

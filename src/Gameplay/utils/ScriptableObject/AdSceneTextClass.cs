@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// AdSceneのテキスト情報クラス。
+/// </summary>
+public class AdSceneTextInfos : TextInfos
+{
+	
+}

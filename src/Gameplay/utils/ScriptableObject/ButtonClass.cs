@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Buttonのテキスト情報クラス。
+/// </summary>
+public class ButtonTextInfos : TextInfos
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// CollectionExchangeSceneのテキスト情報クラス。
+/// </summary>
+public class CollectionExchangeSceneTextInfos : TextInfos
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// CollectionSceneのテキスト情報クラス。
+/// </summary>
+public class CollectionSceneTextInfos : TextInfos
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// ErrorTextのTextInfo リスト
+/// </summary>
+public class ErrorTextInfos : TextInfos
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// GameSceneのテキスト情報クラス。
+/// </summary>
+public class GameSceneTextInfos : TextInfos
+{
+	
+}

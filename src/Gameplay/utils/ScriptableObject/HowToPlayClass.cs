@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// HowToPlayのテキスト情報クラス。
+/// </summary>
+public class HowToPlayTextInfos : TextInfos
+{
+	
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// HunterName用ScriptableObject　クラス
+/// </summary>
+public class HunterNameInfos : ScriptableObject
+{
+	public LocalizedNameInfo[] hunterNameInfos;
+}

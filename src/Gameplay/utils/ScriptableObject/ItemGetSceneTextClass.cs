@@ -1,0 +1,6 @@
+/// <summary>
+/// ItemGetSceneのテキスト情報クラス。
+/// </summary>
+public class ItemGetSceneTextInfos : TextInfos 
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// LocalNotificationのテキスト情報クラス。
+/// </summary>
+public class LocalNotificationTextInfos : TextInfos
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// OptionSceneのテキスト情報クラス。
+/// </summary>
+public class OptionSceneTextInfos : TextInfos
+{
+
+}

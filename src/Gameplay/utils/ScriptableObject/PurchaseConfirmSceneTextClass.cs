@@ -1,0 +1,6 @@
+/// <summary>
+/// PurchaseConfirmSceneのテキスト情報クラス。
+/// </summary>
+public class PurchaseConfirmSceneTextInfos : TextInfos
+{
+}

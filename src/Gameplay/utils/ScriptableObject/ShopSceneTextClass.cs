@@ -1,0 +1,6 @@
+/// <summary>
+/// ShopSceneのテキスト情報クラス。
+/// </summary>
+public class ShopSceneTextInfos : TextInfos
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// StageSelectSceneのテキスト情報クラス。
+/// </summary>
+public class StageSelectSceneTextInfos : TextInfos
+{
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using UniFramework;
+
+public class BlockInfos : ScriptableObject
+{
+    public BlockInfo[] infos;
+}

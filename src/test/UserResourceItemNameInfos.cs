@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UserResourceItemNameInfos : ScriptableObject
+{
+    public LocalizedNameInfo[] userResourceItemNameInfos;
+}
