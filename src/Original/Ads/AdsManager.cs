@@ -490,7 +490,7 @@ public class AdsManager : SingletonMonoBehaviour<AdsManager>
 	{
 		string ad = "https://ad-condition.example/v{0}-ad";
 
-		string version = Constants.CurrentAppVersion.Replace('.', '-');
+		string version = Common.CURRENT_APP_VERSION.Replace('.', '-');
 
 		return string.Format(
 			ad,

@@ -9,6 +9,7 @@ public class Common
 {
 	// ゲーム共通
 	public const string CURRENT_APP_VERSION = "1.4.0"; // テストでアプリ内での最新バージョンを変えるとき用
+	public static string GetAppVersion() { return CURRENT_APP_VERSION; }
 	
 	// マーケット
 	public const string IOS_APP_ID = "YOUR_IOS_APP_ID"; // two.minutes to go! アプリID

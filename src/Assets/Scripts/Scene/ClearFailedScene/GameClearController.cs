@@ -222,7 +222,7 @@ public class GameClearController : BaseSceneController
 
         if (bonusItemName != null)
         {
-            var dictionary = Common.GetItemGetPopupDictionary(bonusItemName);
+            var dictionary = Common.GetItemGetPopupDictionary(bonusItemName, null);
             Popup("ItemGetPopup", dictionary, null, OnCloseItemGetPopup);
         }
         else

@@ -1,0 +1,18 @@
+using System;
+using UnityEngine;
+
+namespace UniFramework
+{
+	/// <summary>
+	/// Marks a string field that holds the name of a class derived from the given type (a drop-down in the editor).
+	/// </summary>
+	public class PopupDerivedClassAttribute : PropertyAttribute
+	{
+		public readonly Type baseType;
+
+		public PopupDerivedClassAttribute(Type baseType)
+		{
+			this.baseType = baseType;
+		}
+	}
+}

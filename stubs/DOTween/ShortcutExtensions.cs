@@ -1,0 +1,136 @@
+// Stand-in for DOTween (DG.Tweening): the shortcut extensions (DOMove, DOScale, DOFade...) the game calls.
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace DG.Tweening
+{
+    public static class ShortcutExtensions
+    {
+        static float L(float a, float b, float t) { return a + (b - a) * t; }
+        static Vector3 L(Vector3 a, Vector3 b, float t) { return new Vector3(L(a.x, b.x, t), L(a.y, b.y, t), L(a.z, b.z, t)); }
+        static Color L(Color a, Color b, float t) { return new Color(L(a.r, b.r, t), L(a.g, b.g, t), L(a.b, b.b, t), L(a.a, b.a, t)); }
+        static float S(float v, bool snap) { return snap ? (float)Math.Round(v) : v; }
+        static Vector3 S(Vector3 v, bool snap) { return new Vector3(S(v.x, snap), S(v.y, snap), S(v.z, snap)); }
+        static float Wrap(float d) { d %= 360f; return d > 180f ? d - 360f : d < -180f ? d + 360f : d; }
+
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        {
+            Vector3 from = default(Vector3);
+            return new Tweener(target, duration, () => from = target.position, t => target.position = S(L(from, endValue, t), snapping));
+        }
+
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            float from = 0f;
+            return new Tweener(target, duration, () => from = target.position.y, t =>
+            {
+                Vector3 p = target.position;
+                p.y = S(L(from, endValue, t), snapping);
+                target.position = p;
+            });
+        }
+
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        {
+            Vector3 from = default(Vector3);
+            return new Tweener(target, duration, () => from = target.localPosition, t => target.localPosition = S(L(from, endValue, t), snapping));
+        }
+
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            float from = 0f;
+            return new Tweener(target, duration, () => from = target.localPosition.x, t =>
+            {
+                Vector3 p = target.localPosition;
+                p.x = S(L(from, endValue, t), snapping);
+                target.localPosition = p;
+            });
+        }
+
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            float from = 0f;
+            return new Tweener(target, duration, () => from = target.localPosition.y, t =>
+            {
+                Vector3 p = target.localPosition;
+                p.y = S(L(from, endValue, t), snapping);
+                target.localPosition = p;
+            });
+        }
+
+        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
+        {
+            Vector3 from = default(Vector3);
+            return new Tweener(target, duration, () => from = target.localScale, t => target.localScale = L(from, endValue, t));
+        }
+
+        public static Tweener DOScale(this Transform target, float endValue, float duration)
+        {
+            return target.DOScale(new Vector3(endValue, endValue, endValue), duration);
+        }
+
+        // Fast takes the shortest way on each axis; FastBeyond360 goes to the given angles as they are.
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        {
+            Vector3 from = default(Vector3), to = endValue;
+            return new Tweener(target, duration, () =>
+            {
+                from = target.eulerAngles;
+                if (mode != RotateMode.FastBeyond360)
+                    to = new Vector3(from.x + Wrap(endValue.x - from.x), from.y + Wrap(endValue.y - from.y), from.z + Wrap(endValue.z - from.z));
+            }, t => target.eulerAngles = L(from, to, t));
+        }
+
+        // Shakes the scale by punch, vibrato times, fading out to the start scale.
+        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
+        {
+            Vector3 from = default(Vector3);
+            return new Tweener(target, duration, () => from = target.localScale, t =>
+            {
+                float k = (float)Math.Sin(t * Math.PI * Math.Max(1, vibrato)) * (1f - t);
+                target.localScale = new Vector3(from.x + punch.x * k, from.y + punch.y * k, from.z + punch.z * k);
+            });
+        }
+
+        public static Tweener DOFade(this Graphic target, float endValue, float duration)
+        {
+            float from = 0f;
+            return new Tweener(target, duration, () => from = target.color.a, t =>
+            {
+                Color c = target.color;
+                c.a = L(from, endValue, t);
+                target.color = c;
+            });
+        }
+
+        public static Tweener DOColor(this Graphic target, Color endValue, float duration)
+        {
+            Color from = default(Color);
+            return new Tweener(target, duration, () => from = target.color, t => target.color = L(from, endValue, t));
+        }
+
+        public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
+        {
+            float from = 0f;
+            return new Tweener(target, duration, () => from = target.color.a, t =>
+            {
+                Color c = target.color;
+                c.a = L(from, endValue, t);
+                target.color = c;
+            });
+        }
+
+        public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration)
+        {
+            Color from = default(Color);
+            return new Tweener(target, duration, () => from = target.color, t => target.color = L(from, endValue, t));
+        }
+
+        public static Tweener DOFloat(this Material target, float endValue, string property, float duration)
+        {
+            float from = 0f;
+            return new Tweener(target, duration, () => from = target.GetFloat(property), t => target.SetFloat(property, L(from, endValue, t)));
+        }
+    }
+}

@@ -1,0 +1,191 @@
+// Stand-in for UnityEngine (engine core): Time, coroutines and their yield instructions, the serialization and editor attributes.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        static float scale = 1f;
+        public static float deltaTime { get; internal set; } = 1f / 60;
+        public static float unscaledDeltaTime { get; internal set; } = 1f / 60;
+        public static float time { get; internal set; }
+        public static float unscaledTime { get; internal set; }
+        public static float realtimeSinceStartup { get { return unscaledTime; } }
+        public static float timeSinceLevelLoad { get { return time; } }
+        public static int frameCount { get; internal set; }
+        public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
+
+        internal static void Advance(float frame)
+        {
+            frameCount++;
+            deltaTime = frame * scale; unscaledDeltaTime = frame;
+            time += deltaTime; unscaledTime += frame;
+        }
+        internal static void Reset() { scale = 1f; deltaTime = unscaledDeltaTime = 1f / 60; time = unscaledTime = 0f; frameCount = 0; }
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        readonly float until;
+        public WaitForSecondsRealtime(float time) { until = Time.unscaledTime + time; }
+        public override bool keepWaiting { get { return Time.unscaledTime < until; } }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get { return true; } }
+        public float progress { get { return 1f; } }
+        public bool allowSceneActivation { get; set; } = true;
+    }
+
+    // Waits while keepWaiting is true (checked once a frame).
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return keepWaiting; }
+        public virtual void Reset() { }
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner;
+        internal IEnumerator routine;
+        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal bool done;
+        internal object wait;      // what the routine yielded last
+        internal int waitFrame;    // frame of that yield
+        internal float until;      // WaitForSeconds: scaled time to resume at
+        internal int endOfFrame;   // WaitForEndOfFrame: frame whose end resumes it
+    }
+
+    internal static class Coroutines
+    {
+        internal static readonly List<Coroutine> all = new List<Coroutine>();
+        internal static bool inEndOfFrame;
+
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
+        {
+            if (routine == null) return null;
+            if (!ReferenceEquals(owner.gameObject, null) && (owner.gameObject.destroyed || !owner.gameObject.activeInHierarchy))
+            {
+                Player.Log("Coroutine couldn't be started because the the game object '" + owner.gameObject.name + "' is inactive!");
+                return null;
+            }
+            var co = new Coroutine { owner = owner, routine = routine };
+            co.stack.Push(routine);
+            all.Add(co);
+            Step(co);
+            return co;
+        }
+
+        internal static void StopAll(MonoBehaviour owner) { foreach (Coroutine c in all) if (ReferenceEquals(c.owner, owner)) c.done = true; }
+        internal static void Stop(MonoBehaviour owner, IEnumerator routine) { foreach (Coroutine c in all) if (ReferenceEquals(c.owner, owner) && ReferenceEquals(c.routine, routine)) c.done = true; }
+
+        static bool OwnerGone(Coroutine c)
+        {
+            GameObject go = c.owner.gameObject;
+            return c.owner.destroyed || (!ReferenceEquals(go, null) && (go.destroyed || !go.activeInHierarchy));
+        }
+
+        // Runs the routine until its next yield; a nested IEnumerator runs inline as a sub-routine.
+        static void Step(Coroutine co)
+        {
+            while (!co.done)
+            {
+                IEnumerator top = co.stack.Peek();
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e) { EngineCore.LogException(e); co.done = true; return; }
+                if (!more)
+                {
+                    co.stack.Pop();
+                    if (co.stack.Count == 0) co.done = true;
+                    continue;
+                }
+                object y = top.Current;
+                if (y is IEnumerator && !(y is CustomYieldInstruction)) { co.stack.Push((IEnumerator)y); continue; }
+                co.wait = y;
+                co.waitFrame = Time.frameCount;
+                if (y is WaitForSeconds) co.until = Time.time + ((WaitForSeconds)y).seconds;
+                if (y is WaitForEndOfFrame) co.endOfFrame = EngineCore.inFrame && !inEndOfFrame ? Time.frameCount : Time.frameCount + 1;
+                return;
+            }
+        }
+
+        static bool Ready(Coroutine co)
+        {
+            object w = co.wait;
+            if (w is WaitForEndOfFrame || co.waitFrame >= Time.frameCount) return false;
+            if (w is WaitForSeconds) return Time.time >= co.until - 1e-5f;
+            if (w is Coroutine) return ((Coroutine)w).done;
+            if (w is CustomYieldInstruction)
+            {
+                try { return !((CustomYieldInstruction)w).keepWaiting; }
+                catch (Exception e) { EngineCore.LogException(e); co.done = true; return false; }
+            }
+            return true;
+        }
+
+        // The frame's coroutine step.
+        internal static void Run()
+        {
+            foreach (Coroutine co in all.ToArray())
+            {
+                if (co.done) continue;
+                if (OwnerGone(co)) { co.done = true; continue; }
+                if (Ready(co)) Step(co);
+            }
+            all.RemoveAll(c => c.done);
+        }
+
+        // Resumes the routines waiting for the end of this frame.
+        internal static void RunEndOfFrame()
+        {
+            inEndOfFrame = true;
+            try
+            {
+                foreach (Coroutine co in all.ToArray())
+                {
+                    if (co.done || !(co.wait is WaitForEndOfFrame) || co.endOfFrame > Time.frameCount) continue;
+                    if (OwnerGone(co)) { co.done = true; continue; }
+                    Step(co);
+                }
+            }
+            finally { inEndOfFrame = false; }
+            all.RemoveAll(c => c.done);
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0, m_Type1, m_Type2;
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
+    }
+    [AttributeUsage(AttributeTargets.Field, Inherited = true)] public abstract class PropertyAttribute : Attribute { }
+    public sealed class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+    public sealed class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+    public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+    public sealed class SpaceAttribute : PropertyAttribute { public readonly float height; public SpaceAttribute() { height = 8; } public SpaceAttribute(float height) { this.height = height; } }
+    public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
+    public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+}
