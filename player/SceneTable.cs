@@ -13,12 +13,50 @@ public static partial class SceneTable
 	{
 		Title();
 		StageSelect();
+		GamePlay();
+		GameClear();
+		GameFailed();
+		Shop();
+		Collection();
+		Reward();
+		MoreGame();
 		CommonPopup();
+		PurchasePopup();
+		ItemGetPopup();
+		CollectionExchangePopup();
+		HunterAppearPopup();
+		AdPopup();
+		Option();
+		Pause();
 	}
 
 	static partial void Title();
 	static partial void StageSelect();
+	static partial void GamePlay();
+	static partial void GameClear();
+	static partial void GameFailed();
+	static partial void Shop();
+	static partial void Collection();
+	static partial void Reward();
+	static partial void MoreGame();
 	static partial void CommonPopup();
+	static partial void PurchasePopup();
+	static partial void ItemGetPopup();
+	static partial void CollectionExchangePopup();
+	static partial void HunterAppearPopup();
+	static partial void AdPopup();
+	static partial void Option();
+	static partial void Pause();
+
+	/// <summary>
+	/// Registers a scene. Every scene controller has a backButton field; only the scenes with a back
+	/// button (back = true) show it, the others keep it hidden, as a scene without one would.
+	/// </summary>
+	internal static SceneSpec Scene(string name, bool back, params Type[] roots)
+	{
+		SceneSpec spec = Player.Scene(name, roots).Add("backButton", typeof(BackButtonController), typeof(Button));
+		return back ? spec : spec.Then(root => Hidden(root, "backButton"));
+	}
 
 	/// <summary>Gives every button under root a child Text, as the button prefabs have.</summary>
 	internal static void Labels(GameObject root)

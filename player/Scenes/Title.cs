@@ -4,7 +4,7 @@ public static partial class SceneTable
 {
 	static partial void Title()
 	{
-		Player.Scene("Title", typeof(TitleController))
+		Scene("Title", false, typeof(TitleController))
 			.Then(root =>
 			{
 				Hidden(root, "animationObject", "tapToStartText", "loading");
@@ -14,7 +14,7 @@ public static partial class SceneTable
 
 	static partial void CommonPopup()
 	{
-		Player.Scene("CommonPopup", typeof(CommonPopupController))
+		Scene("CommonPopup", false, typeof(CommonPopupController))
 			.Length("CommonPopupController.selectable2Buttons", 2)
 			.Length("CommonPopupController.selectable3Buttons", 3)
 			.Then(root =>
@@ -24,8 +24,4 @@ public static partial class SceneTable
 			});
 	}
 
-	static partial void StageSelect()
-	{
-		Player.Scene("StageSelect");
-	}
 }

@@ -144,8 +144,11 @@ namespace UnityEngine
             }
         }
 
+        // The owner's child of that name that the scene table added, else a new one.
         static GameObject NewChild(GameObject owner, string name)
         {
+            Transform given = owner.transform.Find(name);
+            if (given != null) return given.gameObject;
             var go = new GameObject(name);
             go.transform.SetParentRaw(owner.transform);
             return go;

@@ -106,6 +106,7 @@ namespace UnityEngine
         byte[] body = new byte[0];
         string err;
         Texture2D tex;
+        Task sending;
 
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
@@ -124,7 +125,7 @@ namespace UnityEngine
                             req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
             }
             catch (Exception e) { err = e.Message; done = true; return; }
-            Task.Run(() => Send(req));
+            sending = Task.Run(() => Send(req));
         }
 
         static Uri Target(string url)
@@ -150,7 +151,8 @@ namespace UnityEngine
             finally { req.Dispose(); done = true; }
         }
 
-        public override bool keepWaiting { get { return !done; } }
+        // Frames run faster than real time here, so a waiting coroutine holds its frame until the reply (or the timeout).
+        public override bool keepWaiting { get { if (sending != null) sending.Wait(); return !done; } }
         public bool isDone { get { return done; } }
         public string url { get { return requestUrl; } }
         public string error { get { return done ? err : null; } }

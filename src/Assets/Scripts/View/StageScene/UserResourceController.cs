@@ -1,0 +1,35 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UniFramework.Generic;
+
+/// <summary>
+/// The coin and egg amounts on the stage select screen.
+/// </summary>
+public class UserResourceController : MonoBehaviour
+{
+	public StageSelectController stageSelectController;
+	public Text coinAmount;
+	public Text eggAmount;
+	public Button addCoinButton;
+
+	void Awake()
+	{
+		ButtonCreator.CreateButton(addCoinButton, () => stageSelectController.OnClickAddCoin());
+	}
+
+	void Start()
+	{
+		UpdateUserResourceUI();
+	}
+
+	public void UpdateUserResourceUI()
+	{
+		UpdateCoinAmount();
+		eggAmount.text = SingletonMonoBehaviour<UserDataManager>.Instance.GetEggAmountString();
+	}
+
+	public void UpdateCoinAmount()
+	{
+		coinAmount.text = SingletonMonoBehaviour<UserDataManager>.Instance.GetCoinAmountString();
+	}
+}
