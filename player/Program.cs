@@ -21,6 +21,7 @@ public static class Program
 	/// <summary>Registers the scenes and loads the first one, as the player does at launch.</summary>
 	public static void Boot()
 	{
+		LocalServer.StartIfLocal();
 		SceneTable.Register();
 		SceneManager.LoadScene("Title");
 	}

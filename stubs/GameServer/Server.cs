@@ -115,6 +115,7 @@ namespace GameServer
 			try { posted = JObject.Parse(body); } catch (JsonException) { Reply(context, 400, "bad json"); return; }
 			if (stored == null) userData[token] = stored = new JObject();
 			foreach (JProperty property in posted.Properties()) stored[property.Name] = property.Value;
+			if (posted["saveCount"] != null) Log("server: stored user data, saveCount " + posted["saveCount"]);
 			Reply(context, 200, "{}");
 		}
 
