@@ -71,7 +71,7 @@ public static class Commands
 			if (toggle != null && toggle.enabled && toggle.interactable)
 			{
 				Player.Log("tap " + name);
-				toggle.isOn = !toggle.isOn;
+				toggle.OnPointerClick(null);
 				return true;
 			}
 		}
@@ -142,6 +142,6 @@ public static class Commands
 	/// <summary>Describes a puzzle block (kind, colour, column, row, position), found by its base type's name.</summary>
 	static string Block(GameObject o)
 	{
-		return null;
+		return BlockShow.Describe(o);
 	}
 }

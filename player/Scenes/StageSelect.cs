@@ -10,13 +10,42 @@ public static partial class SceneTable
 			.Add("timeAttackPlayButton", typeof(Button))
 			.Add("hunterPlayButton", typeof(Button))
 			.Add("dailyMissionPlayButton", typeof(Button))
+			.Add("itemDescriptionArea/pointerImage", typeof(RectTransform))
+			.Add("itemDescriptionArea/backgroundBalloon", typeof(RectTransform))
 			.Length("StageSelectController.starArray", 3)
 			.Length("StageSelectController.usableItems", 7)
 			.Length("DailyMissionMoveController.trails", 3)
 			.Then(root =>
 			{
 				Labels(root);
-				Hidden(root, "detailPanel", "loading", "shieldForExplain");
+				// The detail panel waits below the screen; its play buttons are shown by the recipe chosen
+				Move(root, "detailPanel", "recipeIcon", "recipeName", "stageLevel", "starBase", "closeDetailButton", "normalPlayButton",
+					"timeAttackPlayButton", "hunterPlayButton", "dailyMissionPlayButton", "usableItems0", "usableItems1", "usableItems2",
+					"usableItems3", "usableItems4", "usableItems5", "usableItems6");
+				Move(root, "starBase", "starArray0", "starArray1", "starArray2");
+				root.transform.Find("detailPanel").localPosition = new Vector3(0, -1120f, 0);
+				Hidden(root, "detailPanel/normalPlayButton", "detailPanel/timeAttackPlayButton", "detailPanel/hunterPlayButton",
+					"detailPanel/dailyMissionPlayButton", "loading", "shieldForExplain");
+				for (int i = 0; i < 7; i++)
+				{
+					Hidden(root, "detailPanel/usableItems" + i);
+				}
+				// The menu's buttons are in its panel; the daily mission button is the walking chara, shown after the tutorial
+				Move(root, "menuController/menuPanel", "menuController/shopButton", "menuController/collectionButton",
+					"menuController/rewardButton", "menuController/moreGameButton");
+				Move(root, "dailyMissionMoveController", "dailyMissionButton");
+				Hidden(root, "dailyMissionMoveController", "hunterModeController/hunterMode", "hunterModeController/fadeImage");
+				root.transform.Find("itemDescriptionArea").localScale = Vector3.zero;
 			});
+	}
+
+	/// <summary>Puts the objects at these paths under root into the object at path parent.</summary>
+	static void Move(GameObject root, string parent, params string[] paths)
+	{
+		Transform to = root.transform.Find(parent);
+		foreach (string path in paths)
+		{
+			root.transform.Find(path).SetParent(to, false);
+		}
 	}
 }

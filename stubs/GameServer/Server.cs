@@ -1,4 +1,4 @@
-// Stand-in for the maker's game server (version check, user data, ad condition, receipt check, more-games list): a small HTTP server on 127.0.0.1.
+// Stand-in for the maker's game server (version check, user data, ad condition, receipt check, more-games list and images): a small HTTP server on 127.0.0.1.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -89,6 +89,7 @@ namespace GameServer
 				else if (path.EndsWith("-receipt") && post) Receipt(context, body);
 				else if (path.EndsWith("/index") && get) MoreGameList(context);
 				else if (path.EndsWith("/setUserApp") && get) Reply(context, 200, "{}");
+				else if ((path.EndsWith(".png") || path.EndsWith(".jpg")) && get) Reply(context, 200, ""); // the more-games images: blank art
 				else Reply(context, 404, "no route");
 			}
 		}

@@ -45,6 +45,13 @@ namespace GoogleMobileAds.Api
 
         RewardBasedVideoAd() { }
 
+        // Not SDK API: Player.Reset drops the handlers of the world it clears.
+        public static void PlayerReset()
+        {
+            instance.OnAdLoaded = null; instance.OnAdFailedToLoad = null; instance.OnAdRewarded = null; instance.OnAdClosed = null;
+            instance.loaded = false;
+        }
+
         public void LoadAd(AdRequest request, string adUnitId)
         {
             unitId = adUnitId;

@@ -80,6 +80,9 @@ namespace SelleDor.Unity
         // Test hook (not SDK API): the next purchase answers paid, once.
         public static void PlayerNextPurchasePaid() { nextPurchasePaid = true; }
 
+        // Not SDK API: Player.Reset forgets a paid answer no purchase took.
+        public static void PlayerReset() { nextPurchasePaid = false; }
+
         public void Initialize(string propertyJson) { Player.Log("SelleDor: Initialize " + propertyJson); }
 
         public void SetAdvertisePolicyLocal(bool push, bool night) { Player.Log("SelleDor: SetAdvertisePolicyLocal " + push + " " + night); }

@@ -119,6 +119,8 @@ namespace UnityEngine
             foreach (FieldInfo f in Fields.Serialized(type))
             {
                 if (Fields.IsEngine(f.DeclaringType)) continue;
+                // A reference hidden from the Inspector is not set in the scene file: the code sets it
+                if (typeof(Object).IsAssignableFrom(f.FieldType) && f.IsDefined(typeof(HideInInspector), true)) continue;
                 object cur = f.GetValue(target);
                 string prefab; int len;
                 Lookup(ctx, type, f, ctx.spec == null ? null : ctx.spec.prefabs, out prefab);

@@ -172,10 +172,12 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 
         // Not Unity: hooks for the start. A key stays down until the end of the next frame.
+        // A button let go stays held until the end of the next frame, so that a touch is seen by one frame's Update.
+        static bool releasing;
         public static void PlayerKeyDown(KeyCode key) { down.Add(key); }
-        public static void PlayerMouse(Vector3 position, bool buttonHeld) { mousePosition = position; held = buttonHeld; }
-        public static void PlayerEndFrame() { down.Clear(); }
-        public static void PlayerReset() { down.Clear(); held = false; mousePosition = Vector3.zero; }
+        public static void PlayerMouse(Vector3 position, bool buttonHeld) { mousePosition = position; releasing = held && !buttonHeld; held = buttonHeld || held; }
+        public static void PlayerEndFrame() { down.Clear(); if (releasing) { held = false; releasing = false; } }
+        public static void PlayerReset() { down.Clear(); held = false; releasing = false; mousePosition = Vector3.zero; }
     }
 
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }

@@ -73,6 +73,8 @@ namespace UnityEngine
             if (!keepPlayerPrefs) PlayerPrefs.DeleteAll();
             Input.PlayerReset();
             TouchScript.TouchManager.PlayerReset();
+            GoogleMobileAds.Api.RewardBasedVideoAd.PlayerReset();
+            SelleDor.Unity.PPPlugController.PlayerReset();
         }
 
         // Scene names in load order; objects kept with DontDestroyOnLoad count as the scene "DontDestroyOnLoad" (first).

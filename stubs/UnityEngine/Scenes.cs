@@ -122,12 +122,15 @@ namespace UnityEngine
             GameObject go = Path(root, path);
             Button b = go.GetComponent<Button>() ?? go.AddComponent<Button>();
             string scene = root.sceneName;
-            b.onClick.AddListener(() => Call(scene, handlerType, method, args));
+            b.onClick.AddListener(() => Call(scene, go, handlerType, method, args));
         }
 
-        static void Call(string scene, Type handlerType, string method, object[] args)
+        // The handler on the button's object or its parents, else the scene's first of that type.
+        static void Call(string scene, GameObject button, Type handlerType, string method, object[] args)
         {
             Component target = null;
+            for (Transform t = button.transform; t != null && ReferenceEquals(target, null); t = t.parent) target = t.GetComponent(handlerType);
+            if (ReferenceEquals(target, null))
             foreach (GameObject g in Player.Objects(scene))
             {
                 target = g.GetComponent(handlerType);

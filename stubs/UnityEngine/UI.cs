@@ -52,8 +52,8 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         ButtonClickedEvent clicked = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get { return clicked; } set { clicked = value; } }
-        public void OnPointerClick(PointerEventData eventData) { if (Clickable()) clicked.Invoke(); }
+        public ButtonClickedEvent onClick { get { clicked.owner = this; return clicked; } set { clicked = value; } }
+        public void OnPointerClick(PointerEventData eventData) { if (Clickable()) onClick.Invoke(); }
     }
 
     public class ToggleGroup : UIBehaviour

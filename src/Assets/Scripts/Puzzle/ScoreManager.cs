@@ -215,7 +215,7 @@ public class ScoreManager
         var count = 0;
         foreach(var b in leftBlocks)
         {
-            if (b.BlockIdentifier == "BaseBlock" && b.Connections.Length > 0)
+            if (b.BlockIdentifier == "BasicBlock" && b.Connections.Length > 0)
             {
                 if (b.OwnerBlock) ++count;
             }

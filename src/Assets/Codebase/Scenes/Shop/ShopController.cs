@@ -149,6 +149,7 @@ public class ShopController : UniFramework.BaseSceneController {
     }
 
     private void EndPurchase() {
+        selected = false;
         shopContents.UpdateBuyButtonVisibility();
         shopContents.SetCoinAmount();
     }

@@ -32,6 +32,7 @@ public class GameFailedController : BaseSceneController
         if (arguments != null && arguments.ContainsKey(PARAM_SCORE))
         {
             score = (int)arguments[PARAM_SCORE];
+            textScore.text = score.ToString();
         }
         if (arguments != null && arguments.ContainsKey("stage"))
         {

@@ -24,6 +24,8 @@ public class UserResourceController : MonoBehaviour
 
 	public void UpdateUserResourceUI()
 	{
+		// The coin ad is offered only when the server's ad condition says so
+		addCoinButton.gameObject.SetActive(SingletonMonoBehaviour<AdsManager>.Instance.adConditionCheckInfo.coin);
 		UpdateCoinAmount();
 		eggAmount.text = SingletonMonoBehaviour<UserDataManager>.Instance.GetEggAmountString();
 	}

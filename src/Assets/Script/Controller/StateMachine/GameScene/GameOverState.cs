@@ -44,7 +44,7 @@ public class GameOverState : GameBaseState
         base.Awake();
         panelGameOver = container.ui.panelGameOver;
         panelGameOver.SetActive(false);
-        Text messageText = panelGameOver.GetComponentInChildren<Text>();
+        Text messageText = panelGameOver.GetComponentInChildren<Text>(true);
         messageText.text = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.GameSceneText, "Mission_Failed");
     }
 

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public static partial class SceneTable
+{
+	static partial void GameFailed()
+	{
+		Scene("GameFailed", false, typeof(GameFailedController))
+			.Then(root =>
+			{
+				Nest(root, "recipeBackgoundCircle", "recipeBackground1", "recipeBackground2");
+				Labels(root);
+			});
+	}
+}
