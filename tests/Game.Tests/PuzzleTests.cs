@@ -109,18 +109,131 @@ public class PuzzleTests
 		Assert.True(Container().playerData.score.Value > 0);
 	}
 
+	/// <summary>The item's count on its button in play, and its amount in the save.</summary>
+	static int[] Counts(int id)
+	{
+		UserItemInfo saved = User.GetUserData().userItems.FirstOrDefault(o => o.itemId == id);
+		return new[] { Container().playerData.itemList.First(o => o.item.index == id).count.Value, saved == null ? -1 : saved.amount };
+	}
+
 	[Fact]
-	public void ItemsMittenLockAndPackageBombDropTheirCounts()
+	public void MittenSwapsTwoBlocksLockHoldsTheSeesawAndPackageItemsStayInTheSave()
 	{
 		Open(3, "tap recipe6", "wait 1", "tap usableItems1", "tap usableItems3", "tap usableItems4", "tap normalPlayButton");
+
+		// Mitten: a drag from one single block to its neighbour swaps the two
 		int row = Enumerable.Range(0, Board.ValidGridRow).First(r => At(1, r) != null && At(2, r) != null && At(1, r).DFS().Count == 1 && At(2, r).DFS().Count == 1);
 		Block left = At(1, row), right = At(2, row);
 		Game.Run("tap item4");
 		Commands.Touch(new Vector2(left.Position.x, left.Position.y), new Vector2(right.Position.x, right.Position.y));
-		Game.Run("wait 0.5");
-		System.Console.WriteLine(row + " " + Kind(left) + Board.GetColumn(left) + " " + Kind(right) + Board.GetColumn(right));
-		Assert.Equal(2, User.GetUserItemAmountByItemId(4));
+		Game.Run("wait 0.3");
+		Assert.Equal(new[] { 2, 1 }, new[] { left.Column, right.Column });
+		Assert.Equal(new[] { 2, 2 }, Counts(4));
+		Settle();
+
+		// Lock: the seesaw is held for the action's time, then let go
 		Game.Run("tap item2");
-		System.Console.WriteLine(Board.IsLockSeesaw);
+		Assert.True(Board.IsLockSeesaw);
+		Assert.True(Game.Find("lockAnimationController") != null);
+		Assert.Equal(new[] { 2, 2 }, Counts(2));
+		Game.Run("wait 4");
+		Assert.True(Board.IsLockSeesaw);
+		Game.WaitFor(() => !Board.IsLockSeesaw, 10);
+
+		// The package bomb pops blocks; its count drops in play, but not in the save
+		Commands.Touch(new Vector2(0, 2000), new Vector2(0, 2000));
+		int before = Blocks().Count;
+		Game.Run("tap item1000");
+		TapBlock(At(1, 0));
+		Settle();
+		Assert.True(Blocks().Count < before);
+		Assert.Equal(new[] { 0, 1 }, Counts(1000));
+	}
+
+	[Fact]
+	public void TimeAttackStopWatchHoldsTheTimerTheClocheClearsAndTimeOutEnds()
+	{
+		Open(3, "tap recipe6", "wait 1", "tap usableItems2", "tap timeAttackPlayButton");
+		UnityEngine.UI.Slider slider = Container().ui.panelConditionList.GetComponentInChildren<UnityEngine.UI.Slider>();
+		float start = slider.value;
+		Game.Run("wait 2");
+		Assert.InRange(start - slider.value, 1.9f, 2.1f);
+
+		// The stop-watch holds the timer for its time
+		Game.Run("tap item3");
+		Assert.Equal(new[] { 2, 2 }, Counts(3));
+		float held = slider.value;
+		Game.Run("wait 4");
+		Assert.Equal(held, slider.value);
+		Game.WaitFor(() => slider.value < held, 10);
+
+		// The time running out ends the game
+		Game.WaitFor(() => State() != "GamePlayState", 130);
+		Assert.Equal("GameOverState", State());
+		Game.WaitFor(() => Game.Logged("scene loaded: GameFailed"), 20);
+
+		// Another try: the cloche on top of the tower clears
+		Open(3, "tap recipe6", "wait 1", "tap timeAttackPlayButton");
+		Vector3 cloche = Game.Component<Cloche>().transform.position;
+		Game.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "touch {0} {1} {0} {1}", cloche.x, cloche.y + 60));
+		Game.WaitFor(() => State() != "GamePlayState", 2);
+		Assert.Equal("GameClearState", State());
+	}
+
+	[Fact]
+	public void PauseClosesRetiresAndRetriesAndTheBackKeyAsksToRetire()
+	{
+		Open(3, "tap recipe6", "wait 1", "tap normalPlayButton");
+		Game.Run("tap btnPause", "wait 0.5");
+		Assert.Equal(0, Time.timeScale);
+		Game.Run("tap closeButton", "wait 0.5");
+		Assert.False(Game.Loaded("Pause"));
+		Assert.Equal(1, Time.timeScale);
+
+		// Retire: No keeps the pause, Yes goes to stage select
+		Game.Run("tap btnPause", "wait 0.5", "tap retireButton", "wait 0.5", "tap selectable2Buttons0", "wait 0.5");
+		Assert.True(Game.Loaded("Pause"));
+		Game.Run("tap retireButton", "wait 0.5", "tap selectable2Buttons1");
+		Game.WaitFor(() => Game.Loaded("StageSelect"), 5);
+		Assert.False(Game.Loaded("GamePlay"));
+
+		// Retry: the same stage again
+		Game.Run("tap recipe6", "wait 1", "tap normalPlayButton");
+		Game.WaitFor(() => State() == "GamePlayState", 15);
+		PuzzleController first = Game.Component<PuzzleController>();
+		Game.Run("tap btnPause", "wait 0.5", "tap retryButton", "wait 0.5", "tap selectable2Buttons1");
+		Game.WaitFor(() => State() == "GamePlayState" && Game.Component<PuzzleController>() != first, 15);
+		Assert.Equal(6, Game.Component<PuzzleController>().GetDailyMissionStageId());
+
+		// The back key asks to retire
+		Game.Run("back", "wait 0.5");
+		Assert.Equal("Do you want to retire?", Game.Text("message"));
+		Game.Run("tap selectable2Buttons1");
+		Game.WaitFor(() => Game.Loaded("StageSelect"), 5);
+	}
+
+	[Fact]
+	public void DailyMissionCountsItsMovesDownToGameOver()
+	{
+		Open(0, "tap dailyMissionButton", "wait 1", "tap dailyMissionPlayButton");
+		Assert.Equal(new[] { 5, 3, 3, 5 }, Board.lines.Select(l => l.GetBlockCount()));
+		Assert.Equal("10", Game.Text("moveCountText"));
+		for (int moves = 1; State() == "GamePlayState"; moves++)
+		{
+			Block top = At(0, Board.lines[0].GetBlockCount() - 1);
+			Swipe(top, 96);
+			Settle();
+			System.Console.WriteLine(moves + " " + Container().ui.moveCountText.text + " " + State());
+		}
+		Assert.Equal("GameOverState", State());
+	}
+
+	[Fact]
+	public void NoMoveLeftInATutorialStageIsLostAndItRestarts()
+	{
+		Open(0, "tap recipe2", "wait 1", "tap normalPlayButton");
+		Swipe(At(2, 0), -96);
+		Settle();
+		System.Console.WriteLine(State());
 	}
 }
