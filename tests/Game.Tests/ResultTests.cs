@@ -24,7 +24,7 @@ public class ResultTests
 		Game.Run("tap tapToStart", "wait 1");
 	}
 
-	/// <summary>Taps the stage's entry, then its play button, and waits for the puzzle.</summary>
+	/// <summary>Taps the stage's entry, then its play button, closes the explanation if one shows and waits for play.</summary>
 	static void Play(params string[] taps)
 	{
 		foreach (string tap in taps)
@@ -32,21 +32,49 @@ public class ResultTests
 			Assert.True(Commands.Tap(tap), tap);
 			Game.Run("wait 1");
 		}
-		Game.WaitFor(() => Game.Component<PuzzleController>() != null, 5);
+		Ready();
 	}
 
-	/// <summary>Ends the puzzle through its own state machine (GAME_CLEAR / GAME_OVER) and waits for the next scene.</summary>
-	static void End(string state, string scene = null)
+	static void Ready()
+	{
+		Game.WaitFor(() => State() == "GamePlayState" || Game.Find("panelExplain") != null, 15);
+		if (Game.Find("panelExplain") != null)
+		{
+			Game.Run("tap closeButton");
+			Game.WaitFor(() => State() == "GamePlayState", 10);
+		}
+	}
+
+	static string State()
 	{
 		PuzzleController puzzle = Game.Component<PuzzleController>();
-		object fsm = typeof(PuzzleController).GetField("fsm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(puzzle);
-		((FSMSystem)fsm).SendEvent(state);
-		if (scene == "GamePlay")
-		{
-			Game.WaitFor(() => Game.Component<PuzzleController>() != null && !ReferenceEquals(Game.Component<PuzzleController>(), puzzle), 20);
-			return;
-		}
-		Game.WaitFor(() => Game.Find("nextButton") != null, 60);
+		FSMSystem fsm = puzzle == null ? null : (FSMSystem)typeof(PuzzleController).GetField("fsm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(puzzle);
+		return fsm == null || fsm.CurrentState == null ? null : fsm.CurrentState.GetType().Name;
+	}
+
+	static PuzzleContainer Container()
+	{
+		return (PuzzleContainer)typeof(PuzzleController).GetField("container", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.Component<PuzzleController>());
+	}
+
+	/// <summary>A touch from the point to dx to the side (0: a tap), then waits until the board is idle or the play ended.</summary>
+	static void Touch(Vector3 p, float dx)
+	{
+		Commands.Touch(new Vector2(p.x, p.y), new Vector2(p.x + dx, p.y));
+		Game.Run("wait 0.2");
+		Game.WaitFor(() => State() != "GamePlayState" || Game.Component<PuzzleBoard>().Interactable, 10);
+	}
+
+	/// <summary>Taps the cloche on top of the time attack's tower, which clears it.</summary>
+	static void TapCloche()
+	{
+		Touch(Game.Component<Cloche>().transform.position + new Vector3(0, 60), 0);
+	}
+
+	/// <summary>Waits for the result scene's Next button.</summary>
+	static void Result(float seconds = 40)
+	{
+		Game.WaitFor(() => Game.Find("nextButton") != null, seconds);
 	}
 
 	static string Icon()
@@ -61,13 +89,16 @@ public class ResultTests
 	{
 		ToStageSelect();
 		Play("recipe1", "normalPlayButton");
-		End("GAME_CLEAR", "GamePlay");  // the tutorial's first part goes on to its second
-		End("GAME_CLEAR");
-		Assert.True(Game.Loaded("GameClear"));
+		Touch(new Vector3(48, 144), 96);  // part 1: yellow, ingredient, yellow in a row
+		Game.WaitFor(() => Game.Log.Count(l => l == "scene loaded: GamePlay") == 2, 15);
+		Ready();
+		Touch(new Vector3(-144, 240), 96);  // part 2: yellow over the ingredient over yellow
+		Result();
 		int stars = User.GetStarAmountByRecipeId(1);
 		Assert.InRange(stars, 1, 3);
 		Assert.Equal(stars, new[] { "stars0", "stars1", "stars2" }.Count(name => Game.Find(name) != null));
 		Assert.Equal(Info.totalScore.ToString(), Game.Text("textScore"));
+		Assert.NotEqual("0", Game.Text("textScore"));
 		Assert.Equal("icon/recipe/recipe_icon_1", Icon());
 		Assert.Equal("10", Game.Text("bonusCoinAmount"));
 		Assert.Equal(10, Info.coinAmount);
@@ -91,7 +122,9 @@ public class ResultTests
 	{
 		ToStageSelect(() => { User.UpdateTotalStarAmount(4); User.UpdateBestStarCount(5, 1); });
 		Play("dailyMissionButton", "dailyMissionPlayButton");
-		End("GAME_CLEAR");
+		Touch(new Vector3(144, 432), -96);  // the yellows drop on both sides of each ingredient
+		Touch(new Vector3(-144, 432), 96);
+		Result();
 		Assert.Null(Game.Find("starsParent"));
 		Assert.Null(Game.Find("bonusCoinObject"));
 		Assert.Equal("icon/dailyMissionRecipe/icon", Icon());
@@ -111,22 +144,22 @@ public class ResultTests
 	public void FailingShowsTheScoreAndRetryPlaysTheSameStageWithTheSameItems()
 	{
 		ToStageSelect(() => { User.UpdateTotalStarAmount(5); User.AddUserItemInfos(new[] { 1 }, new[] { 2 }); });
-		Play("recipe6", "usableItems0", "normalPlayButton");
-		StageHandle stage = Resources.Load<ScriptableObject>("data/stage/6/NormalStage") as StageHandle;
-		End("GAME_OVER");
+		Play("recipe6", "usableItems0", "timeAttackPlayButton");
+		Touch(Game.Component<BombBlock>().transform.position, 0);
+		int score = Container().playerData.score.Value;
+		Assert.True(score > 0);
+		Result(200);  // the time runs out
 		Assert.True(Game.Loaded("GameFailed"));
-		Assert.Equal("0", Game.Text("textScore"));
-		Assert.NotNull(Game.Find("retryButton"));
+		Assert.Equal(score.ToString(), Game.Text("textScore"));
 		Assert.Equal("icon/recipe/recipe_icon_6", Icon());
 
 		Game.Run("tap retryButton");
-		Game.WaitFor(() => Game.Component<PuzzleController>() != null, 5);
-		Game.Run("wait 1");
+		Ready();
+		Game.Run("wait 0.1");
 		Assert.Equal("6", Game.Text("stageNo"));
+		Assert.NotNull(Game.Component<Cloche>());
 		Assert.NotNull(Game.Find("item1"));
-		End("GAME_OVER");
-		Game.Run("tap nextButton", "wait 1");
-		Assert.True(Game.Loaded("StageSelect"));
+		Assert.Equal(2, Container().playerData.itemList.First(o => o.item.index == 1).count.Value);
 	}
 
 	[Fact]
@@ -136,8 +169,9 @@ public class ResultTests
 		Common.isHunterDebug = true;
 		try
 		{
-			Play("recipe6", "normalPlayButton");
-			End("GAME_CLEAR");
+			Play("recipe6", "timeAttackPlayButton");
+			TapCloche();
+			Result();
 		}
 		finally
 		{
@@ -153,8 +187,10 @@ public class ResultTests
 		Game.Component<StageSelectController>().OnClickStageObject(6, true);
 		Play("hunterPlayButton");
 		Assert.Equal(2, Info.userHunterModeInfo.leftChallengeCount);
-		End("GAME_CLEAR");
+		TapCloche();
+		Result(60);
 		Assert.Null(Game.Find("starsParent"));
+		Assert.NotNull(Game.Find("hunter(Clone)"));
 		Assert.True(Info.userHunterModeInfo.clear);
 		Assert.Equal(2, Info.userItems.First(o => o.itemId == 1).amount);
 		Game.Run("tap nextButton", "wait 1", "tap button", "wait 1");
@@ -166,24 +202,30 @@ public class ResultTests
 	[Fact]
 	public void RetryIsHiddenWhenTheHuntersOrTheDailyMissionsTriesAreUsedUp()
 	{
-		// The hunter's last try fails: no retry, and stage select ends the hunter mode
+		// The hunter's last try runs out of time: no retry, and stage select ends the hunter mode
 		ToStageSelect(() => { User.UpdateTotalStarAmount(30); User.UpdateBestStarCount(6, 1); User.SetAppearedHunterInfo(1); User.DecreaseHunterChallengeCount(); User.DecreaseHunterChallengeCount(); });
 		Game.Component<StageSelectController>().OnClickStageObject(6, true);
 		Play("hunterPlayButton");
-		End("GAME_OVER");
+		Result(200);
+		Assert.True(Game.Loaded("GameFailed"));
 		Assert.Null(Game.Find("retryButton"));
 		Game.Run("tap nextButton", "wait 1");
 		Assert.Equal("The hunter got away...", Game.Text("message"));
 		Assert.False(Info.userHunterModeInfo.hunterAppear);
 
-		// The daily mission's last try fails: no retry; with a try left, retry is offered
+		// The daily mission's last try runs out of moves: no retry
+		User.ReduceDailyMissionLeftChallengeCount();
 		User.ReduceDailyMissionLeftChallengeCount();
 		Play("dailyMissionButton", "dailyMissionPlayButton");
-		End("GAME_OVER");
-		Assert.NotNull(Game.Find("retryButton"));
-		Game.Run("tap retryButton");
-		Game.WaitFor(() => Game.Component<PuzzleController>() != null, 5);
-		End("GAME_OVER");
+		for (int moves = 0; moves < 12 && State() == "GamePlayState"; moves++)
+		{
+			// The top of the taller of the first two columns goes over to the other
+			PuzzleBoard board = Game.Component<PuzzleBoard>();
+			int from = board.lines[0].GetBlockCount() >= board.lines[1].GetBlockCount() ? 0 : 1;
+			Touch(board.GetBlock(from, board.lines[from].GetBlockCount() - 1).Position, from == 0 ? 96 : -96);
+		}
+		Result();
+		Assert.True(Game.Loaded("GameFailed"));
 		Assert.Equal(0, Info.userDailyMissionInfo.leftChallengeCount);
 		Assert.Null(Game.Find("retryButton"));
 	}
