@@ -1,12 +1,10 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 public static partial class SceneTable
 {
 	static partial void GameClear()
 	{
 		Scene("GameClear", false, typeof(GameClearController))
-			.Add("starsParent")
 			.Length("GameClearController.stars", 3)
 			.Then(root =>
 			{
