@@ -72,6 +72,16 @@ public static partial class SceneTable
 		}
 	}
 
+	/// <summary>Moves the objects at these paths under root to the object at parent, as the scene nests them.</summary>
+	internal static void Move(GameObject root, string parent, params string[] paths)
+	{
+		Transform to = root.transform.Find(parent);
+		foreach (string path in paths)
+		{
+			root.transform.Find(path).SetParent(to, false);
+		}
+	}
+
 	/// <summary>Hides the objects at these paths under root, as they are saved inactive in the scene.</summary>
 	internal static void Hidden(GameObject root, params string[] paths)
 	{

@@ -5,7 +5,7 @@ public static partial class SceneTable
 		Scene("AdPopup", false, typeof(AdPopupController))
 			.Then(root =>
 			{
-				NestUnder(root.transform, "watchButton", "watchButtonText");
+				Move(root, "watchButton", "watchButtonText");
 				Labels(root);
 				Hidden(root, "loading");
 			});

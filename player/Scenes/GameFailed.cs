@@ -7,7 +7,7 @@ public static partial class SceneTable
 		Scene("GameFailed", false, typeof(GameFailedController))
 			.Then(root =>
 			{
-				Nest(root, "recipeBackgoundCircle", "recipeBackground1", "recipeBackground2");
+				Move(root, "recipeBackgoundCircle", "recipeBackground1", "recipeBackground2");
 				Labels(root);
 			});
 	}

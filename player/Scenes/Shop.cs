@@ -18,24 +18,14 @@ public static partial class SceneTable
 				{
 					toggle.group = contents.GetComponent<ToggleGroup>();
 				}
-				NestUnder(contents, "itemToggle", "itemToggleText");
-				NestUnder(contents, "packageToggle", "packageToggleText");
-				NestUnder(contents, "item", "scrollRect", "scrollBarObject", "itemParent");
-				NestUnder(contents, "buyButton", "buyButtonText");
-				NestUnder(contents, "restoreButton", "restoreButtonText");
-				NestUnder(contents, "package", "titleTopText", "titleBottomText", "priceText", "packageContentText",
+				Move(contents.gameObject, "itemToggle", "itemToggleText");
+				Move(contents.gameObject, "packageToggle", "packageToggleText");
+				Move(contents.gameObject, "item", "scrollRect", "scrollBarObject", "itemParent");
+				Move(contents.gameObject, "buyButton", "buyButtonText");
+				Move(contents.gameObject, "restoreButton", "restoreButtonText");
+				Move(contents.gameObject, "package", "titleTopText", "titleBottomText", "priceText", "packageContentText",
 					"itemNameText1", "itemNameText2", "itemNameText3", "itemNameText4", "buyButton", "restoreButton");
 				Hidden(root, "loading", "shopContents", "shopContents/item", "shopContents/package", "shopContents/package/buyButton", "shopContents/package/restoreButton");
 			});
-	}
-
-	/// <summary>Moves the named children of parent under its child named holder, as the scene nests them.</summary>
-	static void NestUnder(Transform parent, string holder, params string[] names)
-	{
-		Transform to = parent.Find(holder);
-		foreach (string name in names)
-		{
-			parent.Find(name).SetParent(to, false);
-		}
 	}
 }

@@ -38,14 +38,4 @@ public static partial class SceneTable
 				root.transform.Find("itemDescriptionArea").localScale = Vector3.zero;
 			});
 	}
-
-	/// <summary>Puts the objects at these paths under root into the object at path parent.</summary>
-	static void Move(GameObject root, string parent, params string[] paths)
-	{
-		Transform to = root.transform.Find(parent);
-		foreach (string path in paths)
-		{
-			root.transform.Find(path).SetParent(to, false);
-		}
-	}
 }
