@@ -12,14 +12,22 @@ public class PuzzleTests
 	static UserDataManager User { get { return SingletonMonoBehaviour<UserDataManager>.Instance; } }
 	static PuzzleBoard Board { get { return Game.Component<PuzzleBoard>(); } }
 
-	/// <summary>Starts with recipes 1-6 open, 3 of each item and the explanations seen, then taps on StageSelect.</summary>
-	static void Open(int items, params string[] taps)
+	/// <summary>Starts with recipes 1-6 open and the tutorial passed, the given amount of items 1-4 and one of each package
+	/// item, and the explanations seen (seed changes the save further), then taps on StageSelect and waits for play.</summary>
+	static void Open(int items, params string[] taps) { Open(items, null, taps); }
+
+	static void Open(int items, System.Action seed, params string[] taps)
 	{
 		Game.ToTitle();
+		if (seed != null)
+		{
+			seed();
+		}
 		User.ForceOpenAllRecipes();
 		UserInfo info = User.GetUserInfo();
 		info.userItems.ForEach(item => item.amount = items);
 		User.AddUserItemInfos(new[] { 1000, 1001, 1002 }, new[] { 1, 1, 1 });
+		User.UpdateBestStarCount(5, 1);
 		info.shownExplainList.AddRange(new[] { "1_1", "1_2", "2_1", "2_2", "3", "4", "5", "hunter", "dailyMissionRule" });
 		Game.Run("tap tapToStart", "wait 2");
 		Game.Run(taps);
@@ -140,7 +148,7 @@ public class PuzzleTests
 		Assert.True(Board.IsLockSeesaw);
 		Game.WaitFor(() => !Board.IsLockSeesaw, 10);
 
-		// The package bomb pops blocks; its count drops in play, but not in the save
+		// The package bomb pops blocks; its count drops in play, but not in the save (a touch first: item buttons wait for one)
 		Commands.Touch(new Vector2(0, 2000), new Vector2(0, 2000));
 		int before = Blocks().Count;
 		Game.Run("tap item1000");
@@ -203,7 +211,7 @@ public class PuzzleTests
 		PuzzleController first = Game.Component<PuzzleController>();
 		Game.Run("tap btnPause", "wait 0.5", "tap retryButton", "wait 0.5", "tap selectable2Buttons1");
 		Game.WaitFor(() => State() == "GamePlayState" && Game.Component<PuzzleController>() != first, 15);
-		Assert.Equal(6, Game.Component<PuzzleController>().GetDailyMissionStageId());
+		Assert.Equal("6", Game.Text("stageNo"));
 
 		// The back key asks to retire
 		Game.Run("back", "wait 0.5");
@@ -218,13 +226,18 @@ public class PuzzleTests
 		Open(0, "tap dailyMissionButton", "wait 1", "tap dailyMissionPlayButton");
 		Assert.Equal(new[] { 5, 3, 3, 5 }, Board.lines.Select(l => l.GetBlockCount()));
 		Assert.Equal("10", Game.Text("moveCountText"));
-		for (int moves = 1; State() == "GamePlayState"; moves++)
+		int moves = 0;
+		while (State() == "GamePlayState" && moves < 10)
 		{
-			Block top = At(0, Board.lines[0].GetBlockCount() - 1);
-			Swipe(top, 96);
+			// The top block of a column with room beside it in that row, to the right else to the left
+			int[] heights = Board.lines.Select(l => l.GetBlockCount()).ToArray();
+			int dir = Enumerable.Range(0, 3).Any(c => heights.Skip(c + 1).Any(h => h < heights[c])) ? 1 : -1;
+			int column = Enumerable.Range(0, 4).First(c => heights.Where((h, k) => (k - c) * dir > 0).Any(h => h < heights[c]));
+			Swipe(At(column, heights[column] - 1), 96 * dir);
 			Settle();
-			System.Console.WriteLine(moves + " " + Container().ui.moveCountText.text + " " + State());
+			Assert.Equal((10 - ++moves).ToString(), Game.Text("moveCountText"));
 		}
+		Assert.Equal(10, moves);
 		Assert.Equal("GameOverState", State());
 	}
 
@@ -232,8 +245,117 @@ public class PuzzleTests
 	public void NoMoveLeftInATutorialStageIsLostAndItRestarts()
 	{
 		Open(0, "tap recipe2", "wait 1", "tap normalPlayButton");
+		PuzzleController first = Game.Component<PuzzleController>();
+		// The ingredient pushed left under the blue: a full bottom row, and no move on the row above makes a match
 		Swipe(At(2, 0), -96);
+		Game.WaitFor(() => State() != "GamePlayState", 5);
+		Assert.Equal("GameOverState", State());
+		Game.WaitFor(() => Game.Component<PuzzleController>() != first && State() == "GamePlayState", 30);
+		Assert.False(Game.Logged("scene loaded: GameFailed"));
+		Assert.Equal(new[] { "BasicBlock Blue", "BasicBlock Blue", "IngredientBlock Blue", "BasicBlock Yellow", "BasicBlock Red", "BasicBlock Yellow" }, Blocks().Select(Kind));
+	}
+
+	[Fact]
+	public void HunterStageFromItsRecipeAttacksEveryFewSecondsUntilTheTimeRunsOut()
+	{
+		Open(0, () => { User.UpdateTotalStarAmount(30); User.UpdateBestStarCount(6, 1); User.SetAppearedHunterInfo(1); }, "tap recipe6", "wait 1", "tap hunterPlayButton");
+		Assert.Equal(2, User.GetUserInfo().userHunterModeInfo.leftChallengeCount);
+		Animator hunter = Game.Component<GurumeHunter>().GetComponent<Animator>();
+		// An attack (the animator's left or right trigger) every 5 seconds
+		System.Func<bool> attacked = () => hunter.GetBool("left") || hunter.GetBool("right");
+		for (int attack = 0; attack < 3; attack++)
+		{
+			hunter.ResetTrigger("left");
+			hunter.ResetTrigger("right");
+			if (attack > 0)
+			{
+				Game.Run("wait 4.9");
+				Assert.False(attacked());
+			}
+			Game.WaitFor(attacked, 5.2f);
+		}
+		Game.WaitFor(() => State() != "GamePlayState", 90);
+		Assert.Equal("GameOverState", State());
+		Game.WaitFor(() => Game.Logged("scene loaded: GameFailed"), 20);
+	}
+
+	[Fact]
+	public void TappingABombBlockPopsTheBlocksAroundIt()
+	{
+		Open(0, "tap recipe6", "wait 1", "tap normalPlayButton");
+		Block bomb = Blocks().First(b => b is BombBlock);
+		List<Block> around = Board.Near8Dir(bomb.Column, Board.GetRow(bomb)).ToList();
+		int before = Blocks().Count;
+		TapBlock(bomb);
 		Settle();
-		System.Console.WriteLine(State());
+		Assert.True(around.Count > 1);
+		Assert.All(around, b => Assert.DoesNotContain(b, Blocks()));
+		Assert.True(Blocks().Count <= before - around.Count);
+		Assert.True(Container().playerData.score.Value > 0);
+	}
+
+	[Fact]
+	public void SwipeMakingFiveInALinePopsCascadesScoresAndEarnsATemporaryItem()
+	{
+		Open(0, "tap recipe6", "wait 1", "tap normalPlayButton");
+		// The two middle columns recoloured (twice, to undo chains): red red blue red red, then yellow and blue
+		// in turn; beside them blue yellow red, then blue and yellow in turn
+		BlockColor R = BlockColor.Red, B = BlockColor.Blue, Y = BlockColor.Yellow;
+		for (int pass = 0; pass < 2; pass++)
+		{
+			for (int r = 0; r < Board.lines[1].GetBlockCount(); r++)
+			{
+				Board.SwitchBlock(r < 5 ? (r == 2 ? B : R) : (r % 2 == 1 ? Y : B), 1, r);
+			}
+			for (int r = 0; r < Board.lines[2].GetBlockCount(); r++)
+			{
+				Board.SwitchBlock(r < 3 ? new[] { B, Y, R }[r] : (r % 2 == 1 ? B : Y), 2, r);
+			}
+		}
+		Game.Run("wait 0.1");
+		Swipe(At(2, 2), -96);
+		Settle();
+
+		// The five reds pop (50 + 200 points), the pushed blue falls beside two blues and they pop in the cascade ((30 + 50) x 1.2)
+		Assert.Equal(346, Container().playerData.score.Value);
+		Assert.Equal(18, Blocks().Count);
+		Assert.DoesNotContain(Blocks(), b => ((ColorBlock)b).Color == R);
+
+		// The big match earned a temporary item: its button has 1, the save has none; using it empties the button
+		ItemData earned = Container().playerData.itemList.Single();
+		int id = earned.item.index;
+		Assert.Contains(id, new[] { 100, 101, 102 });
+		Game.WaitFor(() => Game.Find("item" + id) != null, 2);
+		Assert.Equal(new[] { 1, -1 }, Counts(id));
+		Game.Run("tap item" + id);
+		if (earned.item is InteractiveItem)
+		{
+			TapBlock(At(1, 0));
+		}
+		Assert.Equal(new[] { 0, -1 }, Counts(id));
+	}
+
+	[Fact]
+	public void TutorialStagesTwoToFiveShowTheirExplanationAndFixedBoards()
+	{
+		Game.ToTitle();
+		User.ForceOpenAllRecipes();
+		Game.Run("tap tapToStart", "wait 2");
+		foreach (int stage in new[] { 2, 3, 4, 5 })
+		{
+			Game.Run("tap recipe" + stage, "wait 1", "tap normalPlayButton");
+			Game.WaitFor(() => Game.Find("panelExplain") != null, 15);
+			Assert.StartsWith("explain/en/" + stage, Game.Find("panelExplain").GetComponentInChildren<ImageSwitchPlayer>().image.sprite.name);
+			Game.Run("tap closeButton");
+			Game.WaitFor(() => State() == "GamePlayState", 10);
+			Assert.True(User.DidShowExplain(stage == 2 ? "2_1" : stage.ToString()));
+			if (stage < 5)
+			{
+				HowToPlayStageInfo info = SingletonMonoBehaviour<MasterDataManager>.Instance.GetHowToPlayStageInfo(stage.ToString());
+				Assert.Equal(info.columnInfos.SelectMany(c => c.blockInfos.Select(b => b.blockIdentifier + " " + b.blockColor)), Blocks().Select(Kind));
+			}
+			Game.Run("back", "wait 0.5", "tap selectable2Buttons1");
+			Game.WaitFor(() => Game.Loaded("StageSelect"), 5);
+		}
 	}
 }

@@ -44,8 +44,12 @@ public class StageListViewController : MonoBehaviour
 		label.transform.SetParent(cell.transform, false);
 		label.AddComponent<Text>().text = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.RecipeName, recipeId.ToString());
 
-		// The sound is played by OnClickStageObject itself
-		button.onClick.AddListener(() => stageSelectController.OnClickStageObject(recipeId, false));
+		// The sound is played by OnClickStageObject itself. The hunter's recipe opens the hunter mode while the hunter is there.
+		button.onClick.AddListener(() =>
+		{
+			UserHunterModeInfo hunter = SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo().userHunterModeInfo;
+			stageSelectController.OnClickStageObject(recipeId, hunter.hunterAppear && hunter.hunterModeRecipeId == recipeId);
+		});
 		return cell;
 	}
 }
