@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -90,5 +91,19 @@ public static class Game
 	public static T Component<T>() where T : Component
 	{
 		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+
+	/// <summary>The puzzle's game state, by class name (null outside GamePlay).</summary>
+	public static string State()
+	{
+		PuzzleController puzzle = Component<PuzzleController>();
+		UniFramework.Fsm.FSMSystem fsm = puzzle == null ? null : (UniFramework.Fsm.FSMSystem)typeof(PuzzleController).GetField("fsm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(puzzle);
+		return fsm == null || fsm.CurrentState == null ? null : fsm.CurrentState.GetType().Name;
+	}
+
+	/// <summary>The puzzle's container: its board, stage, UI and items.</summary>
+	public static PuzzleContainer Container()
+	{
+		return (PuzzleContainer)typeof(PuzzleController).GetField("container", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Component<PuzzleController>());
 	}
 }

@@ -31,16 +31,9 @@ public class PuzzleTests
 		info.shownExplainList.AddRange(new[] { "1_1", "1_2", "2_1", "2_2", "3", "4", "5", "hunter", "dailyMissionRule" });
 		Game.Run("tap tapToStart", "wait 2");
 		Game.Run(taps);
-		Game.WaitFor(() => State() == "GamePlayState", 15);
+		Game.WaitFor(() => Game.State() == "GamePlayState", 15);
 	}
 
-	/// <summary>The game FSM's current state, by class name.</summary>
-	static string State()
-	{
-		PuzzleController puzzle = Game.Component<PuzzleController>();
-		FSMSystem fsm = puzzle == null ? null : (FSMSystem)typeof(PuzzleController).GetField("fsm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(puzzle);
-		return fsm == null || fsm.CurrentState == null ? null : fsm.CurrentState.GetType().Name;
-	}
 
 	static List<Block> Blocks()
 	{
@@ -63,13 +56,9 @@ public class PuzzleTests
 	static void Settle()
 	{
 		Game.Run("wait 0.2");
-		Game.WaitFor(() => State() != "GamePlayState" || Board.Interactable, 10);
+		Game.WaitFor(() => Game.State() != "GamePlayState" || Board.Interactable, 10);
 	}
 
-	static PuzzleContainer Container()
-	{
-		return (PuzzleContainer)typeof(PuzzleController).GetField("container", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.Component<PuzzleController>());
-	}
 
 	[Fact]
 	public void NormalStageShowsGoalsAndBombItemsCollectThemToClear()
@@ -77,7 +66,7 @@ public class PuzzleTests
 		Open(12, "tap recipe6", "wait 1", "tap usableItems0", "tap normalPlayButton");
 		Assert.Equal(4, Board.lines.Count);
 		Assert.Equal(new[] { "0/4", "0/4" }, Game.Component<PuzzleController>().GetComponentsInChildren<LabelClearCondition>().Select(l => l.count.text));
-		for (int used = 0; State() == "GamePlayState" && used < 12; used++)
+		for (int used = 0; Game.State() == "GamePlayState" && used < 12; used++)
 		{
 			Block ingredient = Blocks().First(b => b is IngredientBlock && Board.GetRow(b) < Board.ValidGridRow);
 			int before = Blocks().Count;
@@ -85,9 +74,9 @@ public class PuzzleTests
 			TapBlock(ingredient);
 			Assert.Equal(11 - used, User.GetUserItemAmountByItemId(1));
 			Settle();
-			Assert.True(Blocks().Count < before || State() != "GamePlayState");
+			Assert.True(Blocks().Count < before || Game.State() != "GamePlayState");
 		}
-		Game.WaitFor(() => State() == "GameClearState", 5);
+		Game.WaitFor(() => Game.State() == "GameClearState", 5);
 		Game.WaitFor(() => Game.Logged("scene loaded: GameClear") || Game.Logged("scene not found: GameClear"), 40);
 	}
 
@@ -98,7 +87,7 @@ public class PuzzleTests
 		Game.Run("tap tapToStart", "wait 2", "tap recipe1", "wait 1", "tap normalPlayButton", "wait 8");
 		Assert.True(Game.Find("panelExplain") != null);
 		Game.Run("tap closeButton");
-		Game.WaitFor(() => State() == "GamePlayState", 10);
+		Game.WaitFor(() => Game.State() == "GamePlayState", 10);
 		Assert.Equal(new[] { "BasicBlock Red", "BasicBlock Blue", "BasicBlock Yellow", "BasicBlock Red", "IngredientBlock Yellow", "BasicBlock Yellow" }, Blocks().Select(Kind));
 
 		// A swipe to the empty column: yellow, ingredient, yellow in a row pop, and part 2 starts
@@ -106,22 +95,22 @@ public class PuzzleTests
 		Game.WaitFor(() => Game.Log.Count(l => l == "scene loaded: GamePlay") == 2, 15);
 		Game.WaitFor(() => Game.Find("panelExplain") != null, 15);
 		Game.Run("tap closeButton");
-		Game.WaitFor(() => State() == "GamePlayState", 15);
+		Game.WaitFor(() => Game.State() == "GamePlayState", 15);
 		Assert.Equal(9, Blocks().Count);
 		Assert.True(User.DidShowExplain("1_1"));
 
 		// Part 2: the top yellow moved over the ingredient makes a vertical match of three
 		Swipe(At(0, 2), 96);
-		Game.WaitFor(() => State() != "GamePlayState", 10);
-		Assert.Equal("GameClearState", State());
-		Assert.True(Container().playerData.score.Value > 0);
+		Game.WaitFor(() => Game.State() != "GamePlayState", 10);
+		Assert.Equal("GameClearState", Game.State());
+		Assert.True(Game.Container().playerData.score.Value > 0);
 	}
 
 	/// <summary>The item's count on its button in play, and its amount in the save.</summary>
 	static int[] Counts(int id)
 	{
 		UserItemInfo saved = User.GetUserData().userItems.FirstOrDefault(o => o.itemId == id);
-		return new[] { Container().playerData.itemList.First(o => o.item.index == id).count.Value, saved == null ? -1 : saved.amount };
+		return new[] { Game.Container().playerData.itemList.First(o => o.item.index == id).count.Value, saved == null ? -1 : saved.amount };
 	}
 
 	[Fact]
@@ -162,7 +151,7 @@ public class PuzzleTests
 	public void TimeAttackStopWatchHoldsTheTimerTheClocheClearsAndTimeOutEnds()
 	{
 		Open(3, "tap recipe6", "wait 1", "tap usableItems2", "tap timeAttackPlayButton");
-		UnityEngine.UI.Slider slider = Container().ui.panelConditionList.GetComponentInChildren<UnityEngine.UI.Slider>();
+		UnityEngine.UI.Slider slider = Game.Container().ui.panelConditionList.GetComponentInChildren<UnityEngine.UI.Slider>();
 		float start = slider.value;
 		Game.Run("wait 2");
 		Assert.InRange(start - slider.value, 1.9f, 2.1f);
@@ -176,16 +165,16 @@ public class PuzzleTests
 		Game.WaitFor(() => slider.value < held, 10);
 
 		// The time running out ends the game
-		Game.WaitFor(() => State() != "GamePlayState", 130);
-		Assert.Equal("GameOverState", State());
+		Game.WaitFor(() => Game.State() != "GamePlayState", 130);
+		Assert.Equal("GameOverState", Game.State());
 		Game.WaitFor(() => Game.Logged("scene loaded: GameFailed"), 20);
 
 		// Another try: the cloche on top of the tower clears
 		Open(3, "tap recipe6", "wait 1", "tap timeAttackPlayButton");
 		Vector3 cloche = Game.Component<Cloche>().transform.position;
 		Game.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "touch {0} {1} {0} {1}", cloche.x, cloche.y + 60));
-		Game.WaitFor(() => State() != "GamePlayState", 2);
-		Assert.Equal("GameClearState", State());
+		Game.WaitFor(() => Game.State() != "GamePlayState", 2);
+		Assert.Equal("GameClearState", Game.State());
 	}
 
 	[Fact]
@@ -207,10 +196,10 @@ public class PuzzleTests
 
 		// Retry: the same stage again
 		Game.Run("tap recipe6", "wait 1", "tap normalPlayButton");
-		Game.WaitFor(() => State() == "GamePlayState", 15);
+		Game.WaitFor(() => Game.State() == "GamePlayState", 15);
 		PuzzleController first = Game.Component<PuzzleController>();
 		Game.Run("tap btnPause", "wait 0.5", "tap retryButton", "wait 0.5", "tap selectable2Buttons1");
-		Game.WaitFor(() => State() == "GamePlayState" && Game.Component<PuzzleController>() != first, 15);
+		Game.WaitFor(() => Game.State() == "GamePlayState" && Game.Component<PuzzleController>() != first, 15);
 		Assert.Equal("6", Game.Text("stageNo"));
 
 		// The back key asks to retire
@@ -227,7 +216,7 @@ public class PuzzleTests
 		Assert.Equal(new[] { 5, 3, 3, 5 }, Board.lines.Select(l => l.GetBlockCount()));
 		Assert.Equal("10", Game.Text("moveCountText"));
 		int moves = 0;
-		while (State() == "GamePlayState" && moves < 10)
+		while (Game.State() == "GamePlayState" && moves < 10)
 		{
 			// The top block of a column with room beside it in that row, to the right else to the left
 			int[] heights = Board.lines.Select(l => l.GetBlockCount()).ToArray();
@@ -238,7 +227,7 @@ public class PuzzleTests
 			Assert.Equal((10 - ++moves).ToString(), Game.Text("moveCountText"));
 		}
 		Assert.Equal(10, moves);
-		Assert.Equal("GameOverState", State());
+		Assert.Equal("GameOverState", Game.State());
 	}
 
 	[Fact]
@@ -248,9 +237,9 @@ public class PuzzleTests
 		PuzzleController first = Game.Component<PuzzleController>();
 		// The ingredient pushed left under the blue: a full bottom row, and no move on the row above makes a match
 		Swipe(At(2, 0), -96);
-		Game.WaitFor(() => State() != "GamePlayState", 5);
-		Assert.Equal("GameOverState", State());
-		Game.WaitFor(() => Game.Component<PuzzleController>() != first && State() == "GamePlayState", 30);
+		Game.WaitFor(() => Game.State() != "GamePlayState", 5);
+		Assert.Equal("GameOverState", Game.State());
+		Game.WaitFor(() => Game.Component<PuzzleController>() != first && Game.State() == "GamePlayState", 30);
 		Assert.False(Game.Logged("scene loaded: GameFailed"));
 		Assert.Equal(new[] { "BasicBlock Blue", "BasicBlock Blue", "IngredientBlock Blue", "BasicBlock Yellow", "BasicBlock Red", "BasicBlock Yellow" }, Blocks().Select(Kind));
 	}
@@ -274,8 +263,8 @@ public class PuzzleTests
 			}
 			Game.WaitFor(attacked, 5.2f);
 		}
-		Game.WaitFor(() => State() != "GamePlayState", 90);
-		Assert.Equal("GameOverState", State());
+		Game.WaitFor(() => Game.State() != "GamePlayState", 90);
+		Assert.Equal("GameOverState", Game.State());
 		Game.WaitFor(() => Game.Logged("scene loaded: GameFailed"), 20);
 	}
 
@@ -291,7 +280,7 @@ public class PuzzleTests
 		Assert.True(around.Count > 1);
 		Assert.All(around, b => Assert.DoesNotContain(b, Blocks()));
 		Assert.True(Blocks().Count <= before - around.Count);
-		Assert.True(Container().playerData.score.Value > 0);
+		Assert.True(Game.Container().playerData.score.Value > 0);
 	}
 
 	[Fact]
@@ -317,12 +306,12 @@ public class PuzzleTests
 		Settle();
 
 		// The five reds pop (50 + 200 points), the pushed blue falls beside two blues and they pop in the cascade ((30 + 50) x 1.2)
-		Assert.Equal(346, Container().playerData.score.Value);
+		Assert.Equal(346, Game.Container().playerData.score.Value);
 		Assert.Equal(18, Blocks().Count);
 		Assert.DoesNotContain(Blocks(), b => ((ColorBlock)b).Color == R);
 
 		// The big match earned a temporary item: its button has 1, the save has none; using it empties the button
-		ItemData earned = Container().playerData.itemList.Single();
+		ItemData earned = Game.Container().playerData.itemList.Single();
 		int id = earned.item.index;
 		Assert.Contains(id, new[] { 100, 101, 102 });
 		Game.WaitFor(() => Game.Find("item" + id) != null, 2);
@@ -347,7 +336,7 @@ public class PuzzleTests
 			Game.WaitFor(() => Game.Find("panelExplain") != null, 15);
 			Assert.StartsWith("explain/en/" + stage, Game.Find("panelExplain").GetComponentInChildren<ImageSwitchPlayer>().image.sprite.name);
 			Game.Run("tap closeButton");
-			Game.WaitFor(() => State() == "GamePlayState", 10);
+			Game.WaitFor(() => Game.State() == "GamePlayState", 10);
 			Assert.True(User.DidShowExplain(stage == 2 ? "2_1" : stage.ToString()));
 			if (stage < 5)
 			{

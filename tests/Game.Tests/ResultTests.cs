@@ -37,32 +37,22 @@ public class ResultTests
 
 	static void Ready()
 	{
-		Game.WaitFor(() => State() == "GamePlayState" || Game.Find("panelExplain") != null, 15);
+		Game.WaitFor(() => Game.State() == "GamePlayState" || Game.Find("panelExplain") != null, 15);
 		if (Game.Find("panelExplain") != null)
 		{
 			Game.Run("tap closeButton");
-			Game.WaitFor(() => State() == "GamePlayState", 10);
+			Game.WaitFor(() => Game.State() == "GamePlayState", 10);
 		}
 	}
 
-	static string State()
-	{
-		PuzzleController puzzle = Game.Component<PuzzleController>();
-		FSMSystem fsm = puzzle == null ? null : (FSMSystem)typeof(PuzzleController).GetField("fsm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(puzzle);
-		return fsm == null || fsm.CurrentState == null ? null : fsm.CurrentState.GetType().Name;
-	}
 
-	static PuzzleContainer Container()
-	{
-		return (PuzzleContainer)typeof(PuzzleController).GetField("container", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.Component<PuzzleController>());
-	}
 
 	/// <summary>A touch from the point to dx to the side (0: a tap), then waits until the board is idle or the play ended.</summary>
 	static void Touch(Vector3 p, float dx)
 	{
 		Commands.Touch(new Vector2(p.x, p.y), new Vector2(p.x + dx, p.y));
 		Game.Run("wait 0.2");
-		Game.WaitFor(() => State() != "GamePlayState" || Game.Component<PuzzleBoard>().Interactable, 10);
+		Game.WaitFor(() => Game.State() != "GamePlayState" || Game.Component<PuzzleBoard>().Interactable, 10);
 	}
 
 	/// <summary>Taps the cloche on top of the time attack's tower, which clears it.</summary>
@@ -146,7 +136,7 @@ public class ResultTests
 		ToStageSelect(() => { User.UpdateTotalStarAmount(5); User.AddUserItemInfos(new[] { 1 }, new[] { 2 }); });
 		Play("recipe6", "usableItems0", "timeAttackPlayButton");
 		Touch(Game.Component<BombBlock>().transform.position, 0);
-		int score = Container().playerData.score.Value;
+		int score = Game.Container().playerData.score.Value;
 		Assert.True(score > 0);
 		Result(200);  // the time runs out
 		Assert.True(Game.Loaded("GameFailed"));
@@ -159,7 +149,7 @@ public class ResultTests
 		Assert.Equal("6", Game.Text("stageNo"));
 		Assert.NotNull(Game.Component<Cloche>());
 		Assert.NotNull(Game.Find("item1"));
-		Assert.Equal(2, Container().playerData.itemList.First(o => o.item.index == 1).count.Value);
+		Assert.Equal(2, Game.Container().playerData.itemList.First(o => o.item.index == 1).count.Value);
 	}
 
 	[Fact]
@@ -217,7 +207,7 @@ public class ResultTests
 		User.ReduceDailyMissionLeftChallengeCount();
 		User.ReduceDailyMissionLeftChallengeCount();
 		Play("dailyMissionButton", "dailyMissionPlayButton");
-		for (int moves = 0; moves < 12 && State() == "GamePlayState"; moves++)
+		for (int moves = 0; moves < 12 && Game.State() == "GamePlayState"; moves++)
 		{
 			// The top of the taller of the first two columns goes over to the other
 			PuzzleBoard board = Game.Component<PuzzleBoard>();
