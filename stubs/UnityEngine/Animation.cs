@@ -7,22 +7,15 @@ namespace UnityEngine
     {
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         readonly HashSet<string> triggers = new HashSet<string>();
-        readonly Dictionary<string, float> numbers = new Dictionary<string, float>();
         public void SetBool(string name, bool value) { bools[name] = value; }
         // As in Unity, GetBool also reads a trigger that is set.
         public bool GetBool(string name) { bool v; return (bools.TryGetValue(name, out v) && v) || triggers.Contains(name); }
         public void SetTrigger(string name) { triggers.Add(name); }
         public void ResetTrigger(string name) { triggers.Remove(name); }
-        public void SetInteger(string name, int value) { numbers[name] = value; }
-        public int GetInteger(string name) { float v; return numbers.TryGetValue(name, out v) ? (int)v : 0; }
-        public void SetFloat(string name, float value) { numbers[name] = value; }
-        public float GetFloat(string name) { float v; return numbers.TryGetValue(name, out v) ? v : 0f; }
     }
 
     public struct AnimatorStateInfo
     {
-        public int fullPathHash;
-        public float normalizedTime;
     }
 
     public class StateMachineBehaviour : ScriptableObject

@@ -6,14 +6,9 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public float time { get; set; }
         public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; time = 0f; }
-        public void Stop() { isPlaying = false; time = 0f; }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
         public void Pause() { isPlaying = false; }
-        public void UnPause() { if (clip != null) isPlaying = true; }
-        public void PlayOneShot(AudioClip oneShot) { }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
     }
 }

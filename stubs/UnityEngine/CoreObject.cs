@@ -14,7 +14,6 @@ namespace UnityEngine
         string objectName = "";
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
-        public int GetInstanceID() { return id; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
         public override bool Equals(object o) { return ReferenceEquals(this, o) || (o == null && destroyed); }
         public override int GetHashCode() { return id; }
@@ -78,7 +77,6 @@ namespace UnityEngine
         public Transform transform { get { return tf; } }
         public string tag { get { return tagName; } set { tagName = value ?? "Untagged"; } }
         public int layer { get; set; }
-        public bool CompareTag(string t) { return tagName == t; }
         public Scene scene { get { return new Scene(sceneName); } }
         public bool activeSelf { get { return activeFlag; } }
         // Active itself and through all its parents.
@@ -103,11 +101,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) { foreach (T t in Walk<T>(includeInactive)) return t; return default(T); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return new List<T>(Walk<T>(includeInactive)).ToArray(); }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = tf; !ReferenceEquals(t, null); t = t.parentT) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
-            return default(T);
-        }
 
         // Depth first over this object and its children; inactive objects are skipped unless asked for.
         internal IEnumerable<T> Walk<T>(bool includeInactive)
@@ -121,17 +114,6 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (GameObject g in EngineCore.LiveObjects()) if (g.tagName == tag && g.activeInHierarchy) return g;
-            return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var l = new List<GameObject>();
-            foreach (GameObject g in EngineCore.LiveObjects()) if (g.tagName == tag && g.activeInHierarchy) l.Add(g);
-            return l.ToArray();
-        }
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject g in EngineCore.LiveObjects()) if (g.name == name && g.activeInHierarchy) return g;
             return null;
         }
     }
@@ -152,7 +134,6 @@ namespace UnityEngine
             set { if (ReferenceEquals(owner, null)) base.name = value; else owner.name = value; }
         }
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
-        public bool CompareTag(string t) { return owner.CompareTag(t); }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
@@ -161,7 +142,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
     }
 
     public class Behaviour : Component
@@ -173,7 +153,6 @@ namespace UnityEngine
             set { if (on == value) return; on = value; var mb = this as MonoBehaviour; if (!ReferenceEquals(mb, null)) EngineCore.Refresh(mb); }
         }
         internal void SetEnabledRaw(bool v) { on = v; }
-        public bool isActiveAndEnabled { get { return on && !ReferenceEquals(gameObject, null) && gameObject.activeInHierarchy; } }
     }
 
     // Declares none of the messages (Awake, Start, Update, OnEnable, OnDisable...): they are found by reflection.
@@ -183,14 +162,9 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine); }
         public void StopAllCoroutines() { Coroutines.StopAll(this); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-        public static ScriptableObject CreateInstance(Type type) { var so = (ScriptableObject)Activator.CreateInstance(type, true); so.name = type.Name; return so; }
     }
 }

@@ -24,7 +24,6 @@ namespace UnityEngine
             set { localRotation = ReferenceEquals(parentT, null) ? value : Inverse(parentT.rotation) * value; }
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
         public void Rotate(float x, float y, float z) { localRotation = localRotation * Quaternion.Euler(x, y, z); }
@@ -43,11 +42,7 @@ namespace UnityEngine
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
         public Transform root { get { Transform t = this; while (!ReferenceEquals(t.parentT, null)) t = t.parentT; return t; } }
         public int childCount { get { return kids.Count; } }
-        public Transform GetChild(int index) { return kids[index]; }
         public int GetSiblingIndex() { return ReferenceEquals(parentT, null) ? 0 : parentT.kids.IndexOf(this); }
-        public void SetSiblingIndex(int i) { if (ReferenceEquals(parentT, null)) return; var l = parentT.kids; l.Remove(this); l.Insert(System.Math.Max(0, System.Math.Min(i, l.Count)), this); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
         public bool IsChildOf(Transform p) { for (Transform t = this; !ReferenceEquals(t, null); t = t.parentT) if (ReferenceEquals(t, p)) return true; return false; }
         // The child at a path of names ("a/b"), or null.
         public Transform Find(string path)

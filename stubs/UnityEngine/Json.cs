@@ -17,12 +17,6 @@ namespace UnityEngine
             Filler.Defaults(o);
             return o;
         }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
-            JsonConvert.PopulateObject(json, objectToOverwrite, UnityJson.Settings);
-            Filler.Defaults(objectToOverwrite);
-        }
         public static string ToJson(object obj) { return ToJson(obj, false); }
         // As in Unity, only objects are written: a string, a number or null gives "{}" / "".
         public static string ToJson(object obj, bool prettyPrint)

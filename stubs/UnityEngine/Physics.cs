@@ -10,12 +10,9 @@ namespace UnityEngine
     {
         public float mass { get; set; } = 1f;
         public RigidbodyConstraints2D constraints { get; set; }
-        public Vector2 velocity { get; set; }
         public Vector2 position { get { return transform.position; } set { transform.position = value; } }
-        // Not Unity: the sum of the forces added so far.
-        public Vector2 PlayerForce { get; private set; }
-        public void AddForce(Vector2 force) { PlayerForce += force; }
-        public void AddForceAtPosition(Vector2 force, Vector2 position) { PlayerForce += force; }
+        // Nothing is simulated: the force moves nothing.
+        public void AddForceAtPosition(Vector2 force, Vector2 position) { }
     }
 
     public class Collider2D : Behaviour

@@ -14,9 +14,7 @@ namespace UnityEngine
         static void Print(string text) { if (Player.Log != null) Player.Log(text); else Console.WriteLine(text); }
         internal static void Out(string text) { Print(text); }
         public static void Log(object message) { Print(message == null ? "Null" : message.ToString()); }
-        public static void LogWarning(object message) { Print("Warning: " + (message == null ? "Null" : message.ToString())); }
         public static void LogError(object message) { Print("Error: " + (message == null ? "Null" : message.ToString())); }
-        public static void LogFormat(string format, params object[] args) { Print(string.Format(format, args)); }
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
@@ -84,14 +82,8 @@ namespace UnityEngine
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return Get(key) as string ?? defaultValue; }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
-        public static int GetInt(string key, int defaultValue = 0) { object v = Get(key); return v is long || v is int ? Convert.ToInt32(v) : defaultValue; }
-        public static void SetInt(string key, int value) { Set(key, (long)value); }
-        public static float GetFloat(string key, float defaultValue = 0f) { object v = Get(key); return v is double || v is long || v is float ? Convert.ToSingle(v) : defaultValue; }
-        public static void SetFloat(string key, float value) { Set(key, (double)value); }
-        public static bool HasKey(string key) { lock (gate) return Values().ContainsKey(key); }
         public static void DeleteKey(string key) { lock (gate) { if (Values().Remove(key)) Write(); } }
         public static void DeleteAll() { lock (gate) { Values().Clear(); Write(); } }
-        public static void Save() { lock (gate) { Values(); Write(); } }
     }
 
     // A real HTTP request, started at once; a coroutine waits for it. Requests to the maker's hosts go to GAME_SERVER_URL when set.
@@ -153,10 +145,8 @@ namespace UnityEngine
 
         // Frames run faster than real time here, so a waiting coroutine holds its frame until the reply (or the timeout).
         public override bool keepWaiting { get { if (sending != null) sending.Wait(); return !done; } }
-        public bool isDone { get { return done; } }
         public string url { get { return requestUrl; } }
         public string error { get { return done ? err : null; } }
-        public byte[] bytes { get { return done ? body : new byte[0]; } }
         public string text { get { return done ? System.Text.Encoding.UTF8.GetString(body) : ""; } }
         public Texture2D texture { get { if (!done) return null; if (tex == null) tex = new Texture2D { name = requestUrl }; return tex; } }
     }

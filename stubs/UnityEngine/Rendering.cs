@@ -47,7 +47,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
     }
 
     public class Camera : Behaviour
@@ -71,7 +70,6 @@ namespace UnityEngine
             }
         }
         public Vector3 ScreenToWorldPoint(Vector3 p) { Vector3 c = transform.position; return new Vector3(p.x + c.x, p.y + c.y, p.z); }
-        public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 c = transform.position; return new Vector3(p.x - c.x, p.y - c.y, p.z); }
     }
 
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }

@@ -15,8 +15,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name) { sceneName = name; }
         public string name { get { return sceneName; } }
         public bool isLoaded { get { return sceneName != null && (SceneManager.loaded.Contains(sceneName) || sceneName == EngineCore.DontDestroyScene); } }
-        public bool IsValid() { return isLoaded; }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
         public GameObject[] GetRootGameObjects()
         {
             var l = new List<GameObject>();
@@ -29,9 +27,6 @@ namespace UnityEngine.SceneManagement
     {
         internal static readonly List<string> loaded = new List<string>();
 
-        public static int sceneCount { get { return loaded.Count; } }
-        public static Scene GetSceneAt(int index) { return new Scene(loaded[index]); }
-        public static Scene GetActiveScene() { return new Scene(EngineCore.activeScene); }
         public static Scene GetSceneByName(string name) { return new Scene(loaded.Contains(name) ? name : null); }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
@@ -52,11 +47,9 @@ namespace UnityEngine.SceneManagement
             SceneBuilder.Build(spec);
             Player.Log("scene loaded: " + sceneName);
         }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { LoadScene(sceneName, mode); return new AsyncOperation(); }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName) { Unload(sceneName); return new AsyncOperation(); }
         public static AsyncOperation UnloadSceneAsync(Scene scene) { return UnloadSceneAsync(scene.name); }
-        public static bool UnloadScene(string sceneName) { return Unload(sceneName); }
 
         static bool Unload(string sceneName)
         {

@@ -126,10 +126,7 @@ namespace UnityEngine.UI
             set { box = value; }
         }
         public bool vertical { get; set; } = true;
-        public bool horizontal { get; set; } = true;
-        public Vector2 normalizedPosition { get; set; }
-        public float horizontalNormalizedPosition { get { return normalizedPosition.x; } set { normalizedPosition = new Vector2(value, normalizedPosition.y); } }
-        public float verticalNormalizedPosition { get { return normalizedPosition.y; } set { normalizedPosition = new Vector2(normalizedPosition.x, value); } }
+        public float verticalNormalizedPosition { get; set; }
     }
 
     [RequireComponent(typeof(RectTransform))]
