@@ -20,15 +20,26 @@ namespace DG.Tweening
             return new Tweener(target, duration, () => from = target.position, t => target.position = S(L(from, endValue, t), snapping));
         }
 
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        // Moves one axis (x or y) of the position (or the local position), leaving the others as they are.
+        static Tweener MoveAxis(Transform target, float endValue, float duration, bool snapping, bool local, bool y)
         {
             float from = 0f;
-            return new Tweener(target, duration, () => from = target.position.y, t =>
+            return new Tweener(target, duration, () =>
             {
-                Vector3 p = target.position;
-                p.y = S(L(from, endValue, t), snapping);
-                target.position = p;
+                Vector3 p = local ? target.localPosition : target.position;
+                from = y ? p.y : p.x;
+            }, t =>
+            {
+                Vector3 p = local ? target.localPosition : target.position;
+                float v = S(L(from, endValue, t), snapping);
+                if (y) p.y = v; else p.x = v;
+                if (local) target.localPosition = p; else target.position = p;
             });
+        }
+
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return MoveAxis(target, endValue, duration, snapping, false, true);
         }
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
@@ -39,24 +50,12 @@ namespace DG.Tweening
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
         {
-            float from = 0f;
-            return new Tweener(target, duration, () => from = target.localPosition.x, t =>
-            {
-                Vector3 p = target.localPosition;
-                p.x = S(L(from, endValue, t), snapping);
-                target.localPosition = p;
-            });
+            return MoveAxis(target, endValue, duration, snapping, true, false);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
         {
-            float from = 0f;
-            return new Tweener(target, duration, () => from = target.localPosition.y, t =>
-            {
-                Vector3 p = target.localPosition;
-                p.y = S(L(from, endValue, t), snapping);
-                target.localPosition = p;
-            });
+            return MoveAxis(target, endValue, duration, snapping, true, true);
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
