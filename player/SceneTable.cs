@@ -48,6 +48,9 @@ public static partial class SceneTable
 	static partial void Option();
 	static partial void Pause();
 
+	/// <summary>A scene's loading indicator: while it shows, it turns and the back key is off.</summary>
+	internal static readonly Type[] Loading = { typeof(AutoRotate), typeof(LoadingIndicator) };
+
 	/// <summary>
 	/// Registers a scene. Every scene controller has a backButton field; only the scenes with a back
 	/// button (back = true) show it, the others keep it hidden, as a scene without one would.

@@ -7,6 +7,7 @@ public static partial class SceneTable
 	{
 		Scene("Reward", true, typeof(RewardController))
 			.Add("listViewController", typeof(RewardListViewController), typeof(ScrollRect))
+			.Add("listViewController/loading", Loading)
 			.Prefab("RewardListViewController.cellPrefab", "prefabs/reward/RewardListCell")
 			.Prefab("RewardListViewController.adCellPrefab", "prefabs/reward/RewardListAdCell")
 			.Then(root => Hidden(root, "listViewController/loading"));

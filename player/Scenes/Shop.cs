@@ -6,6 +6,7 @@ public static partial class SceneTable
 	static partial void Shop()
 	{
 		Scene("Shop", true, typeof(ShopController))
+			.Add("loading", Loading)
 			.Add("shopContents", typeof(ShopContentsController), typeof(ToggleGroup))
 			.Add("shopContents/itemToggle", typeof(Toggle))
 			.Add("shopContents/packageToggle", typeof(Toggle))

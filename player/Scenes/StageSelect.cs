@@ -6,6 +6,7 @@ public static partial class SceneTable
 	static partial void StageSelect()
 	{
 		Scene("StageSelect", false, typeof(StageSelectController))
+			.Add("loading", Loading)
 			.Add("normalPlayButton", typeof(Button))
 			.Add("timeAttackPlayButton", typeof(Button))
 			.Add("hunterPlayButton", typeof(Button))

@@ -5,6 +5,7 @@ public static partial class SceneTable
 	static partial void Title()
 	{
 		Scene("Title", false, typeof(TitleController))
+			.Add("loading", Loading)
 			.Then(root =>
 			{
 				Hidden(root, "animationObject", "tapToStartText", "loading");

@@ -83,4 +83,10 @@ public class CollectionExchangePopup : BasePopupController
         originalChefController.OnExchangeCancel();
         ClosePopup();
     }
+
+    // The back key leaves the popup as No does
+    public override void OnAndroidBackKey()
+    {
+        OnClickCancel();
+    }
 }

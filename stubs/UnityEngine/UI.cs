@@ -35,6 +35,7 @@ namespace UnityEngine.UI
         public Texture texture { get; set; }
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public class Selectable : UIBehaviour
     {
         Image img;

@@ -88,7 +88,9 @@ public class CollectionRewardMoreGameTests
 		Assert.Empty(User.chefList);
 		Assert.Equal(Color.black, Game.Find("chefs4").GetComponent<ChefController>().chefImage.color);
 
-		// Declining frees the chefs: the next exchange goes through
+		// Declining, by No or by the back key, frees the chefs: the next exchange goes through
+		Game.Run("tap chefs4", "back", "wait 1");
+		Assert.False(Game.Loaded("CollectionExchangePopup"));
 		Game.Run("tap chefs5", "tap buttonYes", "wait 1");
 		Assert.Equal(0, Saved().eggAmount);
 		Assert.Equal(new[] { 6 }, Saved().chefList);

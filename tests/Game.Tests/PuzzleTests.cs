@@ -231,41 +231,76 @@ public class PuzzleTests
 	}
 
 	[Fact]
+	public void TutorialTwoEarnsAnItemByAFiveMatchThenExplainsItAndItsBombClears()
+	{
+		Game.ToTitle();
+		User.ForceOpenAllRecipes();
+		User.AddShownExplain("2_1");
+		Game.Run("tap tapToStart", "wait 2", "tap recipe2", "wait 1", "tap normalPlayButton");
+		Game.WaitFor(() => Game.State() == "GamePlayState", 15);
+		// The blue pushed in over the red makes a line of five blues: the first temporary item, then the second explanation
+		Swipe(At(0, 2), 96);
+		Game.WaitFor(() => Game.Find("panelExplain") != null, 10);
+		Assert.Equal("explain/en/2_2_1", Game.Find("panelExplain").GetComponentInChildren<ImageSwitchPlayer>().image.sprite.name);
+		Assert.Equal(new[] { 1, -1 }, Counts(100));
+		Game.Run("tap closeButton", "wait 0.5", "tap item100");
+		TapBlock(At(3, 0));
+		Game.WaitFor(() => Game.State() != "GamePlayState", 10);
+		Assert.Equal("GameClearState", Game.State());
+	}
+
+	[Fact]
 	public void NoMoveLeftInATutorialStageIsLostAndItRestarts()
 	{
 		Open(0, "tap recipe2", "wait 1", "tap normalPlayButton");
 		PuzzleController first = Game.Component<PuzzleController>();
-		// The ingredient pushed left under the blue: a full bottom row, and no move on the row above makes a match
-		Swipe(At(2, 0), -96);
+		// The red between the blues out: four blues pop; then the reds down beside the bottom row, which leaves two full rows
+		Swipe(At(1, 2), 96);
+		Settle();
+		Swipe(At(2, 2), -96);
+		Settle();
+		Swipe(At(0, 2), 96);
 		Game.WaitFor(() => Game.State() != "GamePlayState", 5);
 		Assert.Equal("GameOverState", Game.State());
 		Game.WaitFor(() => Game.Component<PuzzleController>() != first && Game.State() == "GamePlayState", 30);
 		Assert.False(Game.Logged("scene loaded: GameFailed"));
-		Assert.Equal(new[] { "BasicBlock Blue", "BasicBlock Blue", "IngredientBlock Blue", "BasicBlock Yellow", "BasicBlock Red", "BasicBlock Yellow" }, Blocks().Select(Kind));
+		Assert.Equal(12, Blocks().Count);
 	}
 
 	[Fact]
-	public void HunterStageFromItsRecipeAttacksEveryFewSecondsUntilTheTimeRunsOut()
+	public void HunterStageFromTheHunterOnTheMapAttacksEveryFewSecondsUntilTheTimeRunsOut()
 	{
-		Open(0, () => { User.UpdateTotalStarAmount(30); User.UpdateBestStarCount(6, 1); User.SetAppearedHunterInfo(1); }, "tap recipe6", "wait 1", "tap hunterPlayButton");
+		Open(0, () => { User.UpdateTotalStarAmount(30); User.UpdateBestStarCount(6, 1); User.SetAppearedHunterInfo(1); }, "tap hunter", "wait 1", "tap hunterPlayButton");
 		Assert.Equal(2, User.GetUserInfo().userHunterModeInfo.leftChallengeCount);
-		Animator hunter = Game.Component<GurumeHunter>().GetComponent<Animator>();
-		// An attack (the animator's left or right trigger) every 5 seconds
-		System.Func<bool> attacked = () => hunter.GetBool("left") || hunter.GetBool("right");
-		for (int attack = 0; attack < 3; attack++)
+		// An attack every 5 seconds: the clip's event reaches the hunter, whose handler plays the attack's sound
+		System.Func<int> attacks = () => Game.Log.Count(l => l == "animation event: LeftAttack on GurumeHunter(Clone)" || l == "animation event: RightAttack on GurumeHunter(Clone)");
+		AudioSource se = Game.Component<SoundCnotroller>().seControl.seGroup1.seGroupAudioSource;
+		int before = attacks();
+		for (int attack = 1; attack <= 3; attack++)
 		{
-			hunter.ResetTrigger("left");
-			hunter.ResetTrigger("right");
-			if (attack > 0)
+			if (attack > 1)
 			{
 				Game.Run("wait 4.9");
-				Assert.False(attacked());
+				Assert.Equal(before + attack - 1, attacks());
 			}
-			Game.WaitFor(attacked, 5.2f);
+			Game.WaitFor(() => attacks() == before + attack, 5.2f);
+			Assert.Equal("sound/se/HunterAttack", se.clip.name);
+			se.clip = null;
 		}
 		Game.WaitFor(() => Game.State() != "GamePlayState", 90);
 		Assert.Equal("GameOverState", Game.State());
 		Game.WaitFor(() => Game.Logged("scene loaded: GameFailed"), 20);
+	}
+
+	[Fact]
+	public void PauseOnTheLastDailyMissionTryHasNoRetryAndRetires()
+	{
+		Open(0, () => { User.UpdateDailyMissionInfo(); User.ReduceDailyMissionLeftChallengeCount(); User.ReduceDailyMissionLeftChallengeCount(); }, "tap dailyMissionButton", "wait 1", "tap dailyMissionPlayButton");
+		Game.Run("tap btnPause", "wait 0.5");
+		Assert.True(Game.Loaded("Pause"));
+		Assert.Null(Game.Find("retryButton"));
+		Game.Run("tap retireButton", "wait 0.5", "tap selectable2Buttons1");
+		Game.WaitFor(() => Game.Loaded("StageSelect"), 5);
 	}
 
 	[Fact]

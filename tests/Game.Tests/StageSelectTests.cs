@@ -193,6 +193,66 @@ public class StageSelectTests
 	}
 
 	[Fact]
+	public void HunterOnTheMapOpensItsStageApartFromItsRecipeUntilItHasGone()
+	{
+		Game.ToTitle();
+		User.UpdateTotalStarAmount(5);
+		User.UpdateBestStarCount(6, 1);
+		User.SetAppearedHunterInfo(1);
+		System.Array.ForEach(Explains, User.AddShownExplain);
+		Game.Run("tap tapToStart", "wait 1");
+
+		// Its recipe plays as usual; the hunter's own object opens the hunter's stage
+		Game.Run("tap recipe6", "wait 1");
+		Assert.NotNull(Game.Find("normalPlayButton"));
+		Assert.NotNull(Game.Find("timeAttackPlayButton"));
+		Assert.Null(Game.Find("hunterPlayButton"));
+		Game.Run("tap closeDetailButton", "wait 1", "tap hunter", "wait 1");
+		Assert.Equal("Hunter Gaston", Game.Find("hunter").GetComponentInChildren<Text>().text);
+		Assert.NotNull(Game.Find("hunterPlayButton"));
+		Assert.Null(Game.Find("normalPlayButton"));
+		Assert.Equal("？", Game.Text("stageLevel"));
+		Game.Run("tap closeDetailButton", "wait 1");
+
+		// Its time over, the hunter says so and the map is reloaded without it
+		User.GetUserInfo().userHunterModeInfo.hunterAppearTime = System.DateTime.Now.AddHours(-2).ToString();
+		Game.Run("tap hunter");
+		Assert.Equal("The hunter has already left.", Game.Text("message"));
+		Game.Run("tap button1", "wait 1");
+		Assert.Null(Game.Find("hunter"));
+		Assert.False(Saved().userHunterModeInfo.hunterAppear);
+	}
+
+	[Fact]
+	public void ClearingEveryRecipeWithThreeStarsReachesTheHuntersThirtyStars()
+	{
+		ToStageSelect();
+		// Each recipe opens by the stars of those before it
+		for (UserRecipeInfo open; (open = User.GetUserInfo().userRecipeInfos.FirstOrDefault(r => r.starAmount < 3)) != null;)
+		{
+			User.UpdateBestStarCount(open.recipeId, 3);
+		}
+		Assert.Equal(30, User.GetUserInfo().totalStarAmount);
+		Assert.Equal(Enumerable.Range(1, 10), User.GetUserInfo().userRecipeInfos.Select(r => r.recipeId));
+		User.UpdateHunterAppearPercentage();
+		Assert.Equal(10, User.GetUserInfo().userHunterModeInfo.hunterAppearPercentage);
+
+		// Every recipe has its name and stages, and the hunter picks only recipes with a hunter stage
+		foreach (int id in Enumerable.Range(1, 10))
+		{
+			Assert.False(string.IsNullOrEmpty(SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.RecipeName, id.ToString())));
+			Assert.NotNull(Resources.Load<StageHandle>("data/stage/" + id + "/NormalStage"));
+			Assert.Equal(id > 5, Resources.Load<StageHandle>("data/stage/" + id + "/TimeAttackStage") != null);
+		}
+		for (int i = 0; i < 40; i++)
+		{
+			User.SetAppearedHunterInfo(1);
+			int recipe = User.GetUserInfo().userHunterModeInfo.hunterModeRecipeId;
+			Assert.True(Resources.Load<StageHandle>("data/hunterStage/" + recipe + "/TimeAttackHunterStage") != null, "recipe " + recipe);
+		}
+	}
+
+	[Fact]
 	public void BackClosesMenuThenDetailThenAsksToQuit()
 	{
 		StageSelectController select = ToStageSelect();

@@ -40,6 +40,20 @@ public class StartTests
 	}
 
 	[Fact]
+	public void BackKeyIsOffWhileTheTitleIsLoading()
+	{
+		Game.Start();
+		Player.Frame();
+		Assert.NotNull(Game.Find("loading"));
+		Game.Run("back");
+		Assert.False(Game.Loaded("CommonPopup"));
+		Game.WaitFor(() => Game.Interactable("tapToStart"), 15);
+		Assert.Null(Game.Find("loading"));
+		Game.Run("back");
+		Assert.Equal("Quit the game?", Game.Text("message"));
+	}
+
+	[Fact]
 	public void OfflineStartReachesTapToStart()
 	{
 		Game.ToTitle(offline: true);

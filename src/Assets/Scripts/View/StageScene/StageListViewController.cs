@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using UniFramework.Generic;
 
 /// <summary>
-/// The list of opened recipes on the stage select screen: one button per recipe.
+/// The list of opened recipes on the stage select screen: one button per recipe, and the hunter while it is there.
 /// </summary>
 public class StageListViewController : MonoBehaviour
 {
@@ -12,6 +12,7 @@ public class StageListViewController : MonoBehaviour
 	public Transform content;
 
 	private readonly string CELL_NAME = "recipe{0}";
+	private readonly string HUNTER_NAME = "hunter";
 	private List<GameObject> cells = new List<GameObject>();
 
 	/// <summary>
@@ -30,26 +31,29 @@ public class StageListViewController : MonoBehaviour
 
 		foreach (UserRecipeInfo info in SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo().userRecipeInfos)
 		{
-			cells.Add(CreateCell(info.recipeId));
+			cells.Add(CreateCell(string.Format(CELL_NAME, info.recipeId), LocalizedTextType.RecipeName, info.recipeId, info.recipeId, false));
+		}
+
+		// The hunter stands on the map apart from the recipes while it is there, and opens its own stage
+		UserHunterModeInfo hunter = SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo().userHunterModeInfo;
+		if (hunter.hunterAppear)
+		{
+			cells.Add(CreateCell(HUNTER_NAME, LocalizedTextType.HunterName, hunter.currentHunterId, hunter.hunterModeRecipeId, true));
 		}
 	}
 
-	private GameObject CreateCell(int recipeId)
+	private GameObject CreateCell(string name, LocalizedTextType textType, int textId, int recipeId, bool hunterMode)
 	{
-		GameObject cell = new GameObject(string.Format(CELL_NAME, recipeId));
+		GameObject cell = new GameObject(name);
 		cell.transform.SetParent(content, false);
 		Button button = cell.AddComponent<Button>();
 
 		GameObject label = new GameObject("name");
 		label.transform.SetParent(cell.transform, false);
-		label.AddComponent<Text>().text = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.RecipeName, recipeId.ToString());
+		label.AddComponent<Text>().text = SingletonMonoBehaviour<TextManager>.Instance.GetText(textType, textId.ToString());
 
-		// The sound is played by OnClickStageObject itself. The hunter's recipe opens the hunter mode while the hunter is there.
-		button.onClick.AddListener(() =>
-		{
-			UserHunterModeInfo hunter = SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo().userHunterModeInfo;
-			stageSelectController.OnClickStageObject(recipeId, hunter.hunterAppear && hunter.hunterModeRecipeId == recipeId);
-		});
+		// The sound is played by OnClickStageObject itself
+		button.onClick.AddListener(() => stageSelectController.OnClickStageObject(recipeId, hunterMode));
 		return cell;
 	}
 }
