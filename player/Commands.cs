@@ -4,10 +4,11 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// The start's typed commands: wait, tap, touch, back, show and # comments.
+/// The start's typed commands: wait, tap, press, touch, back, show and # comments.
 /// The tests drive the game through the same calls.
 /// </summary>
 public static class Commands
@@ -25,7 +26,10 @@ public static class Commands
 				Player.Tick(Number(words, 1, 1f));
 				break;
 			case "tap":
-				Tap(words.Length > 1 ? words[1] : "");
+				Tap(words.Length > 1 ? words[1] : "", (int)Number(words, 2, 0));
+				break;
+			case "press":
+				Press(words.Length > 1 ? words[1] : "", Number(words, 2, 1f));
 				break;
 			case "touch":
 				Touch(new Vector2(Number(words, 1, 0), Number(words, 2, 0)), new Vector2(Number(words, 3, 0), Number(words, 4, 0)));
@@ -49,29 +53,44 @@ public static class Commands
 		return words.Length > index && float.TryParse(words[index], NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : otherwise;
 	}
 
-	/// <summary>Active objects of the loaded scenes, the topmost (last loaded) scene first.</summary>
-	static IEnumerable<GameObject> Topmost()
+	/// <summary>The active objects named name that show lists, the topmost (last loaded) scene first; only the n-th when n > 0.</summary>
+	static IEnumerable<GameObject> Named(string name, int n)
 	{
-		return Player.LoadedScenes.Reverse().SelectMany(scene => Player.Objects(scene)).Where(o => o.activeInHierarchy);
+		IEnumerable<GameObject> named = Player.LoadedScenes.Reverse().SelectMany(scene => Player.Objects(scene))
+			.Where(o => o.name == name && o.activeInHierarchy && State(o) != null);
+		return n > 0 ? named.Skip(n - 1).Take(1) : named;
 	}
 
-	/// <summary>Clicks the active, interactable button or toggle on the object named name.</summary>
-	public static bool Tap(string name)
+	/// <summary>Clicks the active, interactable button or toggle on the n-th object named name (n = 0: the first that has one),
+	/// with the touch a finger gives there.</summary>
+	public static bool Tap(string name, int n = 0)
 	{
-		foreach (GameObject o in Topmost().Where(o => o.name == name))
+		foreach (GameObject o in Named(name, n))
 		{
 			Button button = o.GetComponent<Button>();
+			Toggle toggle = o.GetComponent<Toggle>();
+			Action click = null;
 			if (button != null && button.enabled && button.interactable)
 			{
-				Player.Log("tap " + name);
-				button.onClick.Invoke();
-				return true;
+				click = button.onClick.Invoke;
 			}
-			Toggle toggle = o.GetComponent<Toggle>();
-			if (toggle != null && toggle.enabled && toggle.interactable)
+			else if (toggle != null && toggle.enabled && toggle.interactable)
 			{
-				Player.Log("tap " + name);
-				toggle.OnPointerClick(null);
+				click = () => toggle.OnPointerClick(null);
+			}
+			if (click != null)
+			{
+				Player.Log("tap " + name + (n > 0 ? " " + n : ""));
+				// The finger is on the UI object until the frame after it lets go
+				EventSystem.PlayerPointer = o;
+				try
+				{
+					Touch(o.transform.position, o.transform.position, click);
+				}
+				finally
+				{
+					EventSystem.PlayerPointer = null;
+				}
 				return true;
 			}
 		}
@@ -79,19 +98,42 @@ public static class Commands
 		return false;
 	}
 
-	/// <summary>A touch that begins at begin and ends at end (world units), one frame apart.</summary>
-	public static void Touch(Vector2 begin, Vector2 end)
+	/// <summary>A long press: pointer down on the object named name, seconds of frames, what show prints while it is held, pointer up.</summary>
+	public static bool Press(string name, float seconds)
+	{
+		GameObject o = Named(name, 0).FirstOrDefault(x => x.GetComponent<IPointerDownHandler>() != null);
+		if (o == null)
+		{
+			Player.Log("press: nothing to press named " + name);
+			return false;
+		}
+		Player.Log("press " + name);
+		PointerEventData data = new PointerEventData(EventSystem.current) { position = o.transform.position };
+		Array.ForEach(o.GetComponents<IPointerDownHandler>(), handler => handler.OnPointerDown(data));
+		Player.Tick(seconds);
+		Player.Log(Show());
+		Array.ForEach(o.GetComponents<IPointerUpHandler>(), handler => handler.OnPointerUp(data));
+		Player.Frame();
+		return true;
+	}
+
+	/// <summary>A touch that begins at begin and ends at end (world units); a tap's click comes as the finger lets go.</summary>
+	public static void Touch(Vector2 begin, Vector2 end, Action release = null)
 	{
 		Vector3 camera = Camera.main.transform.position;
 		Vector2 from = begin - new Vector2(camera.x, camera.y);
 		Vector2 to = end - new Vector2(camera.x, camera.y);
 		Input.PlayerMouse(from, true);
 		TouchScript.TouchManager.PlayerTouch(from, to);
+		if (release != null)
+		{
+			release();
+		}
 		Input.PlayerMouse(to, false);
 		Player.Frame();
 	}
 
-	/// <summary>The loaded scenes, then each active object with a text, button or toggle, and each block.</summary>
+	/// <summary>The loaded scenes, then each visible object with a text, image, slider, button or toggle, and each block.</summary>
 	public static string Show()
 	{
 		StringBuilder text = new StringBuilder();
@@ -101,7 +143,7 @@ public static class Commands
 		}
 		foreach (string scene in Player.LoadedScenes)
 		{
-			foreach (GameObject o in Player.Objects(scene).Where(o => o.activeInHierarchy))
+			foreach (GameObject o in Player.Objects(scene).Where(o => o.activeInHierarchy && Visible(o.transform)))
 			{
 				string state = State(o);
 				if (state != null)
@@ -113,6 +155,12 @@ public static class Commands
 		return text.ToString().TrimEnd('\n');
 	}
 
+	/// <summary>False when the object or a parent is scaled to nothing.</summary>
+	static bool Visible(Transform t)
+	{
+		return t == null || (t.localScale.x != 0 && t.localScale.y != 0 && Visible(t.parent));
+	}
+
 	static string State(GameObject o)
 	{
 		List<string> parts = new List<string>();
@@ -120,6 +168,16 @@ public static class Commands
 		if (label != null && label.enabled && !string.IsNullOrEmpty(label.text))
 		{
 			parts.Add("text \"" + label.text.Replace("\n", "\\n") + "\"");
+		}
+		Image image = o.GetComponent<Image>();
+		if (image != null && image.enabled && image.sprite != null)
+		{
+			parts.Add("image " + image.sprite.name);
+		}
+		Slider slider = o.GetComponent<Slider>();
+		if (slider != null && slider.enabled)
+		{
+			parts.Add("slider " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
 		}
 		Button button = o.GetComponent<Button>();
 		if (button != null && button.enabled)
@@ -131,17 +189,11 @@ public static class Commands
 		{
 			parts.Add(toggle.isOn ? "toggle on" : "toggle off");
 		}
-		string block = Block(o);
+		string block = BlockShow.Describe(o);
 		if (block != null)
 		{
 			parts.Add(block);
 		}
 		return parts.Count == 0 ? null : string.Join(", ", parts);
-	}
-
-	/// <summary>Describes a puzzle block (kind, colour, column, row, position), found by its base type's name.</summary>
-	static string Block(GameObject o)
-	{
-		return BlockShow.Describe(o);
 	}
 }

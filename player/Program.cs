@@ -12,7 +12,8 @@ public static class Program
 	{
 		Boot();
 		string line;
-		while ((line = Console.ReadLine()) != null)
+		// As the player, the start ends when the game quits
+		while (!Application.PlayerQuitRequested && (line = Console.ReadLine()) != null)
 		{
 			Commands.Run(line);
 		}

@@ -6,7 +6,7 @@ public static partial class SceneTable
 	static partial void GamePlay()
 	{
 		Scene("GamePlay", false, typeof(PuzzleController), typeof(AssignSpecialBlockOnTimeFeature), typeof(GurumeHunterFeature),
-				typeof(AssignSpecialBlockOnMatchFeature), typeof(ItemButtonNames))
+				typeof(AssignSpecialBlockOnMatchFeature))
 			.Add("board", typeof(PuzzleBoard))
 			.Add("board/background", typeof(BackgroundAnimation))
 			.Add("board/seesaw", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Seesaw))
@@ -35,23 +35,5 @@ public static partial class SceneTable
 				Labels(root);
 				Hidden(root, "moveCountObject", "iPhoneXBar", "lockAnimationController", "stopWatchAnimationController");
 			});
-	}
-}
-
-/// <summary>
-/// The names the item buttons carry in the scene: each ButtonItem's button is named "item" + its item id,
-/// so that the start's tap command can tell them apart.
-/// </summary>
-public class ItemButtonNames : MonoBehaviour
-{
-	void Update()
-	{
-		foreach (ButtonItem item in GetComponentsInChildren<ButtonItem>(true))
-		{
-			if (item.itemData != null && item.itemData.item != null)
-			{
-				item.image.gameObject.name = "item" + item.itemData.item.index;
-			}
-		}
 	}
 }

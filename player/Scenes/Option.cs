@@ -42,13 +42,6 @@ public static partial class SceneTable
 					languages.selectableLanguageList[i].name = names[i];
 				}
 				Hidden(root, "userOption/languageSelect", "userOption/howToPlayList");
-
-				// The list's buttons (the prefab's click calls HowToPlaySelectButton.OnClick) are named for tap
-				GameObject prefab = Resources.Load<GameObject>(HowToPlayButtonPrefab);
-				if (prefab.GetComponent<HowToPlayButtonWiring>() == null)
-				{
-					prefab.AddComponent<HowToPlayButtonWiring>();
-				}
 				Labels(root);
 			});
 	}
@@ -65,14 +58,5 @@ public static partial class SceneTable
 			t.SetParent(group.transform, false);
 			t.GetComponent<Toggle>().group = toggleGroup;
 		}
-	}
-}
-
-/// <summary>Names a how-to-play button howToPlayN by its place in the list, so that tap can reach it.</summary>
-public class HowToPlayButtonWiring : MonoBehaviour
-{
-	void Awake()
-	{
-		name = "howToPlay" + (transform.GetSiblingIndex() + 1);
 	}
 }

@@ -28,12 +28,6 @@ public static partial class SceneTable
 				Group(user, "bgmToggles", "BGMToggleOn", "BGMToggleOff");
 				Group(user, "seToggles", "SEToggleOn", "SEToggleOff");
 				Hidden(root, "userOption/howToPlayList");
-
-				GameObject prefab = Resources.Load<GameObject>(HowToPlayButtonPrefab);
-				if (prefab.GetComponent<HowToPlayButtonWiring>() == null)
-				{
-					prefab.AddComponent<HowToPlayButtonWiring>();
-				}
 				Labels(root);
 			});
 	}

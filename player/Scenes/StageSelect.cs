@@ -23,7 +23,11 @@ public static partial class SceneTable
 				Move(root, "detailPanel", "recipeIcon", "recipeName", "stageLevel", "starBase", "closeDetailButton", "normalPlayButton",
 					"timeAttackPlayButton", "hunterPlayButton", "dailyMissionPlayButton", "usableItems0", "usableItems1", "usableItems2",
 					"usableItems3", "usableItems4", "usableItems5", "usableItems6");
-				Move(root, "starBase", "starArray0", "starArray1", "starArray2");
+				Move(root, "detailPanel/starBase", "starArray0", "starArray1", "starArray2");
+				for (int i = 0; i < 3; i++)
+				{
+					root.transform.Find("detailPanel/starBase/starArray" + i).gameObject.AddComponent<Image>().sprite = Resources.Load<Sprite>("star");
+				}
 				root.transform.Find("detailPanel").localPosition = new Vector3(0, -1120f, 0);
 				Hidden(root, "detailPanel/normalPlayButton", "detailPanel/timeAttackPlayButton", "detailPanel/hunterPlayButton",
 					"detailPanel/dailyMissionPlayButton", "loading", "shieldForExplain");

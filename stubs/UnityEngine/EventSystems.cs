@@ -1,16 +1,22 @@
-// Stand-in for UnityEngine.EventSystems: an event system whose UI raycast finds nothing, event data, the click handler interface.
+// Stand-in for UnityEngine.EventSystems: an event system whose UI raycast finds only the start's finger's object, event data, the pointer handler interfaces.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour { }
 
-    // No UI hit-testing here: the game's touches always reach the board.
+    // No UI hit-testing here: the UI raycast finds only the object the start's finger is on.
     public class EventSystem
     {
         static readonly EventSystem instance = new EventSystem();
         public static EventSystem current { get { return instance; } }
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
+        // Not Unity API: the UI object the start's tap is on while the finger is down, else null.
+        public static GameObject PlayerPointer;
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            if (PlayerPointer != null) raycastResults.Add(new RaycastResult { gameObject = PlayerPointer });
+        }
     }
 
     public class BaseEventData
@@ -31,6 +37,8 @@ namespace UnityEngine.EventSystems
 
     public interface IEventSystemHandler { }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 
     public class EventTrigger : MonoBehaviour { }
 }

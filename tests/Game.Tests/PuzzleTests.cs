@@ -52,6 +52,13 @@ public class PuzzleTests
 
 	static void TapBlock(Block block) { Swipe(block, 0); }
 
+	/// <summary>Taps the item's button: the item buttons are all named image, told apart by their icons as show lists them.</summary>
+	static void TapItem(int id)
+	{
+		List<string> images = Commands.Show().Split('\n').Where(l => l.StartsWith("  image: ")).ToList();
+		Game.Run("tap image " + (images.FindIndex(l => l.Contains("item_icon_" + id + ",")) + 1));
+	}
+
 	/// <summary>Waits until the board is idle again after a move.</summary>
 	static void Settle()
 	{
@@ -70,7 +77,7 @@ public class PuzzleTests
 		{
 			Block ingredient = Blocks().First(b => b is IngredientBlock && Board.GetRow(b) < Board.ValidGridRow);
 			int before = Blocks().Count;
-			Game.Run("tap item1");
+			TapItem(1);
 			TapBlock(ingredient);
 			Assert.Equal(11 - used, User.GetUserItemAmountByItemId(1));
 			Settle();
@@ -121,7 +128,7 @@ public class PuzzleTests
 		// Mitten: a drag from one single block to its neighbour swaps the two
 		int row = Enumerable.Range(0, Board.ValidGridRow).First(r => At(1, r) != null && At(2, r) != null && At(1, r).DFS().Count == 1 && At(2, r).DFS().Count == 1);
 		Block left = At(1, row), right = At(2, row);
-		Game.Run("tap item4");
+		TapItem(4);
 		Commands.Touch(new Vector2(left.Position.x, left.Position.y), new Vector2(right.Position.x, right.Position.y));
 		Game.Run("wait 0.3");
 		Assert.Equal(new[] { 2, 1 }, new[] { left.Column, right.Column });
@@ -129,7 +136,7 @@ public class PuzzleTests
 		Settle();
 
 		// Lock: the seesaw is held for the action's time, then let go
-		Game.Run("tap item2");
+		TapItem(2);
 		Assert.True(Board.IsLockSeesaw);
 		Assert.True(Game.Find("lockAnimationController") != null);
 		Assert.Equal(new[] { 2, 2 }, Counts(2));
@@ -137,10 +144,9 @@ public class PuzzleTests
 		Assert.True(Board.IsLockSeesaw);
 		Game.WaitFor(() => !Board.IsLockSeesaw, 10);
 
-		// The package bomb pops blocks; its count drops in play, but not in the save (a touch first: item buttons wait for one)
-		Commands.Touch(new Vector2(0, 2000), new Vector2(0, 2000));
+		// The package bomb pops blocks; its count drops in play, but not in the save
 		int before = Blocks().Count;
-		Game.Run("tap item1000");
+		TapItem(1000);
 		TapBlock(At(1, 0));
 		Settle();
 		Assert.True(Blocks().Count < before);
@@ -157,7 +163,7 @@ public class PuzzleTests
 		Assert.InRange(start - slider.value, 1.9f, 2.1f);
 
 		// The stop-watch holds the timer for its time
-		Game.Run("tap item3");
+		TapItem(3);
 		Assert.Equal(new[] { 2, 2 }, Counts(3));
 		float held = slider.value;
 		Game.Run("wait 4");
@@ -243,7 +249,8 @@ public class PuzzleTests
 		Game.WaitFor(() => Game.Find("panelExplain") != null, 10);
 		Assert.Equal("explain/en/2_2_1", Game.Find("panelExplain").GetComponentInChildren<ImageSwitchPlayer>().image.sprite.name);
 		Assert.Equal(new[] { 1, -1 }, Counts(100));
-		Game.Run("tap closeButton", "wait 0.5", "tap item100");
+		Game.Run("tap closeButton", "wait 0.5");
+		TapItem(100);
 		TapBlock(At(3, 0));
 		Game.WaitFor(() => Game.State() != "GamePlayState", 10);
 		Assert.Equal("GameClearState", Game.State());
@@ -349,9 +356,9 @@ public class PuzzleTests
 		ItemData earned = Game.Container().playerData.itemList.Single();
 		int id = earned.item.index;
 		Assert.Contains(id, new[] { 100, 101, 102 });
-		Game.WaitFor(() => Game.Find("item" + id) != null, 2);
+		Game.WaitFor(() => Commands.Show().Contains("image icon/item/item_icon_" + id + ", button"), 2);
 		Assert.Equal(new[] { 1, -1 }, Counts(id));
-		Game.Run("tap item" + id);
+		TapItem(id);
 		if (earned.item is InteractiveItem)
 		{
 			TapBlock(At(1, 0));

@@ -148,7 +148,7 @@ public class ResultTests
 		Game.Run("wait 0.1");
 		Assert.Equal("6", Game.Text("stageNo"));
 		Assert.NotNull(Game.Component<Cloche>());
-		Assert.NotNull(Game.Find("item1"));
+		Assert.Equal("icon/item/item_icon_1", Game.Find("image").GetComponent<UnityEngine.UI.Image>().sprite.name);
 		Assert.Equal(2, Game.Container().playerData.itemList.First(o => o.item.index == 1).count.Value);
 	}
 

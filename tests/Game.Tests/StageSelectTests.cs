@@ -74,6 +74,7 @@ public class StageSelectTests
 		Game.Run("tap recipe3", "wait 1");
 		Assert.Equal("Sushi", Game.Text("recipeName"));
 		Assert.Equal(new[] { true, true, true }, Stars());
+		Assert.Equal(3, Game.Find("starBase").transform.childCount);
 		Assert.NotNull(Game.Find("normalPlayButton"));
 		Assert.Null(Game.Find("timeAttackPlayButton"));
 		Assert.Equal(0, ShownItems());
@@ -88,12 +89,12 @@ public class StageSelectTests
 		Assert.True(Game.Interactable("usableItems0"));
 		Assert.False(Game.Interactable("usableItems1"));
 
-		Game.Run("tap longPress", "wait 0.5");
-		Assert.Equal(Vector3.one, select.itemDescriptionArea.transform.localScale);
-		Assert.Equal("Bomb", Game.Text("itemName"));
-		Assert.Equal("Blows up the blocks around it.", Game.Text("itemDescription"));
-		Game.Run("tap release", "wait 0.5");
+		// A long press shows the item's name and description while it is held; letting go hides them
+		Game.Run("press usableItems0 1");
+		Assert.Contains("  itemName: text \"Bomb\"\n  itemDescription: text \"Blows up the blocks around it.\"", Game.Log.Last());
+		Game.Run("wait 0.5");
 		Assert.Equal(Vector3.zero, select.itemDescriptionArea.transform.localScale);
+		Assert.Equal("2", Game.Find("usableItems0").transform.Find("count").GetComponent<Text>().text);
 
 		// Tapping toggles: in, out, in; the lock the save has none of cannot be taken
 		Game.Run("tap usableItems0", "tap usableItems0", "tap usableItems0", "tap usableItems1", "tap timeAttackPlayButton", "wait 1");
@@ -163,8 +164,8 @@ public class StageSelectTests
 	{
 		ToStageSelect();
 		Game.Run("tap optionButton", "tap howToPlayButton", "wait 1");
-		Assert.Equal("2.  Line up three", Game.Find("howToPlay2").GetComponentInChildren<Text>().text);
-		Game.Run("tap howToPlay2");
+		Assert.Equal("2.  Line up three", Game.Find("Option").GetComponentsInChildren<HowToPlaySelectButton>()[1].GetComponentInChildren<Text>().text);
+		Game.Run("tap HowToPlaySelectButton(Clone) 2");
 		Image page = Game.Component<OptionController>().howToPlayController.explainController.imageSwitchPlayer.image;
 		Assert.Equal("explain/en/1_2_1", page.sprite.name);
 		Game.Run("wait 0.15");
