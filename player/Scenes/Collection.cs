@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UniFramework.Generic;
 
 public static partial class SceneTable
 {
@@ -25,15 +24,14 @@ public static partial class SceneTable
 		}
 		spec.Then(root =>
 		{
-			ChefInfo[] infos = SingletonMonoBehaviour<MasterDataManager>.Instance.GetChefInfos().chefInfos;
 			for (int i = 0; i < ChefCount; i++)
 			{
-				// A chef is a button (its detail button) on the page of its rarity, its rarity frames hidden
+				// A chef is a button (its detail button), two on each page, its rarity frames hidden
 				ChefController chef = root.transform.Find("chefs" + i).GetComponent<ChefController>();
 				Object.DestroyImmediate(chef.detailButton.gameObject);
 				chef.detailButton = chef.GetComponent<Button>();
 				Hidden(chef.gameObject, "chefBaseArray0", "chefBaseArray1", "chefBaseArray2");
-				chef.transform.SetParent(root.transform.Find("scrollSnapRect/content/page" + (i < infos.Length ? infos[i].rarity - 1 : 0)), false);
+				chef.transform.SetParent(root.transform.Find("scrollSnapRect/content/page" + i / 2), false);
 			}
 			Hidden(root, "detailController", "detailController/plateArray0", "detailController/plateArray1", "detailController/plateArray2",
 				"shieldForExplain", "chefGetEffect");

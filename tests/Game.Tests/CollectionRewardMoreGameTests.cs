@@ -151,32 +151,6 @@ public class CollectionRewardMoreGameTests
 	}
 
 	[Fact]
-	public void RewardAdCellShowsWhenTheServerOffersAnItemAd()
-	{
-		GameServer.Server server = Serve();
-		try
-		{
-			Game.ToTitle(serverUrl: server.Url);
-			Open("rewardButton");
-			Game.WaitFor(() => Game.Find("watchAdButton") != null, 5);
-			Assert.Equal("Video Reward", Game.Find("watchAdButton").transform.parent.Find("titleText").GetComponent<UnityEngine.UI.Text>().text);
-			Game.Run("tap watchAdButton");
-			Assert.True(Game.Loaded("AdPopup"));
-		}
-		finally
-		{
-			LocalServer.Stop();
-		}
-
-		// No answer from the ad server: no ad cell
-		Game.ToTitle(offline: true);
-		Open("rewardButton");
-		Game.Run("wait 1");
-		Assert.NotNull(Game.Find("getButton"));
-		Assert.Null(Game.Find("watchAdButton"));
-	}
-
-	[Fact]
 	public void OfflineMoreGamesListPlaysMovieAndButtonShowsNetworkError()
 	{
 		Game.ToTitle(offline: true);

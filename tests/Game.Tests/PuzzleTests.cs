@@ -84,7 +84,7 @@ public class PuzzleTests
 			Assert.True(Blocks().Count < before || Game.State() != "GamePlayState");
 		}
 		Game.WaitFor(() => Game.State() == "GameClearState", 5);
-		Game.WaitFor(() => Game.Logged("scene loaded: GameClear") || Game.Logged("scene not found: GameClear"), 40);
+		Game.WaitFor(() => Game.Loaded("GameClear"), 40);
 	}
 
 	[Fact]

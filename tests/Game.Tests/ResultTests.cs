@@ -171,11 +171,13 @@ public class ResultTests
 		Assert.Equal(6, Info.userHunterModeInfo.hunterModeRecipeId);
 		Game.Run("tap nextButton", "wait 1");
 		Assert.True(Game.Loaded("HunterAppearPopup"));
+		Assert.Equal("Hunter Gaston", Game.Text("hunterNameText"));
+		Assert.Equal("hunterImage/hunter_1", Game.Find("hunterImage").GetComponent<UnityEngine.UI.Image>().sprite.name);
 		Game.WaitFor(() => !Game.Loaded("HunterAppearPopup"), 10);
+		Assert.StartsWith("The gourmet hunter wants your", Game.Text("message"));
 
-		// The hunter map's tap, then the hunter's play button
-		Game.Component<StageSelectController>().OnClickStageObject(6, true);
-		Play("hunterPlayButton");
+		// The hunter on the map, then its play button
+		Play("hunter", "hunterPlayButton");
 		Assert.Equal(2, Info.userHunterModeInfo.leftChallengeCount);
 		TapCloche();
 		Result(60);
@@ -194,8 +196,7 @@ public class ResultTests
 	{
 		// The hunter's last try runs out of time: no retry, and stage select ends the hunter mode
 		ToStageSelect(() => { User.UpdateTotalStarAmount(30); User.UpdateBestStarCount(6, 1); User.SetAppearedHunterInfo(1); User.DecreaseHunterChallengeCount(); User.DecreaseHunterChallengeCount(); });
-		Game.Component<StageSelectController>().OnClickStageObject(6, true);
-		Play("hunterPlayButton");
+		Play("hunter", "hunterPlayButton");
 		Result(200);
 		Assert.True(Game.Loaded("GameFailed"));
 		Assert.Null(Game.Find("retryButton"));

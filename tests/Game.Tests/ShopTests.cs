@@ -215,19 +215,10 @@ public class ShopTests : IDisposable
 		{
 			return;
 		}
-		Game.Run("tap addCoinButton", "wait 1");
-		Assert.Equal("Watch a video to get Coin x10!", Game.Text("message"));
-		Game.Run("tap watchButton");
-		Game.WaitFor(() => Game.Loaded("CommonPopup"), 5);
-		Assert.Equal("You got Coin x10!", Game.Text("message"));
+		// The server is told; asked again, it no longer offers the coin ad, so the button goes
+		WatchAd("addCoinButton", "Coin x10", "{\"item\":true,\"coin\":false}");
 		Assert.Equal(13, User.GetUserInfo().coinAmount);
 		Assert.True(Game.Logged("MobileAds: Show"));
-
-		// The server is told; asked again, it no longer offers the coin ad, so the button goes
-		Game.Run("tap button1");
-		Game.WaitFor(() => Game.Find("addCoinButton") == null, 5);
-		Assert.False(Game.Loaded("AdPopup"));
-		Assert.True(Game.Logged("Succeed to update ad condition : {\"item\":true,\"coin\":false}"));
 		Assert.Equal("13", Game.Text("coinAmount"));
 	}
 
@@ -246,16 +237,22 @@ public class ShopTests : IDisposable
 		{
 			return;
 		}
-		Game.Run("tap watchAdButton", "wait 1");
-		Assert.Equal("Watch a video to get Bomb x1!", Game.Text("message"));
+		Assert.Equal("Video Reward", Game.Find("watchAdButton").transform.parent.Find("titleText").GetComponent<UnityEngine.UI.Text>().text);
+		WatchAd("watchAdButton", "Bomb x1", "{\"item\":false,\"coin\":true}");
+		Assert.Equal(1, Amount(1));
+	}
+
+	/// <summary>Watches the ad its button offers, takes the reward, and waits for the server's new condition to take the button away.</summary>
+	static void WatchAd(string button, string reward, string condition)
+	{
+		Game.Run("tap " + button, "wait 1");
+		Assert.Equal("Watch a video to get " + reward + "!", Game.Text("message"));
 		Game.Run("tap watchButton");
 		Game.WaitFor(() => Game.Loaded("CommonPopup"), 5);
-		Assert.Equal("You got Bomb x1!", Game.Text("message"));
-		Assert.Equal(1, Amount(1));
-
+		Assert.Equal("You got " + reward + "!", Game.Text("message"));
 		Game.Run("tap button1");
-		Game.WaitFor(() => Game.Find("watchAdButton") == null, 5);
+		Game.WaitFor(() => Game.Find(button) == null, 5);
 		Assert.False(Game.Loaded("AdPopup"));
-		Assert.True(Game.Logged("Succeed to update ad condition : {\"item\":false,\"coin\":true}"));
+		Assert.True(Game.Logged("Succeed to update ad condition : " + condition));
 	}
 }

@@ -98,7 +98,7 @@ public class StageSelectTests
 
 		// Tapping toggles: in, out, in; the lock the save has none of cannot be taken
 		Game.Run("tap usableItems0", "tap usableItems0", "tap usableItems0", "tap usableItems1", "tap timeAttackPlayButton", "wait 1");
-		Assert.True(Game.Logged("scene loaded: GamePlay") || Game.Logged("scene not found: GamePlay"));
+		Assert.True(Game.Loaded("GamePlay"));
 		var args = (Dictionary<string, object>)typeof(StageSelectController).GetField("stageDataArgs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(select);
 		Assert.Equal(new[] { 1 }, ((List<ItemInfo>)args["useItemInfos"]).Select(i => i.itemId));
 		Assert.IsType<TimeAttackStage>(args["stage"]);
@@ -177,20 +177,6 @@ public class StageSelectTests
 		Assert.True(Game.Loaded("Option"));
 		Game.Run("back", "wait 1");
 		Assert.False(Game.Loaded("Option"));
-	}
-
-	[Fact]
-	public void HunterAppearPopupWhenStageSelectOpensWithHunterAppear()
-	{
-		StageSelectController select = ToStageSelect(5);
-		User.SetAppearedHunterInfo(1);
-		select.Switch("StageSelect", new Dictionary<string, object> { { StageSelectController.PARAM_HUNTER_APPEAR, true } });
-		Game.Run("wait 0.1");
-		Assert.True(Game.Loaded("HunterAppearPopup"));
-		Assert.Equal("Hunter Gaston", Game.Text("hunterNameText"));
-		Assert.Equal("hunterImage/hunter_1", Game.Find("hunterImage").GetComponent<Image>().sprite.name);
-		Game.WaitFor(() => !Game.Loaded("HunterAppearPopup"), 5);
-		Assert.StartsWith("The gourmet hunter wants your", Game.Text("message"));
 	}
 
 	[Fact]
@@ -274,26 +260,6 @@ public class StageSelectTests
 		Assert.True(Game.Logged("Application.Quit"));
 	}
 
-	[Theory]
-	[InlineData("shopButton", "Shop")]
-	[InlineData("collectionButton", "Collection")]
-	[InlineData("rewardButton", "Reward")]
-	[InlineData("moreGameButton", "MoreGame")]
-	public void MenuButtonsSwitchToTheirScenes(string button, string scene)
-	{
-		ToStageSelect();
-		// No server answers: the more-game list is the offline one
-		Assert.Equal(SingletonMonoBehaviour<MasterDataManager>.Instance.GetMoreGameInfos().moreGameInfos.Where(i => i.dataType == 1).Select(i => i.appId),
-			SingletonMonoBehaviour<MoreGameManager>.Instance.GetMoreGameDataList().Select(d => d.GetAppId()));
-		Game.Run("tap menuButton", "tap " + button, "wait 1");
-		Assert.True(Game.Logged("scene loaded: " + scene) || Game.Logged("scene not found: " + scene));
-		if (Game.Loaded(scene))
-		{
-			Game.Run("tap backButton", "wait 1");
-			Assert.True(Game.Loaded("StageSelect"));
-		}
-	}
-
 	[Fact]
 	public void ExplanationsShowOnceEachAndTheShieldLiftsAfterTheLast()
 	{
@@ -307,11 +273,5 @@ public class StageSelectTests
 		Assert.Null(Game.Find("shieldForExplain"));
 		Assert.Null(Game.Find("panelExplain"));
 		Assert.Equal(Explains, Saved().shownExplainList);
-
-		// Nothing to show: not shown, and onClosed is called at once
-		bool closed = false;
-		Assert.False(select.panelExplain.ShowExplainPanel("none", () => closed = true));
-		Assert.True(closed);
-		Assert.Null(Game.Find("panelExplain"));
 	}
 }

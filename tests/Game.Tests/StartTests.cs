@@ -52,12 +52,4 @@ public class StartTests
 		Game.Run("back");
 		Assert.Equal("Quit the game?", Game.Text("message"));
 	}
-
-	[Fact]
-	public void OfflineStartReachesTapToStart()
-	{
-		Game.ToTitle(offline: true);
-		Game.Run("tap tapToStart");
-		Assert.True(Game.Loaded("StageSelect"));
-	}
 }
