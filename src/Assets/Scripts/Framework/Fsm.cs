@@ -170,11 +170,8 @@ namespace UniFramework.Fsm
 
 	public abstract class GameFSMState<T> : GameFSMState
 	{
-		public T StateId { get; private set; }
-
 		protected GameFSMState(T stateId)
 		{
-			StateId = stateId;
 		}
 	}
 }

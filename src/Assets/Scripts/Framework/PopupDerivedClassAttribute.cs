@@ -8,11 +8,8 @@ namespace UniFramework
 	/// </summary>
 	public class PopupDerivedClassAttribute : PropertyAttribute
 	{
-		public readonly Type baseType;
-
 		public PopupDerivedClassAttribute(Type baseType)
 		{
-			this.baseType = baseType;
 		}
 	}
 }

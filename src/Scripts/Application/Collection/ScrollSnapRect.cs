@@ -1,9 +1,7 @@
 using System;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using UniFramework.Generic;
 
 /// <summary>
 /// A paged scroll view: one page per rarity of the collection, moved page by page.
@@ -32,9 +30,8 @@ public class ScrollSnapRect : MonoBehaviour
 	public void Initiate(Action<int> onPageChanged)
 	{
 		this.onPageChanged = onPageChanged;
-		// The pages are the content's children, else one per chef rarity
-		pageCount = content.childCount > 0 ? content.childCount
-			: SingletonMonoBehaviour<MasterDataManager>.Instance.GetChefInfos().chefInfos.Select(o => o.rarity).Distinct().Count();
+		// The pages are the content's children
+		pageCount = content.childCount;
 		currentPage = -1;
 		SetPage(0);
 	}

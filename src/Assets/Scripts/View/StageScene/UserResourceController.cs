@@ -17,11 +17,6 @@ public class UserResourceController : MonoBehaviour
 		ButtonCreator.CreateButton(addCoinButton, () => stageSelectController.OnClickAddCoin());
 	}
 
-	void Start()
-	{
-		UpdateUserResourceUI();
-	}
-
 	public void UpdateUserResourceUI()
 	{
 		// The coin ad is offered only when the server's ad condition says so
