@@ -8,40 +8,40 @@ using UniFramework;
 /// </summary>
 public class MenuController : MonoBehaviour
 {
-	public StageSelectController stageSelectController;
-	public GameObject menuPanel;
-	public Button menuButton;
-	public Button shopButton;
-	public Button collectionButton;
-	public Button rewardButton;
-	public Button moreGameButton;
+    public StageSelectController stageSelectController;
+    public GameObject menuPanel;
+    public Button menuButton;
+    public Button shopButton;
+    public Button collectionButton;
+    public Button rewardButton;
+    public Button moreGameButton;
 
-	[HideInInspector]
-	public bool appear;
+    [HideInInspector]
+    public bool appear;
 
-	void Awake()
-	{
-		menuPanel.SetActive(appear);
-		ButtonCreator.CreateButton(menuButton, SetMenuVisibilty);
-		ButtonCreator.CreateButton(shopButton, () => SwitchTo(Common.SCENE_NAME_SHOP));
-		ButtonCreator.CreateButton(collectionButton, () => SwitchTo(Common.SCENE_NAME_COLLECTION));
-		ButtonCreator.CreateButton(rewardButton, () => SwitchTo(Common.SCENE_NAME_REWARD));
-		ButtonCreator.CreateButton(moreGameButton, () => SwitchTo(Common.SCENE_NAME_MORE_GAME));
-	}
+    void Awake()
+    {
+        menuPanel.SetActive(appear);
+        ButtonCreator.CreateButton(menuButton, SetMenuVisibilty);
+        ButtonCreator.CreateButton(shopButton, () => SwitchTo(Common.SCENE_NAME_SHOP));
+        ButtonCreator.CreateButton(collectionButton, () => SwitchTo(Common.SCENE_NAME_COLLECTION));
+        ButtonCreator.CreateButton(rewardButton, () => SwitchTo(Common.SCENE_NAME_REWARD));
+        ButtonCreator.CreateButton(moreGameButton, () => SwitchTo(Common.SCENE_NAME_MORE_GAME));
+    }
 
-	/// <summary>
-	/// Opens or closes the menu
-	/// </summary>
-	public void SetMenuVisibilty()
-	{
-		appear = !appear;
-		menuPanel.SetActive(appear);
-	}
+    /// <summary>
+    /// Opens or closes the menu
+    /// </summary>
+    public void SetMenuVisibilty()
+    {
+        appear = !appear;
+        menuPanel.SetActive(appear);
+    }
 
-	private void SwitchTo(string sceneName)
-	{
-		Dictionary<string, object> args = new Dictionary<string, object>();
-		args.Add(BaseSceneController.PARAM_SCENENAME_TO_GO, Common.SCENE_NAME_STAGE_SELECT);
-		stageSelectController.Switch(sceneName, args);
-	}
+    private void SwitchTo(string sceneName)
+    {
+        Dictionary<string, object> args = new Dictionary<string, object>();
+        args.Add(BaseSceneController.PARAM_SCENENAME_TO_GO, Common.SCENE_NAME_STAGE_SELECT);
+        stageSelectController.Switch(sceneName, args);
+    }
 }

@@ -8,37 +8,37 @@ using UniFramework.Generic;
 /// </summary>
 public class WorldMapController : MonoBehaviour
 {
-	public Transform map;
-	public float moveDuration = 0.3f;
+    public Transform map;
+    public float moveDuration = 0.3f;
 
-	private Vector3 startPosition;
-	private Tweener moveTween;
+    private Vector3 startPosition;
+    private Tweener moveTween;
 
-	void Awake()
-	{
-		startPosition = map.localPosition;
-	}
+    void Awake()
+    {
+        startPosition = map.localPosition;
+    }
 
-	/// <summary>
-	/// Moves the map to the country, or back to its start position when reset
-	/// </summary>
-	public void SetCountryPosition(bool reset, int countryId)
-	{
-		Vector3 target = startPosition;
-		if (!reset)
-		{
-			CountryInfo info = SingletonMonoBehaviour<MasterDataManager>.Instance.GetCountryInfos().countryInfos.FirstOrDefault(o => o.countryId == countryId);
-			if (info == null)
-			{
-				return;
-			}
-			target = new Vector3(info.countryPosition.x, info.countryPosition.y, startPosition.z);
-		}
+    /// <summary>
+    /// Moves the map to the country, or back to its start position when reset
+    /// </summary>
+    public void SetCountryPosition(bool reset, int countryId)
+    {
+        Vector3 target = startPosition;
+        if (!reset)
+        {
+            CountryInfo info = SingletonMonoBehaviour<MasterDataManager>.Instance.GetCountryInfos().countryInfos.FirstOrDefault(o => o.countryId == countryId);
+            if (info == null)
+            {
+                return;
+            }
+            target = new Vector3(info.countryPosition.x, info.countryPosition.y, startPosition.z);
+        }
 
-		if (moveTween != null && moveTween.IsPlaying())
-		{
-			moveTween.Kill();
-		}
-		moveTween = map.DOLocalMove(target, moveDuration).SetEase(Ease.Linear);
-	}
+        if (moveTween != null && moveTween.IsPlaying())
+        {
+            moveTween.Kill();
+        }
+        moveTween = map.DOLocalMove(target, moveDuration).SetEase(Ease.Linear);
+    }
 }
