@@ -5,11 +5,11 @@ using UnityEngine;
 
 public static class AppsFlyer
 {
-    static string devKey, appId;
+    static string appId;
 
-    public static void setAppsFlyerKey(string key) { devKey = key; }
+    public static void setAppsFlyerKey(string key) { }
     public static void setAppID(string id) { appId = id; }
-    public static void init(string key) { devKey = key; Player.Log("AppsFlyer: init " + appId); }
+    public static void init(string key) { Player.Log("AppsFlyer: init " + appId); }
     public static void loadConversionData(string callbackObject) { }
 
     public static void trackRichEvent(string eventName, Dictionary<string, string> eventValues)

@@ -12,7 +12,6 @@ namespace DG.Tweening
         static Color L(Color a, Color b, float t) { return new Color(L(a.r, b.r, t), L(a.g, b.g, t), L(a.b, b.b, t), L(a.a, b.a, t)); }
         static float S(float v, bool snap) { return snap ? (float)Math.Round(v) : v; }
         static Vector3 S(Vector3 v, bool snap) { return new Vector3(S(v.x, snap), S(v.y, snap), S(v.z, snap)); }
-        static float Wrap(float d) { d %= 360f; return d > 180f ? d - 360f : d < -180f ? d + 360f : d; }
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
@@ -69,16 +68,11 @@ namespace DG.Tweening
             return target.DOScale(new Vector3(endValue, endValue, endValue), duration);
         }
 
-        // Fast takes the shortest way on each axis; FastBeyond360 goes to the given angles as they are.
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        // Goes to the given angles as they are (FastBeyond360, the one mode the game uses).
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
         {
-            Vector3 from = default(Vector3), to = endValue;
-            return new Tweener(target, duration, () =>
-            {
-                from = target.eulerAngles;
-                if (mode != RotateMode.FastBeyond360)
-                    to = new Vector3(from.x + Wrap(endValue.x - from.x), from.y + Wrap(endValue.y - from.y), from.z + Wrap(endValue.z - from.z));
-            }, t => target.eulerAngles = L(from, to, t));
+            Vector3 from = default(Vector3);
+            return new Tweener(target, duration, () => from = target.eulerAngles, t => target.eulerAngles = L(from, endValue, t));
         }
 
         // Shakes the scale by punch, vibrato times, fading out to the start scale.

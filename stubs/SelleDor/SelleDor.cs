@@ -96,16 +96,11 @@ namespace SelleDor.Unity
                 memberId = Guid.NewGuid().ToString("N").Substring(0, 16);
                 accessToken = Guid.NewGuid().ToString("N");
             }
-            string now = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss");
-            JObject member = new JObject
-            {
-                ["member_id"] = memberId, ["nickname"] = "Guest", ["is_guest_login"] = "true", ["reg_nation"] = Nation(),
-                ["status_cd"] = "1", ["crt_dt"] = now, ["upd_dt"] = now, ["recent_login_dt"] = now, ["conflict_member_id"] = ""
-            };
+            JObject member = new JObject { ["member_id"] = memberId, ["reg_nation"] = Nation() };
             Answer(handler, true, new JObject
             {
-                ["member"] = member, ["old_member_id"] = "", ["conflict_member_id"] = "", ["access_token"] = accessToken, ["is_guest_login"] = "true"
-            }, "200");
+                ["member"] = member, ["conflict_member_id"] = "", ["access_token"] = accessToken, ["is_guest_login"] = "true"
+            });
         }
 
         public void GetPriceLocalization(string[] productIds, PPEventHandler handler)
@@ -113,27 +108,27 @@ namespace SelleDor.Unity
             string nation = Nation().ToLower();
             JObject prices = new JObject();
             foreach (string id in productIds) prices[id] = nation == "jp" ? "¥0" : nation == "kr" ? "₩0" : "$0.00";
-            Answer(handler, true, new JObject { ["store_nation"] = nation, ["price"] = prices }, 200);
+            Answer(handler, true, new JObject { ["store_nation"] = nation, ["price"] = prices });
         }
 
         public void Purchase(string productId, PPEventHandler handler)
         {
             Player.Log("SelleDor: Purchase " + productId);
-            if (TakePaid()) Answer(handler, true, Paid(productId), 200);
-            else Answer(handler, false, Unpaid(productId), 400);
+            if (TakePaid()) Answer(handler, true, Paid(productId));
+            else Answer(handler, false, Unpaid());
         }
 
         // No purchase is kept here, so there is never anything to restore.
         public void RestoreCompletedPurchases(PPEventHandler handler)
         {
             Player.Log("SelleDor: RestoreCompletedPurchases");
-            Answer(handler, false, Unpaid(""), 400);
+            Answer(handler, false, Unpaid());
         }
 
         public void RestoreAllTransaction(PPEventHandler handler)
         {
             Player.Log("SelleDor: RestoreAllTransaction");
-            Answer(handler, false, Unpaid(""), 400);
+            Answer(handler, false, Unpaid());
         }
 
         public void FinishPurchase(string transactionId, string payId, object extra)
@@ -154,20 +149,13 @@ namespace SelleDor.Unity
             return new JObject
             {
                 ["pay_id"] = "PAY" + serial, ["store_product_id"] = productId, ["transaction_id"] = "GPA." + Guid.NewGuid().ToString("N"),
-                ["purchased_time"] = (int)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() & int.MaxValue), ["is_already_purchased"] = false,
-                ["purchase_token"] = Guid.NewGuid().ToString("N"), ["user_payload"] = memberId ?? "", ["transaction_type"] = "purchase",
-                ["restore_count"] = "0", ["store_product_type"] = "inapp", ["developer_payload"] = Guid.NewGuid().ToString("N")
+                ["purchase_token"] = Guid.NewGuid().ToString("N"), ["developer_payload"] = Guid.NewGuid().ToString("N")
             };
         }
 
-        static JObject Unpaid(string productId)
+        static JObject Unpaid()
         {
-            return new JObject
-            {
-                ["result_code"] = "PURCHASE_CANCELED", ["error_timestamp"] = DateTime.UtcNow.ToString("o"), ["error_host"] = "",
-                ["result_msg"] = "The purchase was not paid.", ["error_message"] = "not paid",
-                ["error_params"] = new JObject { ["purchased_time"] = 0, ["store_product_id"] = productId }
-            };
+            return new JObject { ["result_msg"] = "The purchase was not paid." };
         }
 
         // The store's country, after the device language.
@@ -177,10 +165,10 @@ namespace SelleDor.Unity
             return lang == SystemLanguage.Japanese ? "JP" : lang == SystemLanguage.Korean ? "KR" : "US";
         }
 
-        // Calls back on a later frame with {"value": value, "response_code": code}.
-        static void Answer(PPEventHandler handler, bool success, JObject value, JToken code)
+        // Calls back on a later frame with {"value": value}.
+        static void Answer(PPEventHandler handler, bool success, JObject value)
         {
-            string json = new JObject { ["value"] = value, ["response_code"] = code }.ToString(Formatting.None);
+            string json = new JObject { ["value"] = value }.ToString(Formatting.None);
             Player.Later(1, () => { if (success) handler.Succeed(json); else handler.Fail(json); });
         }
     }

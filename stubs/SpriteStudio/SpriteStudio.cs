@@ -53,9 +53,3 @@ public static class Library_SpriteStudio
         }
     }
 }
-
-namespace SpriteStudioUtility
-{
-    // Imported by the game (BlockFactory.cs, ChainBlockGenerator.cs) but nothing of it is used.
-    internal static class Placeholder { }
-}

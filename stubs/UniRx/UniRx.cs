@@ -62,7 +62,6 @@ namespace UniRx
         T value;
         readonly Subject<T> changed = new Subject<T>();
 
-        public ReactiveProperty() { }
         public ReactiveProperty(T initialValue) { value = initialValue; }
 
         public T Value

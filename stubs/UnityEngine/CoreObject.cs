@@ -31,13 +31,11 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, false, Vector3.zero, Quaternion.identity); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, false, Vector3.zero, Quaternion.identity); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Instantiate(original, parent, false, Vector3.zero, Quaternion.identity); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Instantiate(original, null, true, position, rotation); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, true, position, rotation); }
         public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, false, Vector3.zero, Quaternion.identity); }
         public static Object Instantiate(Object original, Transform parent) { return Cloner.Instantiate(original, parent, false, Vector3.zero, Quaternion.identity); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, null, true, position, rotation); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Cloner.Instantiate(original, parent, true, position, rotation); }
 
         // Removed at the end of the frame.
         public static void Destroy(Object obj) { if (!ReferenceEquals(obj, null)) EngineCore.pendingDestroy.Add(obj); }
@@ -53,7 +51,6 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object { foreach (T t in EngineCore.FindAll<T>()) return t; return null; }
         public static T[] FindObjectsOfType<T>() where T : Object { return EngineCore.FindAll<T>().ToArray(); }
-        public static Object FindObjectOfType(Type type) { foreach (Object o in EngineCore.FindAll<Object>()) if (type.IsInstanceOfType(o)) return o; return null; }
     }
 
     public sealed class GameObject : Object

@@ -48,7 +48,6 @@ namespace UnityEngine
     {
         public Collider2D collider;
         public Vector2 point;
-        public float distance;
         public Transform transform { get { return collider != null ? collider.transform : null; } }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }

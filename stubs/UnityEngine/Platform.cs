@@ -151,7 +151,7 @@ namespace UnityEngine
         public Texture2D texture { get { if (!done) return null; if (tex == null) tex = new Texture2D { name = requestUrl }; return tex; } }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Mouse0 = 323 }
+    public enum KeyCode { Escape }
 
     public static class Input
     {
@@ -170,7 +170,7 @@ namespace UnityEngine
         public static void PlayerReset() { down.Clear(); held = false; releasing = false; mousePosition = Vector3.zero; }
     }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+    public enum ScreenOrientation { Portrait, LandscapeLeft }
 
     public static class Screen
     {
@@ -182,8 +182,8 @@ namespace UnityEngine
         }
     }
 
-    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
-    public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
+    public enum FullScreenMovieControlMode { Minimal }
+    public enum FullScreenMovieScalingMode { AspectFit }
 
     public static class Handheld
     {

@@ -8,11 +8,7 @@ namespace UnityEngine
 
     public class Texture : Object { }
 
-    public class Texture2D : Texture
-    {
-        public Texture2D() { }
-        public Texture2D(int width, int height) { }
-    }
+    public class Texture2D : Texture { }
 
     public class AudioClip : Object { }
 
@@ -21,9 +17,6 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        public Material() { }
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; color = source.color; foreach (var f in source.floats) floats[f.Key] = f.Value; }
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public void SetFloat(string name, float value) { floats[name] = value; }

@@ -14,7 +14,6 @@ namespace UnityEngine.SceneManagement
         readonly string sceneName;
         internal Scene(string name) { sceneName = name; }
         public string name { get { return sceneName; } }
-        public bool isLoaded { get { return sceneName != null && (SceneManager.loaded.Contains(sceneName) || sceneName == EngineCore.DontDestroyScene); } }
         public GameObject[] GetRootGameObjects()
         {
             var l = new List<GameObject>();

@@ -100,15 +100,14 @@ namespace UnityEngine.UI
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         SliderEvent changed = new SliderEvent();
-        float min, max = 1f, current;
+        float max = 1f, current;
         public SliderEvent onValueChanged { get { return changed; } set { changed = value; } }
-        public float minValue { get { return min; } set { min = value; this.value = current; } }
         public float maxValue { get { return max; } set { max = value; this.value = current; } }
-        // Clamped to minValue..maxValue; onValueChanged only on change.
+        // Clamped to 0..maxValue; onValueChanged only on change.
         public float value
         {
             get { return current; }
-            set { float v = Mathf.Clamp(value, min, max); if (v == current) return; current = v; changed.Invoke(v); }
+            set { float v = Mathf.Clamp(value, 0f, max); if (v == current) return; current = v; changed.Invoke(v); }
         }
     }
 
