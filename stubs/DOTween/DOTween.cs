@@ -6,13 +6,8 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease
-    {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-        InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo,
-        InCirc, OutCirc, InOutCirc, InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack,
-        InBounce, OutBounce, InOutBounce, Flash, InFlash, OutFlash, InOutFlash, INTERNAL_Zero, INTERNAL_Custom
-    }
+    // The eases the game names; a tween without one is linear.
+    public enum Ease { Linear, InCubic, OutCubic, OutExpo, OutBounce, InElastic, OutElastic }
 
     public enum LoopType { Restart, Yoyo }
 
@@ -24,7 +19,7 @@ namespace DG.Tweening
         internal float duration, delay, delayElapsed, elapsed;
         internal int loops = 1, completedLoops;
         internal LoopType loopType;
-        internal Ease ease = Ease.OutQuad;
+        internal Ease ease = Ease.Linear;
         internal bool independentUpdate, started, playing = true, active = true, complete;
         internal TweenCallback onStart, onUpdate, onComplete;
 
@@ -116,7 +111,7 @@ namespace DG.Tweening
         readonly List<KeyValuePair<float, TweenCallback>> callbacks = new List<KeyValuePair<float, TweenCallback>>();
         int fired;
 
-        internal Sequence() { ease = Ease.Linear; DOTween.Add(this); }
+        internal Sequence() { DOTween.Add(this); }
 
         public Sequence AppendInterval(float interval) { duration += interval; return this; }
 
@@ -211,43 +206,28 @@ namespace DG.Tweening
 
     static class Easing
     {
+        // p: the loop's progress, 0..1; the start and the end stay exact.
         public static float Evaluate(Ease ease, float p)
         {
             if (p <= 0f) return 0f;
             if (p >= 1f) return 1f;
-            if (ease == Ease.Unset) ease = Ease.OutQuad;
-            if (ease < Ease.InSine || ease > Ease.InOutBounce) return p;
-            int family = ((int)ease - 2) / 3, mode = ((int)ease - 2) % 3;
-            if (mode == 0) return In(family, p);
-            if (mode == 1) return 1f - In(family, 1f - p);
-            return p < 0.5f ? In(family, 2f * p) / 2f : 1f - In(family, 2f - 2f * p) / 2f;
-        }
-
-        static float In(int family, float t)
-        {
-            switch (family)
+            double q = 1 - p;
+            switch (ease)
             {
-                case 0: return 1f - (float)Math.Cos(t * Math.PI / 2);
-                case 1: return t * t;
-                case 2: return t * t * t;
-                case 3: return t * t * t * t;
-                case 4: return t * t * t * t * t;
-                case 5: return t <= 0f ? 0f : (float)Math.Pow(2, 10 * (t - 1));
-                case 6: return 1f - (float)Math.Sqrt(1 - t * t);
-                case 7: return t <= 0f || t >= 1f ? t : -(float)(Math.Pow(2, 10 * (t - 1)) * Math.Sin((t - 1.075) * 2 * Math.PI / 0.3));
-                case 8: return t * t * (2.70158f * t - 1.70158f);
-                default: return 1f - BounceOut(1f - t);
+                case Ease.InCubic: return p * p * p;
+                case Ease.OutCubic: return (float)(1 - q * q * q);
+                // Quick at first, settling slowly: 1 - e^(-7p), scaled to reach 1 at the end.
+                case Ease.OutExpo: return (float)((1 - Math.Exp(-7 * p)) / (1 - Math.Exp(-7)));
+                // Lands at p = 0.2, then two smaller hops that land at 0.6 and at the end.
+                case Ease.OutBounce: return (float)(1 - q * q * q * Math.Abs(Math.Cos(2.5 * Math.PI * p)));
+                case Ease.OutElastic: return Spring(p);
+                case Ease.InElastic: return 1f - Spring(1f - p);
+                default: return p;
             }
         }
 
-        static float BounceOut(float t)
-        {
-            if (t < 1 / 2.75f) return 7.5625f * t * t;
-            if (t < 2 / 2.75f) { t -= 1.5f / 2.75f; return 7.5625f * t * t + 0.75f; }
-            if (t < 2.5 / 2.75f) { t -= 2.25f / 2.75f; return 7.5625f * t * t + 0.9375f; }
-            t -= 2.625f / 2.75f;
-            return 7.5625f * t * t + 0.984375f;
-        }
+        // Shoots past 1 and swings back and forth around it, dying out: 1 - (1 - p) e^(-5p) cos(6 pi p).
+        static float Spring(float p) { return (float)(1 - (1 - p) * Math.Exp(-5 * p) * Math.Cos(6 * Math.PI * p)); }
     }
 }
 

@@ -5,16 +5,17 @@ using Newtonsoft.Json.Linq;
 
 public class JSONObject
 {
-    public enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY, BOOL, BAKED }
+    public enum Type { OBJECT }
 
     readonly JToken token;
 
     // The value of a string node.
     public string str;
 
+    // An empty object node (OBJECT is the one kind asked for).
     public JSONObject(Type t)
     {
-        token = t == Type.OBJECT ? (JToken)new JObject() : t == Type.ARRAY ? new JArray() : JValue.CreateNull();
+        token = new JObject();
     }
 
     public JSONObject(string str, int maxDepth = -2, bool storeExcessLevels = false, bool strict = false)

@@ -13,7 +13,7 @@ public class Script_SpriteStudio_ControlPrefab : MonoBehaviour
 
 public class Script_SpriteStudio_Root : MonoBehaviour
 {
-    public enum PlayStyle { NO_CHANGE = -1, NORMAL = 0, PINGPONG = 1 }
+    public enum PlayStyle { NO_CHANGE }
 
     // Called when play ends; returning false destroys the animation's object.
     [System.NonSerialized]

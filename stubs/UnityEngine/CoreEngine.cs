@@ -87,8 +87,7 @@ namespace UnityEngine
         internal static Component AddComponent(GameObject go, Type type)
         {
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && ReferenceEquals(go.GetComponent(req), null) && !req.IsAbstract) AddComponent(go, req);
+                if (ReferenceEquals(go.GetComponent(rc.needed), null) && !rc.needed.IsAbstract) AddComponent(go, rc.needed);
             Component c = CreateComponent(go, type);
             var mb = c as MonoBehaviour;
             if (!ReferenceEquals(mb, null)) Refresh(mb);
@@ -194,7 +193,7 @@ namespace UnityEngine
             if (ReferenceEquals(o, null) || o.destroyed) return;
             var go = o as GameObject;
             GameObject owner = !ReferenceEquals(go, null) ? go : o is Component ? ((Component)o).gameObject : null;
-            if (!ReferenceEquals(owner, null) && owner.template) { Player.Log("Destroying assets is not permitted to avoid data loss: " + o.name); return; }
+            if (!ReferenceEquals(owner, null) && owner.template) { Player.Log("not destroyed (part of a prefab asset): " + o.name); return; }
             if (!ReferenceEquals(go, null))
             {
                 if (!ReferenceEquals(go.tf.parentT, null)) go.tf.parentT.kids.Remove(go.tf);

@@ -198,7 +198,7 @@ namespace UnityEngine
     {
         internal static Object Instantiate(Object original, Transform parent, bool place, Vector3 pos, Quaternion rot)
         {
-            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (original == null) throw new ArgumentException("Instantiate was given no object to copy.");
             GameObject src = original as GameObject;
             if (ReferenceEquals(src, null) && original is Component) src = ((Component)original).gameObject;
             if (ReferenceEquals(src, null)) { Object o = original.CloneShallow(); o.name = original.name + "(Clone)"; return o; }

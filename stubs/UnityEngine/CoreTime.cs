@@ -67,7 +67,7 @@ namespace UnityEngine
             if (routine == null) return null;
             if (!ReferenceEquals(owner.gameObject, null) && (owner.gameObject.destroyed || !owner.gameObject.activeInHierarchy))
             {
-                Player.Log("Coroutine couldn't be started because the the game object '" + owner.gameObject.name + "' is inactive!");
+                Player.Log("coroutine not started: " + owner.gameObject.name + " is not active");
                 return null;
             }
             var co = new Coroutine { owner = owner, routine = routine };
@@ -159,10 +159,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
+        internal readonly Type needed;
+        public RequireComponent(Type needed) { this.needed = needed; }
     }
     [AttributeUsage(AttributeTargets.Field, Inherited = true)] public abstract class PropertyAttribute : Attribute { }
 }
