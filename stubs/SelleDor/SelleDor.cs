@@ -103,32 +103,30 @@ namespace SelleDor.Unity
             });
         }
 
+        // No store is reached here, so there is no price to give: the request fails.
         public void GetPriceLocalization(string[] productIds, PPEventHandler handler)
         {
-            string nation = Nation().ToLower();
-            JObject prices = new JObject();
-            foreach (string id in productIds) prices[id] = nation == "jp" ? "¥0" : nation == "kr" ? "₩0" : "$0.00";
-            Answer(handler, true, new JObject { ["store_nation"] = nation, ["price"] = prices });
+            Answer(handler, false, Failure("No prices here."));
         }
 
         public void Purchase(string productId, PPEventHandler handler)
         {
             Player.Log("SelleDor: Purchase " + productId);
             if (TakePaid()) Answer(handler, true, Paid(productId));
-            else Answer(handler, false, Unpaid());
+            else Answer(handler, false, Failure(NotPaid));
         }
 
         // No purchase is kept here, so there is never anything to restore.
         public void RestoreCompletedPurchases(PPEventHandler handler)
         {
             Player.Log("SelleDor: RestoreCompletedPurchases");
-            Answer(handler, false, Unpaid());
+            Answer(handler, false, Failure(NotPaid));
         }
 
         public void RestoreAllTransaction(PPEventHandler handler)
         {
             Player.Log("SelleDor: RestoreAllTransaction");
-            Answer(handler, false, Unpaid());
+            Answer(handler, false, Failure(NotPaid));
         }
 
         public void FinishPurchase(string transactionId, string payId, object extra)
@@ -153,9 +151,11 @@ namespace SelleDor.Unity
             };
         }
 
-        static JObject Unpaid()
+        const string NotPaid = "The purchase was not paid.";
+
+        static JObject Failure(string message)
         {
-            return new JObject { ["result_msg"] = "The purchase was not paid." };
+            return new JObject { ["result_msg"] = message };
         }
 
         // The store's country, after the device language.
