@@ -86,38 +86,36 @@ namespace DG.Tweening
             });
         }
 
+        // Tweens a colour read by get and written by set; a fade changes only its alpha, keeping the colour it has then.
+        static Tweener ColorTo(object target, Func<Color> get, Action<Color> set, Color endValue, bool fade, float duration)
+        {
+            Color from = default(Color);
+            return new Tweener(target, duration, () => from = get(), t =>
+            {
+                Color c = L(from, endValue, t);
+                if (fade) { Color now = get(); now.a = c.a; c = now; }
+                set(c);
+            });
+        }
+
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
-            float from = 0f;
-            return new Tweener(target, duration, () => from = target.color.a, t =>
-            {
-                Color c = target.color;
-                c.a = L(from, endValue, t);
-                target.color = c;
-            });
+            return ColorTo(target, () => target.color, c => target.color = c, new Color(0, 0, 0, endValue), true, duration);
         }
 
         public static Tweener DOColor(this Graphic target, Color endValue, float duration)
         {
-            Color from = default(Color);
-            return new Tweener(target, duration, () => from = target.color, t => target.color = L(from, endValue, t));
+            return ColorTo(target, () => target.color, c => target.color = c, endValue, false, duration);
         }
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
         {
-            float from = 0f;
-            return new Tweener(target, duration, () => from = target.color.a, t =>
-            {
-                Color c = target.color;
-                c.a = L(from, endValue, t);
-                target.color = c;
-            });
+            return ColorTo(target, () => target.color, c => target.color = c, new Color(0, 0, 0, endValue), true, duration);
         }
 
         public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration)
         {
-            Color from = default(Color);
-            return new Tweener(target, duration, () => from = target.color, t => target.color = L(from, endValue, t));
+            return ColorTo(target, () => target.color, c => target.color = c, endValue, false, duration);
         }
 
         public static Tweener DOFloat(this Material target, float endValue, string property, float duration)
