@@ -20,7 +20,6 @@ namespace UnityEngine
             string method;
             if (events != null && events.TryGetValue(name, out method)) Player.Later(1, () => SendEvent(name, method));
         }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
 
         // The clip has played: its trigger is used up and its event reaches every script on the object that has the method.
         void SendEvent(string trigger, string method)
