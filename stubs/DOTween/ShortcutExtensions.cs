@@ -12,7 +12,6 @@ namespace DG.Tweening
         static Color L(Color a, Color b, float t) { return new Color(L(a.r, b.r, t), L(a.g, b.g, t), L(a.b, b.b, t), L(a.a, b.a, t)); }
         static float S(float v, bool snap) { return snap ? (float)Math.Round(v) : v; }
         static Vector3 S(Vector3 v, bool snap) { return new Vector3(S(v.x, snap), S(v.y, snap), S(v.z, snap)); }
-        static float Wrap(float d) { d %= 360f; return d > 180f ? d - 360f : d < -180f ? d + 360f : d; }
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
@@ -69,16 +68,11 @@ namespace DG.Tweening
             return target.DOScale(new Vector3(endValue, endValue, endValue), duration);
         }
 
-        // Fast takes the shortest way on each axis; FastBeyond360 goes to the given angles as they are.
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        // Goes to the given angles as they are (FastBeyond360, the one mode the game uses).
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
         {
-            Vector3 from = default(Vector3), to = endValue;
-            return new Tweener(target, duration, () =>
-            {
-                from = target.eulerAngles;
-                if (mode != RotateMode.FastBeyond360)
-                    to = new Vector3(from.x + Wrap(endValue.x - from.x), from.y + Wrap(endValue.y - from.y), from.z + Wrap(endValue.z - from.z));
-            }, t => target.eulerAngles = L(from, to, t));
+            Vector3 from = default(Vector3);
+            return new Tweener(target, duration, () => from = target.eulerAngles, t => target.eulerAngles = L(from, endValue, t));
         }
 
         // Shakes the scale by punch, vibrato times, fading out to the start scale.
@@ -92,38 +86,36 @@ namespace DG.Tweening
             });
         }
 
+        // Tweens a colour read by get and written by set; a fade changes only its alpha, keeping the colour it has then.
+        static Tweener ColorTo(object target, Func<Color> get, Action<Color> set, Color endValue, bool fade, float duration)
+        {
+            Color from = default(Color);
+            return new Tweener(target, duration, () => from = get(), t =>
+            {
+                Color c = L(from, endValue, t);
+                if (fade) { Color now = get(); now.a = c.a; c = now; }
+                set(c);
+            });
+        }
+
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
-            float from = 0f;
-            return new Tweener(target, duration, () => from = target.color.a, t =>
-            {
-                Color c = target.color;
-                c.a = L(from, endValue, t);
-                target.color = c;
-            });
+            return ColorTo(target, () => target.color, c => target.color = c, new Color(0, 0, 0, endValue), true, duration);
         }
 
         public static Tweener DOColor(this Graphic target, Color endValue, float duration)
         {
-            Color from = default(Color);
-            return new Tweener(target, duration, () => from = target.color, t => target.color = L(from, endValue, t));
+            return ColorTo(target, () => target.color, c => target.color = c, endValue, false, duration);
         }
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
         {
-            float from = 0f;
-            return new Tweener(target, duration, () => from = target.color.a, t =>
-            {
-                Color c = target.color;
-                c.a = L(from, endValue, t);
-                target.color = c;
-            });
+            return ColorTo(target, () => target.color, c => target.color = c, new Color(0, 0, 0, endValue), true, duration);
         }
 
         public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration)
         {
-            Color from = default(Color);
-            return new Tweener(target, duration, () => from = target.color, t => target.color = L(from, endValue, t));
+            return ColorTo(target, () => target.color, c => target.color = c, endValue, false, duration);
         }
 
         public static Tweener DOFloat(this Material target, float endValue, string property, float duration)
