@@ -26,7 +26,10 @@ public static partial class SceneTable
 				Move(root, "detailPanel/starBase", "starArray0", "starArray1", "starArray2");
 				for (int i = 0; i < 3; i++)
 				{
-					root.transform.Find("detailPanel/starBase/starArray" + i).gameObject.AddComponent<Image>().sprite = Resources.Load<Sprite>("star");
+					// A star is its image, shown by the recipe's best stars
+					GameObject star = root.transform.Find("detailPanel/starBase/starArray" + i).gameObject;
+					star.AddComponent<Image>().sprite = Resources.Load<Sprite>("star");
+					star.SetActive(false);
 				}
 				root.transform.Find("detailPanel").localPosition = new Vector3(0, -1120f, 0);
 				Hidden(root, "detailPanel/normalPlayButton", "detailPanel/timeAttackPlayButton", "detailPanel/hunterPlayButton",
