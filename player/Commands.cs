@@ -98,7 +98,8 @@ public static class Commands
 		return false;
 	}
 
-	/// <summary>A long press: pointer down on the object named name, seconds of frames, what show prints while it is held, pointer up.</summary>
+	/// <summary>A long press: pointer down on the object named name, seconds of frames, what show prints while it is held, pointer up,
+	/// and the click that a finger lifted over a button gives.</summary>
 	public static bool Press(string name, float seconds)
 	{
 		GameObject o = Named(name, 0).FirstOrDefault(x => x.GetComponent<IPointerDownHandler>() != null);
@@ -113,6 +114,11 @@ public static class Commands
 		Player.Tick(seconds);
 		Player.Log(Show());
 		Array.ForEach(o.GetComponents<IPointerUpHandler>(), handler => handler.OnPointerUp(data));
+		Button button = o.GetComponent<Button>();
+		if (button != null && button.enabled && button.interactable)
+		{
+			button.onClick.Invoke();
+		}
 		Player.Frame();
 		return true;
 	}

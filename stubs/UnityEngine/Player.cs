@@ -64,6 +64,7 @@ namespace UnityEngine
         {
             EngineCore.Clear();
             SceneManager.loaded.Clear();
+            SceneManager.PlayerReset();
             specs.Clear();
             later.Clear();
             Resources.PlayerReset();

@@ -26,6 +26,10 @@ namespace UnityEngine.SceneManagement
     {
         internal static readonly List<string> loaded = new List<string>();
 
+        // After the loaded scene's Awake and OnEnable, before its Start.
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        internal static void PlayerReset() { sceneLoaded = null; }
+
         public static Scene GetSceneByName(string name) { return new Scene(loaded.Contains(name) ? name : null); }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
@@ -45,6 +49,7 @@ namespace UnityEngine.SceneManagement
             if (mode == LoadSceneMode.Single) EngineCore.activeScene = sceneName;
             SceneBuilder.Build(spec);
             Player.Log("scene loaded: " + sceneName);
+            if (sceneLoaded != null) sceneLoaded(new Scene(sceneName), mode);
         }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName) { Unload(sceneName); return new AsyncOperation(); }

@@ -281,7 +281,7 @@ public class PuzzleTests
 		Assert.Equal(2, User.GetUserInfo().userHunterModeInfo.leftChallengeCount);
 		// An attack every 5 seconds: the clip's event reaches the hunter, whose handler plays the attack's sound
 		System.Func<int> attacks = () => Game.Log.Count(l => l == "animation event: LeftAttack on GurumeHunter(Clone)" || l == "animation event: RightAttack on GurumeHunter(Clone)");
-		AudioSource se = Game.Component<SoundCnotroller>().seControl.seGroup1.seGroupAudioSource;
+		AudioSource se = Game.Component<SoundController>().seControl.seGroup1.seGroupAudioSource;
 		int before = attacks();
 		for (int attack = 1; attack <= 3; attack++)
 		{

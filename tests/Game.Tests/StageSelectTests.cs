@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UniFramework.Generic;
@@ -94,6 +95,7 @@ public class StageSelectTests
 		Assert.Contains("  itemName: text \"Bomb\"\n  itemDescription: text \"Blows up the blocks around it.\"", Game.Log.Last());
 		Game.Run("wait 0.5");
 		Assert.Equal(Vector3.zero, select.itemDescriptionArea.transform.localScale);
+		Assert.Null(Game.Find("selectedMark"));
 		Assert.Equal("2", Game.Find("usableItems0").transform.Find("count").GetComponent<Text>().text);
 
 		// Tapping toggles: in, out, in; the lock the save has none of cannot be taken
@@ -111,13 +113,32 @@ public class StageSelectTests
 		ToStageSelect(4);
 		Assert.Null(Game.Find("dailyMissionButton"));
 
-		ToStageSelect(5);
-		Game.Run("tap dailyMissionButton", "wait 1");
+		// Its start is saved on a Korean device, then read after the device's region has changed
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("ko-KR");
+			ToStageSelect(5, true, 1, 2);
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			Game.ToTitle(keepSave: true);
+			Game.Run("tap tapToStart", "wait 1", "tap dailyMissionButton", "wait 1");
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 		Assert.Equal("Daily Mission", Game.Text("recipeName"));
 		Assert.Equal("？", Game.Text("stageLevel"));
 		Assert.Null(Game.Find("starBase"));
 		Assert.NotNull(Game.Find("dailyMissionPlayButton"));
 		Assert.Equal(1000, Saved().userDailyMissionInfo.challengingStageId);
+
+		// A chosen item goes into play
+		StageSelectController select = Game.Component<StageSelectController>();
+		Game.Run("tap usableItems0", "tap dailyMissionPlayButton", "wait 1");
+		Assert.True(Game.Loaded("GamePlay"));
+		var args = (Dictionary<string, object>)typeof(StageSelectController).GetField("stageDataArgs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(select);
+		Assert.Equal(new[] { 1 }, ((List<ItemInfo>)args["useItemInfos"]).Select(i => i.itemId));
 	}
 
 	[Fact]
@@ -125,7 +146,7 @@ public class StageSelectTests
 	{
 		ToStageSelect();
 		Game.Run("tap optionButton", "tap BGMToggleOff", "tap SEToggleOff");
-		SoundCnotroller sound = Game.Component<SoundCnotroller>();
+		SoundController sound = Game.Component<SoundController>();
 		Assert.Equal(0f, sound.bgmControl.bgmAudioSource.volume);
 		Assert.All(sound.seControl.seAudioSources, se => Assert.Equal(0f, se.volume));
 		Assert.False(Saved().userOptionInfo.playBGM);
@@ -202,7 +223,7 @@ public class StageSelectTests
 		Game.Run("tap closeDetailButton", "wait 1");
 
 		// Its time over, the hunter says so and the map is reloaded without it
-		User.GetUserInfo().userHunterModeInfo.hunterAppearTime = System.DateTime.Now.AddHours(-2).ToString();
+		User.GetUserInfo().userHunterModeInfo.hunterAppearTime = System.DateTime.Now.AddHours(-2).ToString(CultureInfo.InvariantCulture);
 		Game.Run("tap hunter");
 		Assert.Equal("The hunter has already left.", Game.Text("message"));
 		Game.Run("tap button1", "wait 1");

@@ -22,7 +22,7 @@ public enum LocalizedTextType
 	AdSceneText, VersionCheckText, LocalNotificationText, ChefName, CollectionSceneText, CollectionExchangeSceneText,
 }
 
-// Sound effects (SoundCnotroller maps each to its group and clip)
+// Sound effects (SoundController maps each to its group and clip)
 public enum SEIndex
 {
 	GameOver, GameClear, ResultSuccess, ResultFailed, PuzzleTowerCollapse, HunterAppear, HunterAttack, HunterSuccess, GameStart,

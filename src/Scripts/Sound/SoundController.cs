@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class SoundCnotroller : MonoBehaviour
+public class SoundController : MonoBehaviour
 {
 	public BGMControl bgmControl;
 	public SEControl seControl;
@@ -232,6 +232,7 @@ public class SoundCnotroller : MonoBehaviour
 		{
 			se.Stop();
 			se.clip = clip;
+			se.loop = loop;
 			se.Play();
 
 			if (stopBGM)

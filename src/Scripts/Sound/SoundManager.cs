@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class SoundManager : UniFramework.Generic.SingletonMonoBehaviour<SoundManager>
 {
-	private SoundCnotroller soundController;
+	private SoundController soundController;
 	
 	private readonly string SOUND_CONTROLLER_PREFAB_PATH = "prefabs/sound/SoundController";
 
@@ -11,7 +11,7 @@ public class SoundManager : UniFramework.Generic.SingletonMonoBehaviour<SoundMan
 		soundController = Instantiate(
 				Resources.Load<GameObject>(SOUND_CONTROLLER_PREFAB_PATH),
 				this.transform)
-			.GetComponent<SoundCnotroller>();
+			.GetComponent<SoundController>();
 	}
 
 	public void SetBGMVolume(float value)

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -386,7 +387,7 @@ public class UserDataManager : UniFramework.Generic.SingletonMonoBehaviour<UserD
             filteredList = clearedList.Where(o => o.recipeLevel >= difficulty - 1).ToList();
         }
         userInfo.userHunterModeInfo.hunterModeRecipeId = filteredList[UnityEngine.Random.Range(0, filteredList.Count)].recipeId;
-        userInfo.userHunterModeInfo.hunterAppearTime = DateTime.Now.ToString();
+        userInfo.userHunterModeInfo.hunterAppearTime = DateTime.Now.ToString(CultureInfo.InvariantCulture);
     }
 
     public void UpdateHunterAppearPercentage()
@@ -433,7 +434,7 @@ public class UserDataManager : UniFramework.Generic.SingletonMonoBehaviour<UserD
         if (userInfo.userHunterModeInfo.clear) return false;
 
         // 5. 정해진 제한 시간이 지난 경우
-        TimeSpan timeDiff = DateTime.Now.Subtract(DateTime.Parse(userInfo.userHunterModeInfo.hunterAppearTime));
+        TimeSpan timeDiff = DateTime.Now.Subtract(ParseSavedTime(userInfo.userHunterModeInfo.hunterAppearTime));
         HunterInfo hunterInfo = MasterDataManager.Instance.GetHunterInfos().hunterInfos.First(o => o.hunterId == userInfo.userHunterModeInfo.currentHunterId);
         if ((int)timeDiff.TotalMinutes >= hunterInfo.playableMinutes) return false;
 
@@ -666,14 +667,22 @@ public class UserDataManager : UniFramework.Generic.SingletonMonoBehaviour<UserD
     {
         userInfo.userDailyMissionInfo.challengingStageId = stageId;
         userInfo.userDailyMissionInfo.leftChallengeCount = MasterDataManager.Instance.GetDailyMissionInfo(stageId).challengeCount;
-        userInfo.userDailyMissionInfo.dailyMissionStartTime = DateTime.Now.ToString();
+        userInfo.userDailyMissionInfo.dailyMissionStartTime = DateTime.Now.ToString(CultureInfo.InvariantCulture);
+    }
+    /// <summary>
+    /// A saved time: written in the invariant culture; a save from before that is in the device's culture
+    /// </summary>
+    static DateTime ParseSavedTime(string time)
+    {
+        DateTime parsed;
+        return DateTime.TryParse(time, CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed) ? parsed : DateTime.Parse(time);
     }
     /// <summary>
     /// 신규 일일 레시피 설정 여부 체크 - true: 갱신, false: 유지
     /// </summary>
     bool CheckToSetNewDailyMission()
     {
-        DateTime lastUpdatedTime = DateTime.Parse(userInfo.userDailyMissionInfo.dailyMissionStartTime);
+        DateTime lastUpdatedTime = ParseSavedTime(userInfo.userDailyMissionInfo.dailyMissionStartTime);
         DateTime timeNow = DateTime.Now;
 
         DateTime pastDate = new DateTime(lastUpdatedTime.Year, lastUpdatedTime.Month, lastUpdatedTime.Day);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 namespace UniFramework
@@ -81,29 +82,23 @@ namespace UniFramework
 		{
 			OnClose();
 			AndroidBackKeyCheckManager.Instance.RemoveAllBaseScene();
+			WhenLoaded(sceneName, next => next.Open(arguments));
 			SceneManager.LoadScene(sceneName, LoadSceneMode.Single);
-			BaseSceneController next = FindSceneController(sceneName);
-			if (next != null)
-			{
-				next.Open(arguments);
-			}
 		}
 
 		/// <summary>Loads the named popup scene over the current ones and opens it.</summary>
 		public void Popup(string sceneName, Dictionary<string, object> arguments = null, Action<BaseSceneController> onOpen = null, Action<BaseSceneController> onClose = null)
 		{
+			WhenLoaded(sceneName, popup =>
+			{
+				popup.onCloseCallback = onClose;
+				popup.Open(arguments);
+				if (onOpen != null)
+				{
+					onOpen(popup);
+				}
+			});
 			SceneManager.LoadScene(sceneName, LoadSceneMode.Additive);
-			BaseSceneController popup = FindSceneController(sceneName);
-			if (popup == null)
-			{
-				return;
-			}
-			popup.onCloseCallback = onClose;
-			popup.Open(arguments);
-			if (onOpen != null)
-			{
-				onOpen(popup);
-			}
 		}
 
 		/// <summary>Closes this popup: leaves the back key list, unloads its scene, then calls the onClose given to Popup.</summary>
@@ -128,6 +123,26 @@ namespace UniFramework
 		{
 			opened = true;
 			OnOpen(arguments);
+		}
+
+		/// <summary>Calls open with the named scene's controller once that scene has loaded (a load ends on a later frame).</summary>
+		private static void WhenLoaded(string sceneName, Action<BaseSceneController> open)
+		{
+			UnityAction<Scene, LoadSceneMode> loaded = null;
+			loaded = (scene, mode) =>
+			{
+				if (scene.name != sceneName)
+				{
+					return;
+				}
+				SceneManager.sceneLoaded -= loaded;
+				BaseSceneController controller = FindSceneController(sceneName);
+				if (controller != null)
+				{
+					open(controller);
+				}
+			};
+			SceneManager.sceneLoaded += loaded;
 		}
 
 		private static BaseSceneController FindSceneController(string sceneName)

@@ -578,7 +578,7 @@ public class StageSelectController : BaseSceneController{
 	/// 選択中デイリーミッションの開始
 	/// </summary>
 	private void OnTapDailyMissionPlay () {
-		SwitchScene();
+		SetUseItemListAndSwitchScene();
 	}
 
 	/// <summary>

@@ -69,6 +69,7 @@ public class ChefDetailController : MonoBehaviour
 		this.detailPopup.DOScale(Vector3.zero, animationParams.disappearDuration).SetEase(animationParams.disappearEase).OnStart(() => {
 			// ボタンを押せなくする
 			hideDetailButton.interactable = false;
+			chefCopy.GetComponent<ChefController>().detailButton.interactable = false;
 		}).OnComplete(()=>{
 			// 中央に戻しておく
 			detailGroup.localPosition = Vector2.zero;

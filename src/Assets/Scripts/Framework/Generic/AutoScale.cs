@@ -34,9 +34,11 @@ public class AutoScale : MonoBehaviour
 	{
 		if (flashMode == true)
 		{
+			Vector3 originalScale = transform.localScale;
 			tween = transform.DOScale(endValue, duration).SetEase(Ease.Linear)
 			.OnComplete(() => {
-				tween = transform.DOScale(0.0f, 0.0f).SetEase(Ease.Linear).SetDelay(delayToFlash)
+				transform.localScale = originalScale;
+				tween = transform.DOScale(originalScale, 0.0f).SetEase(Ease.Linear).SetDelay(delayToFlash)
 					.OnComplete(() => { StartAnimation(); });
 			});
 		}

@@ -46,9 +46,12 @@ public class ImageSwitchPlayer : MonoBehaviour
 		time = 0;
 		imageIndex = 0;
 		this.explainImageDetailInfos.Clear();
-		this.explainImageDetailInfos = explainImageDetailInfos;
+		this.explainImageDetailInfos = new List<ExplainImageDetailInfo>(explainImageDetailInfos);
 		waitTime = 0f;
-		SwitchImage();
+		if (this.explainImageDetailInfos.Count > 0)
+		{
+			SwitchImage();
+		}
 	}
 
 	/*

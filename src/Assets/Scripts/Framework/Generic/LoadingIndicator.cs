@@ -42,6 +42,9 @@ public class LoadingIndicator : MonoBehaviour
 	{
 		rotateAnimation.StopAnimation();	
 		transform.rotation = Quaternion.Euler(Vector3.zero);
-		SingletonMonoBehaviour<AndroidBackKeyCheckManager>.Instance.SetAndroidBackKeyEnable(true);
+		if (androidBackKeyDisableOnPlay)
+		{
+			SingletonMonoBehaviour<AndroidBackKeyCheckManager>.Instance.SetAndroidBackKeyEnable(true);
+		}
 	}
 }

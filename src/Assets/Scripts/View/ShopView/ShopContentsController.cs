@@ -171,6 +171,10 @@ public class ShopContentsController : MonoBehaviour
     public void UpdateBuyButtonVisibility()
     {
         this.buyButton.gameObject.SetActive(!SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo().premiumPackageBuy);
+        if (SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo().premiumPackageBuy)
+        {
+            this.restoreButton.gameObject.SetActive(false);
+        }
     }
 
     private void OnClickBuyPackageButton()

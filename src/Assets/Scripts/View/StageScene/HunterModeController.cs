@@ -22,7 +22,7 @@ public class HunterModeController : MonoBehaviour
             hunterAnimation = Instantiate(GetHunterAnimationPrefab(), hunterParent);
         }
 
-        this.fadeImage.color = Color.white;
+        this.fadeImage.color = new Color(1f, 1f, 1f, 0f);
         FadeIn();
     }
 

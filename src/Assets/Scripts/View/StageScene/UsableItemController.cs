@@ -64,8 +64,10 @@ public class UsableItemController : MonoBehaviour, IPointerDownHandler, IPointer
 
     private void OnClick()
     {
-        if (owner == null)
+        // The click that ends a long press neither takes nor drops the item
+        if (owner == null || described)
         {
+            described = false;
             return;
         }
         selected = !selected;
@@ -86,6 +88,5 @@ public class UsableItemController : MonoBehaviour, IPointerDownHandler, IPointer
         {
             owner.OnLongTapRelease();
         }
-        described = false;
     }
 }
