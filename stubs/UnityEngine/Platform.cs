@@ -156,18 +156,20 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-        static bool held;
+        static bool held, pressed;
         public static Vector3 mousePosition { get; private set; }
         public static bool GetMouseButton(int button) { return button == 0 && held; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && pressed; }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 
         // Not Unity: hooks for the start. A key stays down until the end of the next frame.
-        // A button let go stays held until the end of the next frame, so that a touch is seen by one frame's Update.
+        // A button let go stays held until the end of the next frame, so that a touch is seen by one frame's Update;
+        // a button put down is down for that frame.
         static bool releasing;
         public static void PlayerKeyDown(KeyCode key) { down.Add(key); }
-        public static void PlayerMouse(Vector3 position, bool buttonHeld) { mousePosition = position; releasing = held && !buttonHeld; held = buttonHeld || held; }
-        public static void PlayerEndFrame() { down.Clear(); if (releasing) { held = false; releasing = false; } }
-        public static void PlayerReset() { down.Clear(); held = false; releasing = false; mousePosition = Vector3.zero; }
+        public static void PlayerMouse(Vector3 position, bool buttonHeld) { mousePosition = position; pressed = pressed || (buttonHeld && !held); releasing = held && !buttonHeld; held = buttonHeld || held; }
+        public static void PlayerEndFrame() { down.Clear(); pressed = false; if (releasing) { held = false; releasing = false; } }
+        public static void PlayerReset() { down.Clear(); held = pressed = releasing = false; mousePosition = Vector3.zero; }
     }
 
     public enum ScreenOrientation { Portrait, LandscapeLeft }

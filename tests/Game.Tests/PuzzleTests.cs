@@ -140,7 +140,7 @@ public class PuzzleTests
 		Assert.True(Board.IsLockSeesaw);
 		Assert.True(Game.Find("lockAnimationController") != null);
 		Assert.Equal(new[] { 2, 2 }, Counts(2));
-		Game.Run("wait 4");
+		Game.Run("wait 8");
 		Assert.True(Board.IsLockSeesaw);
 		Game.WaitFor(() => !Board.IsLockSeesaw, 10);
 
@@ -272,6 +272,19 @@ public class PuzzleTests
 		Game.WaitFor(() => Game.Component<PuzzleController>() != first && Game.State() == "GamePlayState", 30);
 		Assert.False(Game.Logged("scene loaded: GameFailed"));
 		Assert.Equal(12, Blocks().Count);
+
+		// Recoloured so that three blues pop and leave one red on top, which only a move to the right matches: play goes on
+		BlockColor R = BlockColor.Red, B = BlockColor.Blue, Y = BlockColor.Yellow;
+		Board.SwitchBlock(B, 0, 1);
+		Board.SwitchBlock(Y, 1, 1);
+		Board.SwitchBlock(B, 1, 2);
+		Board.SwitchBlock(R, 1, 3);
+		Board.SwitchBlock(R, 2, 1);
+		Game.Run("wait 0.1");
+		Swipe(At(1, 4), 96);
+		Game.Run("wait 2");
+		Assert.Equal(new[] { 2, 3, 2, 2 }, Board.lines.Select(l => l.GetBlockCount()));
+		Assert.Equal("GamePlayState", Game.State());
 	}
 
 	[Fact]

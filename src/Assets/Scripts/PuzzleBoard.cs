@@ -418,7 +418,7 @@ public class PuzzleBoard : MonoBehaviour
         Block block = this.BlockFactory.SpecialBlockSpawnWithIndex(specialBlockIdx, color, 1);
         block.OnDropBlock += OnDropBlock;
         AddBlock(block, column, lines[column].GetBlockCount());
-        block.Position = (Vector3)CalcPosition(block.Column, lines[column].GetBlockCount());
+        block.Position = (Vector3)CalcPosition(block.Column, lines[column].GetBlockCount() - 1);
     }
 
     public void SwitchBlock(string specialBlockIdx, BlockColor color, Block original)
@@ -1462,17 +1462,19 @@ public class PuzzleBoard : MonoBehaviour
 
                     if (block != null)
 					{
-                        List<Block> resultMoveBlockList = new List<Block>();
-                        board.CheckMove(block, PuzzleDirection.LEFT, resultMoveBlockList);
-
-                        if  (resultMoveBlockList.Count >= 1)
+                        foreach (PuzzleDirection direction in new[] { PuzzleDirection.LEFT, PuzzleDirection.RIGHT })
                         {
-                            Block[][] ar = board.PerformMoveBlock(resultMoveBlockList, PuzzleDirection.LEFT);
+                            List<Block> resultMoveBlockList = new List<Block>();
 
-                            var ar2 = PuzzleBoard.FindMatchedBlock(ar);
-                            if (ar2.Count >= 1)
+                            if  (board.CheckMove(block, direction, resultMoveBlockList) && resultMoveBlockList.Count >= 1)
                             {
-                                return false;
+                                Block[][] ar = board.PerformMoveBlock(resultMoveBlockList, direction);
+
+                                var ar2 = PuzzleBoard.FindMatchedBlock(ar);
+                                if (ar2.Count >= 1)
+                                {
+                                    return false;
+                                }
                             }
                         }
 					}

@@ -29,7 +29,7 @@ public class Cloche : MonoBehaviour
     {
         if (this.touchable)
         {
-            if (Input.GetMouseButton(0))
+            if (Input.GetMouseButtonDown(0))
             {
                 Vector2 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 if (this.col.bounds.Contains(pos))

@@ -196,6 +196,10 @@ public abstract class Block : MonoBehaviour
 		while (stack.Count != 0)
 		{
 			Block block = stack.Pop();
+			if (blocks.Contains(block))
+			{
+				continue;
+			}
 
 			blocks.Add(block);
 

@@ -156,8 +156,8 @@ public class DestroyBlockStage : StageHandle
             {
                 container.board.PlayPopIngredientEffect(block.transform.localPosition);
                 conditions[info].Value += 1;
-                return;
             }
+            return;
         }
 
         var colorBlock = block as ColorBlock;

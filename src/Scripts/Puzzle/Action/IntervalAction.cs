@@ -21,7 +21,6 @@ public abstract class IntervalAction : BaseAction {
     public override bool IsComplete() {
         if(duration == -1f) return true;
 
-		currentTime += Time.deltaTime;
 		if(currentTime >= duration) {
 			return true;
 		}

@@ -35,7 +35,7 @@ public class AssignSpecialBlockOnTimeFeature : Feature {
             tryCount--;
         }while(tryCount > 0 && (block == null || block.Connections.Length != 0));
 
-        if(block != null){
+        if(block != null && block.Connections.Length == 0){
             board.SwitchBlock(specialBlockIndex,block.Color,block);
         }
     }

@@ -168,9 +168,8 @@ public class GameClearState : GameBaseState
             yield return new WaitForSeconds(1.5f);
 
             panelMisson.rectTransform.DOLocalMoveX(-750f, 1f)
-                .SetEase(Ease.InElastic);
-
-            container.ui.panelGameMissonClear.SetActive(false);
+                .SetEase(Ease.InElastic)
+                .OnComplete(() => container.ui.panelGameMissonClear.SetActive(false));
         }
 
         List<Block> leftBlocks = null;
