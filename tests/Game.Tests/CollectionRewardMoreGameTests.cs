@@ -181,17 +181,23 @@ public class CollectionRewardMoreGameTests
 		GameServer.Server server = Serve();
 		server.MoreGames.Add(new MoreGameListJSONAtom { content_id = 30, app_id = 2001, link_aos = "https://example.com/game2001", image_url = "http://more-api.example/img/2001.png",
 			material_type = MoreGameManager.MATERIAL_TYPE_MOVIE, material_link = "https://example.com/movie2001.mp4", orientation = "portrait" });
+		server.MoreGames.Add(new MoreGameListJSONAtom { content_id = 31, app_id = 2002, link_aos = "https://example.com/game2002", image_url = "http://more-api.example/img/2002.gif" });
 		try
 		{
 			Game.ToTitle(serverUrl: server.Url);
 			Game.Run("tap tapToStart");
 			Game.WaitFor(() => SingletonMonoBehaviour<MoreGameManager>.Instance.IsLoadedMoreGameListFromOnline(), 5);
 			Game.Run("tap menuButton", "tap moreGameButton", "wait 1");
-			// The server's entry, then the Evsavo store from the master data (Valrevo only in the Japanese store)
+			// The server's entries, then the Evsavo store from the master data (Valrevo only in the Japanese store)
 			MoreGameSlot[] slots = Game.Find("cellParent").GetComponentsInChildren<MoreGameSlot>();
-			Assert.Equal(new[] { 30, 9001 }, slots.Select(s => s.GetData().GetIndex()));
+			Assert.Equal(new[] { 30, 31, 9001 }, slots.Select(s => s.GetData().GetIndex()));
 			Assert.False(slots[0].loading.activeSelf);
 			Assert.Equal("http://more-api.example/img/2001.png", slots[0].slotImage.texture.name);
+
+			// An image that fails to download leaves its slot blank but answering
+			Assert.False(slots[1].loading.activeSelf);
+			Game.Run("tap button 2");
+			Assert.True(Game.Logged("OpenURL: https://example.com/game2002"));
 
 			Game.Run("tap button");
 			Assert.True(Game.Logged("OpenURL: https://example.com/game2001"));

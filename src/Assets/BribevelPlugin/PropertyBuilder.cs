@@ -510,6 +510,15 @@ namespace SelleDor.Unity
 				dict.Add("use_imei", androidUseImei);
 			}
 
+			dict.Add("ios_purchase_version", (int)iosPurchaseVersion);
+			dict.Add("ios_screen_orientation", (int)iosScreenOrientation);
+			dict.Add("ios_csboard_orientation", (int)iosCsboardOrientation);
+
+			if (!string.IsNullOrEmpty(wsaAppVersion))
+			{
+				dict.Add("wsa_app_version", wsaAppVersion);
+			}
+
 			return dict;
 		}
 

@@ -274,7 +274,8 @@ public class IAPManager : SingletonMonoBehaviour<IAPManager> {
 	}
 
 	private void OnFailedPurchase(string msg) {
-		if (curState != State.SEND) return;
+		// The answer may come before Update has moved curState to SEND
+		if (nextState != State.SEND || curState == State.CHECKRECEIPT) return;
 
 		PPlusPurchase_FailedResultJSON result = JsonUtility.FromJson<PPlusPurchase_FailedResultJSON>(msg);
 		errorString = result.value.result_msg;
@@ -340,7 +341,7 @@ public class IAPManager : SingletonMonoBehaviour<IAPManager> {
 
 	private string GetIAPReciptURL() {
 		string url = "https://receipt-check.example/v{0}-receipt";
-		string version = "1.4.0".Replace('.', '-');
+		string version = Common.GetAppVersion().Replace('.', '-');
 		return string.Format(url, version);
 	}
 }

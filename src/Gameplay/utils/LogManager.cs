@@ -42,7 +42,7 @@ public class LogManager : UniFramework.Generic.SingletonMonoBehaviour<LogManager
 		{
 			value.Add("time", DateTime.UtcNow.ToString());
 			value.Add("user", PPLoginMemberInfo.GetPPMemberId());
-			value.Add("version", "1.4.0");
+			value.Add("version", Common.GetAppVersion());
 			value.Add("language", SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo().userOptionInfo.selectedLanguage.ToString());
 			value.Add("finalStage", SingletonMonoBehaviour<LogManager>.Instance.GetFinalStageId().ToString());
 			AppsFlyer.trackRichEvent(key, value);
@@ -101,6 +101,8 @@ public class LogManager : UniFramework.Generic.SingletonMonoBehaviour<LogManager
 		value.Add("hunterID", challengedHunterId.ToString());
 		value.Add("hunterPlay", userInfo.hunterPlayCount.ToString());
 		value.Add("hunterClear", userInfo.hunterClearCount.ToString());
+		value.Add("buyItem", buyItem);
+		value.Add("useItem", useItem);
 		SendAFLog("StagePlay", value);
 	}
 

@@ -43,7 +43,7 @@ public class VersionCheckManager : UniFramework.Generic.SingletonMonoBehaviour<V
 		checking = true;
 		baseScene = baseSceneController;
 		string osType = Common.GetOSType() == OSType.IOS ? "ios" : "android";
-		JsonExporter jsonExporter = new JsonExporter(GetVersionCheckURL(), "1.4.0", osType, SucceedVersionCheck, FailedVersionCheck);
+		JsonExporter jsonExporter = new JsonExporter(GetVersionCheckURL(), Common.GetAppVersion(), osType, SucceedVersionCheck, FailedVersionCheck);
 		this.StartCoroutine(jsonExporter.ExportVersionCheck());
 	}
 

@@ -221,6 +221,8 @@ public class MoreGameManager : SingletonMonoBehaviour<MoreGameManager>
                 index++;
             }
 
+            if (randomIndexList.Count == 0) return false;
+
             int randomIndex = randomIndexList[Random.Range(0, randomIndexList.Count)];
             this.recommendGameData = moreGameList[randomIndex];
         }
@@ -258,11 +260,11 @@ public class MoreGameManager : SingletonMonoBehaviour<MoreGameManager>
         yield return www;
 
         if (www.error == null && www.texture != null) {
-            cachedMoreGameImageDic.Add(data.GetCacheIndex(), www.texture);
-
-            if (callback != null)
-                callback();
+            cachedMoreGameImageDic[data.GetCacheIndex()] = www.texture;
         }
+
+        if (callback != null)
+            callback();
     }
 
     // More Game Icon 取得

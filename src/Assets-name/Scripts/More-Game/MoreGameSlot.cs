@@ -192,7 +192,10 @@ public class MoreGameSlot : MonoBehaviour
 
     // 画像ダウンロード終了通知
     private void OnImageDownloadDone() {
-        slotImage.texture = SingletonMonoBehaviour<MoreGameManager>.Instance.GetMoreGameImage(data);
+        // The slot may be gone with its screen; a failed download leaves the image blank
+        if (this == null) return;
+        if (SingletonMonoBehaviour<MoreGameManager>.Instance.CheckMoreGameImageDownloaded(data))
+            slotImage.texture = SingletonMonoBehaviour<MoreGameManager>.Instance.GetMoreGameImage(data);
 
         loading.SetActive(false);
         playMarkObject.SetActive(showPlayMark);

@@ -48,7 +48,7 @@ public class TitleController : BaseSceneController
     {
         base.OnOpen(arguments);
         // バージョン番号の表示
-        versionText.text = "Ver. 1.4.0";
+        versionText.text = "Ver. " + Common.GetAppVersion();
 
         // ローディング画像の表示
         loading.SetActive(true);
