@@ -46,7 +46,7 @@ public class ImageSwitchPlayer : MonoBehaviour
 		time = 0;
 		imageIndex = 0;
 		this.explainImageDetailInfos.Clear();
-		this.explainImageDetailInfos = new List<ExplainImageDetailInfo>(explainImageDetailInfos);
+		this.explainImageDetailInfos.AddRange(explainImageDetailInfos);
 		waitTime = 0f;
 		if (this.explainImageDetailInfos.Count > 0)
 		{
