@@ -46,9 +46,9 @@ public class CollectionExchangePopup : BasePopupController
                 originalChefController = arguments[PARAM_CHEF_CONTROLLER] as ChefController;
                 chefCopy = Instantiate(originalChefController.gameObject, chefParent);
                 RectTransform rect = chefCopy.transform.GetComponent<RectTransform>();
-                Vector2 std = Vector2.one / 2f;
-                chefCopy.transform.GetComponent<RectTransform>().anchorMin = std;
-                rect.anchorMax = std;
+                Vector2 center = Vector2.one / 2f;
+                rect.anchorMin = center;
+                rect.anchorMax = center;
                 chefCopy.transform.localPosition = Vector3.zero;
                 chefCopy.GetComponent<Button>().interactable = false;
             }

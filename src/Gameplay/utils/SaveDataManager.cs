@@ -23,8 +23,8 @@ public class SaveDataManager : UniFramework.Generic.SingletonMonoBehaviour<SaveD
 	private void SucceedLoadDataFromServer(WWW www, UserInfo tempInfo)
 	{
 		SingletonMonoBehaviour<UserDataManager>.Instance.UpdateUserDataWithServerUserData(tempInfo);
-		string userInfo = SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfoJson();
-		Debug.Log("Succeed to load data : " + userInfo);
+		string userInfoJson = SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfoJson();
+		Debug.Log("Succeed to load data : " + userInfoJson);
 		SendSaveDataToServer();
 		if (endLoadingCallback != null) {
 			this.endLoadingCallback();

@@ -714,7 +714,7 @@ public class UserDataManager : UniFramework.Generic.SingletonMonoBehaviour<UserD
         return userInfo.userDailyMissionInfo.expiredDailyMissionList.Contains(userInfo.userDailyMissionInfo.challengingStageId);
     }
 
-    public int GetChallengingDialyMissionStageId()
+    public int GetChallengingDailyMissionStageId()
     {
         return userInfo.userDailyMissionInfo.challengingStageId;
     }

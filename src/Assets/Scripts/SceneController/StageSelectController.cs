@@ -256,18 +256,18 @@ public class StageSelectController : BaseSceneController{
 	/// <summary>
 	/// 使用できるアイテムをセット
 	/// </summary>
-	/// <param name="stageHundle">Stage hundle.</param>
-	private void SetUsableItem(StageHandle stageHundle){
+	/// <param name="stageHandle">Stage handle.</param>
+	private void SetUsableItem(StageHandle stageHandle){
 		foreach(UsableItemController u in usableItems){
 			u.Init();
 		}
-		if (stageHundle != null) {
-			if (stageHundle.usableItemIds.Count == 0) {
+		if (stageHandle != null) {
+			if (stageHandle.usableItemIds.Count == 0) {
 				return;
 			}
 
 			int index = 0;
-			foreach (int id in stageHundle.usableItemIds) {
+			foreach (int id in stageHandle.usableItemIds) {
 				if (SingletonMonoBehaviour<MasterDataManager>.Instance.IsTemporaryItem(id)) {
 					continue;
 				}
@@ -367,10 +367,10 @@ public class StageSelectController : BaseSceneController{
     /// ステージのボタンがクリックされたときの操作
     /// </summary>
     /// <param name="recipeId">クリックされたステージのID</param>
-	public void OnClickStageObject (int recipeId, bool hm) {
+	public void OnClickStageObject (int recipeId, bool isHunterMode) {
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(SEIndex.ButtonTap, false);
 
-		hunterMode = hm;
+		hunterMode = isHunterMode;
 		if (hunterMode && !SingletonMonoBehaviour<UserDataManager>.Instance.CanChallengeHunterMode()) {
 
 			Dictionary<string, object> argParam = new Dictionary<string, object>();
@@ -397,7 +397,7 @@ public class StageSelectController : BaseSceneController{
 		if (showDetail) {
 			return;
 		}
-		stagePath = string.Format(DAILY_MISSION_STAGE_PATH, SingletonMonoBehaviour<UserDataManager>.Instance.GetChallengingDialyMissionStageId(), NORMAL_STAGE);
+		stagePath = string.Format(DAILY_MISSION_STAGE_PATH, SingletonMonoBehaviour<UserDataManager>.Instance.GetChallengingDailyMissionStageId(), NORMAL_STAGE);
 		dailyMissionMoveController.PauseMoving();
 		SingletonMonoBehaviour<UserDataManager>.Instance.UpdateDailyMissionInfo();
 		SingletonMonoBehaviour<UserDataManager>.Instance.SaveUserData();
@@ -644,7 +644,7 @@ public class StageSelectController : BaseSceneController{
 	#region 戻るボタンが押されたときの挙動
 	public override void OnAndroidBackKey(){
 		if (menuController.appear) {
-			menuController.SetMenuVisibilty();
+			menuController.SetMenuVisibility();
 		} else if (showDetail) {
 			// ステージの詳細画面を閉じる
 			OnTapCloseDetail();

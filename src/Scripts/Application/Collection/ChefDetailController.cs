@@ -41,7 +41,7 @@ public class ChefDetailController : MonoBehaviour
 
 			var rect = chefCopy.transform.GetComponent<RectTransform>();
 			Vector2 anchor = new Vector2(0.5f, 0.5f);
-			chefCopy.transform.GetComponent<RectTransform>().anchorMin = anchor;
+			rect.anchorMin = anchor;
 			rect.anchorMax = anchor;
 			chefCopy.transform.localPosition = Vector3.zero;
 

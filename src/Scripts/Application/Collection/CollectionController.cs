@@ -126,7 +126,7 @@ public class CollectionController : BaseSceneController
 		} else {
 			string resourceName = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.UserResourceItemName, 2.ToString());
 			
-			var parameters = Common.GetLackOfAmountErrorPopupDictinary(
+			var parameters = Common.GetLackOfAmountErrorPopupDictionary(
 					resourceName,
 					new string[] { SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.ButtonText, "OK") },
 					new System.Action[1]);

@@ -52,7 +52,7 @@ public class ShopController : UniFramework.BaseSceneController {
             System.Action[] lackOfCoinButtonAction = {
                 OnCloseLackOfCoinPopup,
             };
-            Dictionary<string, object> popupDictionary = Common.GetLackOfAmountErrorPopupDictinary(coinName, lackOfCoinButtonList, lackOfCoinButtonAction);
+            Dictionary<string, object> popupDictionary = Common.GetLackOfAmountErrorPopupDictionary(coinName, lackOfCoinButtonList, lackOfCoinButtonAction);
             Popup("CommonPopup", popupDictionary, null, null);
         }
     }
@@ -100,7 +100,7 @@ public class ShopController : UniFramework.BaseSceneController {
     }
 
     private void ShowNetworkErrorPopup() {
-        Dictionary<string, object> popupDictionary = Common.GetNetworkErrorPopupDictinary(null);
+        Dictionary<string, object> popupDictionary = Common.GetNetworkErrorPopupDictionary(null);
         Popup("CommonPopup", popupDictionary, null, null);
     }
 
@@ -118,11 +118,11 @@ public class ShopController : UniFramework.BaseSceneController {
 
     private void OnCloseLackOfCoinPopup() {
         if (SingletonMonoBehaviour<AdsManager>.Instance.adConditionCheckInfo.coin) {
-            Dictionary<string, object> dictinary = new Dictionary<string, object>();
-            dictinary.Add("AdInfo", SingletonMonoBehaviour<MasterDataManager>.Instance.GetAdItemInfoByAdItemType(AdItemType.Coin));
-            dictinary.Add("sceneNameRequests", "Shop");
-            dictinary.Add("OnCloseCallback", new System.Action(OnCloseAndCheckAd));
-            Popup("AdPopup", dictinary, null, OnClosePopup);
+            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            dictionary.Add("AdInfo", SingletonMonoBehaviour<MasterDataManager>.Instance.GetAdItemInfoByAdItemType(AdItemType.Coin));
+            dictionary.Add("sceneNameRequests", "Shop");
+            dictionary.Add("OnCloseCallback", new System.Action(OnCloseAndCheckAd));
+            Popup("AdPopup", dictionary, null, OnClosePopup);
         } else {
             OnClosePopup(this);
         }

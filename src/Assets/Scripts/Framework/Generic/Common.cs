@@ -244,7 +244,7 @@ public class Common
 	 * @param ok "Ok"を選択した際に呼ばれるコールバック
 	 * @return ポップアップ情報
 	 */ 
-	public static Dictionary<string, object> GetNetworkErrorPopupDictinary(System.Action ok = null)
+	public static Dictionary<string, object> GetNetworkErrorPopupDictionary(System.Action ok = null)
 	{
 		Dictionary<string, object> dic = new Dictionary<string, object>();
 		dic.Add("title", SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.ErrorText, "Title_Network_Error"));
@@ -262,7 +262,7 @@ public class Common
 	 * @param callbacks ポップアップで選択したボタンに応じて呼ばれるコールバック
 	 * @return ポップアップ情報
 	 */ 
-	public static Dictionary<string, object> GetLackOfAmountErrorPopupDictinary(string itemName, string[] buttonTexts, System.Action[] callbacks = null)
+	public static Dictionary<string, object> GetLackOfAmountErrorPopupDictionary(string itemName, string[] buttonTexts, System.Action[] callbacks = null)
 	{
 		Dictionary<string, object> dic = new Dictionary<string, object>();
 		dic.Add("title", SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.ErrorText, "Title_Common_Error"));

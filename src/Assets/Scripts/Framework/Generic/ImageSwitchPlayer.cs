@@ -14,7 +14,7 @@ public class ImageSwitchPlayer : MonoBehaviour
 
 	private List<ExplainImageDetailInfo> explainImageDetailInfos = new List<ExplainImageDetailInfo>();
 
-	private bool start = false;
+	private bool playing = false;
 	private float time = 0f;
 	private int imageIndex = 0;
 	private float waitTime = 0f;
@@ -24,7 +24,7 @@ public class ImageSwitchPlayer : MonoBehaviour
 	/////////////////////////////////////////////////
 	private void Update()
 	{
-		if (start == true)
+		if (playing == true)
 		{
 			PlayAnimation();
 		}
@@ -32,7 +32,7 @@ public class ImageSwitchPlayer : MonoBehaviour
 	
 	private void OnDisable()
 	{
-		start = false;
+		playing = false;
 	}
 
 	/*
@@ -42,7 +42,7 @@ public class ImageSwitchPlayer : MonoBehaviour
 	 */	
 	public void Init(List<ExplainImageDetailInfo> explainImageDetailInfos)
 	{
-		start = false;
+		playing = false;
 		time = 0;
 		imageIndex = 0;
 		this.explainImageDetailInfos.Clear();
@@ -59,7 +59,7 @@ public class ImageSwitchPlayer : MonoBehaviour
 	 */
 	public void Play()
 	{
-		start = true;
+		playing = true;
 	}
 
 	/*
@@ -67,7 +67,7 @@ public class ImageSwitchPlayer : MonoBehaviour
 	 */
 	public void Stop()
 	{
-		start = false;
+		playing = false;
 	}
 
 	/*
@@ -77,7 +77,7 @@ public class ImageSwitchPlayer : MonoBehaviour
 	{
 		if (explainImageDetailInfos.Count < 1)
 		{
-			start = false;
+			playing = false;
 			return;
 		}
 		time += Time.unscaledDeltaTime;

@@ -98,7 +98,7 @@ public class GameClearController : BaseSceneController
         imageRecipeIcon.transform.localScale = Vector3.zero;
 
 
-        int recipeId = 0;
+        int hunterId = 0;
         int starAmount = 0;
 
         bool firstClear = false;
@@ -117,9 +117,9 @@ public class GameClearController : BaseSceneController
                 SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo().userHunterModeInfo.clear = true;
 
                 /*捕食モードアニメーション流す*/
-                recipeId = SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo().userHunterModeInfo.currentHunterId;
+                hunterId = SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo().userHunterModeInfo.currentHunterId;
                 GameObject animation = GameObject.Instantiate(
-                    SingletonMonoBehaviour<MasterDataManager>.Instance.GetHunterAnimationPrefab(recipeId)
+                    SingletonMonoBehaviour<MasterDataManager>.Instance.GetHunterAnimationPrefab(hunterId)
                     , hunterParent);
                 animation.GetComponent<Animator>().SetTrigger("clear");
 
@@ -193,7 +193,7 @@ public class GameClearController : BaseSceneController
                     starAmount, //スター最高獲得数
                     broughtItem, //持ち込んだの
                     usedItem, //使ったの
-                    recipeId //HunterRecipeNumber
+                    hunterId //HunterRecipeNumber
                 );
 
                 if (firstClear)

@@ -73,11 +73,11 @@ public class GameFailedController : BaseSceneController
             retryButton.gameObject.SetActive(SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo().userDailyMissionInfo.leftChallengeCount > 0);
         }
 
-        int recipeId = 0;
+        int hunterId = 0;
         /*GAログ(捕食モードの結果で送らないほうがよさげ。なぜなら最後送るから)*/
         if (previousStage.gurumeFeature)
         {
-            recipeId = SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo().userHunterModeInfo.currentHunterId;
+            hunterId = SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo().userHunterModeInfo.currentHunterId;
 
             /* 捕食モードの逃走時はスコア0で送る */
             score = 0;
@@ -97,7 +97,7 @@ public class GameFailedController : BaseSceneController
                 SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo().totalStarAmount, //スター最高獲得数
                 broughtItem, //持ち込んだの
                 usedItem, //使ったの
-                recipeId //HunterRecipeNumber
+                hunterId //HunterRecipeNumber
             );
         }
 

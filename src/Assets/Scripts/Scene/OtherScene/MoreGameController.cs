@@ -80,7 +80,7 @@ public class MoreGameController : BaseSceneController {
 
     public void ShowNetworkError()
     {
-        var dictionary = Common.GetNetworkErrorPopupDictinary();
+        var dictionary = Common.GetNetworkErrorPopupDictionary();
         Popup("CommonPopup", dictionary);
     }
 

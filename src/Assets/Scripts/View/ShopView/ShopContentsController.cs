@@ -45,7 +45,7 @@ public class ShopContentsController : MonoBehaviour
     private Color selectedTextColor = Color.white;
     private Color unSelectedTextColor = new Color(252f / 255, 157f / 255, 116f / 255);
 
-    private readonly string PAKCAGE_COIN_FORMAT = "{0} x100";
+    private readonly string PACKAGE_COIN_FORMAT = "{0} x100";
 
     //Viewセット
     public void SetContents()
@@ -96,7 +96,7 @@ public class ShopContentsController : MonoBehaviour
         this.itemNameText1.text = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.ItemName, 1000.ToString());
         this.itemNameText2.text = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.ItemName, 1001.ToString());
         this.itemNameText3.text = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.ItemName, 1002.ToString());
-        this.itemNameText4.text = string.Format(PAKCAGE_COIN_FORMAT, SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.UserResourceItemName, 1.ToString()));
+        this.itemNameText4.text = string.Format(PACKAGE_COIN_FORMAT, SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.UserResourceItemName, 1.ToString()));
 
         //パッケージ未購入の場合は、ボタンを表示する
         if (!SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo().premiumPackageBuy)
@@ -134,12 +134,12 @@ public class ShopContentsController : MonoBehaviour
     }
 
     //ItemかPackageで切り替える
-    public void OnChangeToggle(bool flg)
+    public void OnChangeToggle(bool isOn)
     {
         //SE
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(SEIndex.ButtonTap);
 
-        if (flg)
+        if (isOn)
         {
             this.itemToggleText.color = this.selectedTextColor;
             this.packageToggleText.color = this.unSelectedTextColor;

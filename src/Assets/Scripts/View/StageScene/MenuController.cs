@@ -22,7 +22,7 @@ public class MenuController : MonoBehaviour
     void Awake()
     {
         menuPanel.SetActive(appear);
-        ButtonCreator.CreateButton(menuButton, SetMenuVisibilty);
+        ButtonCreator.CreateButton(menuButton, SetMenuVisibility);
         ButtonCreator.CreateButton(shopButton, () => SwitchTo(Common.SCENE_NAME_SHOP));
         ButtonCreator.CreateButton(collectionButton, () => SwitchTo(Common.SCENE_NAME_COLLECTION));
         ButtonCreator.CreateButton(rewardButton, () => SwitchTo(Common.SCENE_NAME_REWARD));
@@ -32,7 +32,7 @@ public class MenuController : MonoBehaviour
     /// <summary>
     /// Opens or closes the menu
     /// </summary>
-    public void SetMenuVisibilty()
+    public void SetMenuVisibility()
     {
         appear = !appear;
         menuPanel.SetActive(appear);

@@ -38,8 +38,8 @@ public class RewardListCellController : MonoBehaviour
         this.targetRewardInfo = SingletonMonoBehaviour<MasterDataManager>.Instance.GetRewardInfos().rewardInfos.First(o => o.rewardId == userRewardInfo.rewardId);
 
         //詳細テキストの設定
-        string iconTemplateText = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.RewardDetailText, userRewardInfo.rewardId.ToString());
-        this.detailText.text = string.Format(iconTemplateText, this.targetRewardInfo.rewardConditionValue);
+        string detailTemplateText = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.RewardDetailText, userRewardInfo.rewardId.ToString());
+        this.detailText.text = string.Format(detailTemplateText, this.targetRewardInfo.rewardConditionValue);
 
         //アイテムアイコンの設定
         if (this.targetRewardInfo.rewardItemType == RewardItemType.Coin)
