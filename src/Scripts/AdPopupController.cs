@@ -52,7 +52,7 @@ public class AdPopupController : BasePopupController
         Sprite icon = null;
         if (adItemInfo.adItemType == AdItemType.Coin)
         {
-            adItemName = TextManager.Instance.GetText(LocalizedTextType.UserResourceItemName, 1.ToString());
+            adItemName = TextManager.Instance.GetText(LocalizedTextType.UserResourceItemName, ((int)UserResourceItem.Coin).ToString());
             icon = MasterDataManager.Instance.GetCoinIcon();
         }
         else

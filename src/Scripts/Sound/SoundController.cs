@@ -107,7 +107,7 @@ public class SoundController : MonoBehaviour
 
 	private void StartBGM()
 	{
-		if (bgmControl.bgmCurrentIndex == -1)
+		if (bgmControl.bgmCurrentIndex == (int)BGMIndex.None)
 		{
 			return;
 		}
@@ -123,7 +123,7 @@ public class SoundController : MonoBehaviour
 	public void StopBGM()
 	{
 		bgmControl.bgmAudioSource.Stop();
-		bgmControl.bgmCurrentIndex = -1;
+		bgmControl.bgmCurrentIndex = (int)BGMIndex.None;
 	}
 	
 	public void PauseBGM()
@@ -269,7 +269,7 @@ public class BGMControl
 	public AudioSource bgmAudioSource;
 	public AudioClip[] bgmClips;
 	[HideInInspector]
-	public int bgmCurrentIndex = -1;
+	public int bgmCurrentIndex = (int)BGMIndex.None;
 }
 
 [System.Serializable]

@@ -27,7 +27,7 @@ public class UserDataManager : UniFramework.Generic.SingletonMonoBehaviour<UserD
             InitUserData();
 
             // 재료 아이템 추가
-            AddUserItemInfos(new int[] { 1, 2, 3, 4 }, new int[4]);
+            AddUserItemInfos(new int[] { Common.ITEM_BOMB_ID, Common.ITEM_LOCK_ID, Common.ITEM_STOPWATCH_ID, Common.ITEM_MITTEN_ID }, new int[4]);
 
             // 옵션 정보 생성
             InitUserOption();
@@ -35,7 +35,7 @@ public class UserDataManager : UniFramework.Generic.SingletonMonoBehaviour<UserD
             // 헌터 레시피 정보 생성
             InitUserHunterModeInfo();
 
-            userInfo.userDailyMissionInfo.challengingStageId = 1000;
+            userInfo.userDailyMissionInfo.challengingStageId = Common.MIN_DAILY_MISSION_STAGE_NO;
             SaveUserData();
         }
         else if (userInfo.userDailyMissionInfo == null)
@@ -291,7 +291,7 @@ public class UserDataManager : UniFramework.Generic.SingletonMonoBehaviour<UserD
     public bool IsTutorialOver()
     {
         if (GetClearedUserRecipeInfos().Count == 0) return false;
-        if (GetClearedUserRecipeInfos().Max(o => o.recipeId) < 5) return false;
+        if (GetClearedUserRecipeInfos().Max(o => o.recipeId) < Common.TUTORIAL_LAST_STAGE_NO) return false;
 
         return true;
     }
@@ -392,8 +392,8 @@ public class UserDataManager : UniFramework.Generic.SingletonMonoBehaviour<UserD
 
     public void UpdateHunterAppearPercentage()
     {
-        if (!Common.isHunterDebug && userInfo.totalStarAmount < 30) return;
-        if (userInfo.userRecipeInfos.Max(o => o.recipeLevel) < 2) return;
+        if (!Common.isHunterDebug && userInfo.totalStarAmount < Common.MIN_STAR_COUNT_FOR_HUNTER_MODE) return;
+        if (userInfo.userRecipeInfos.Max(o => o.recipeLevel) < Common.MIN_RECIPE_LEVEL_FOR_HUNTER_MODE) return;
 
         if (Common.isHunterDebug)
         {
@@ -639,7 +639,7 @@ public class UserDataManager : UniFramework.Generic.SingletonMonoBehaviour<UserD
         // 일일 레시피 정보가 없을 경우 세팅
         if (string.IsNullOrEmpty(userInfo.userDailyMissionInfo.dailyMissionStartTime))
         {
-            SetDailyMissionInfo(1000);
+            SetDailyMissionInfo(Common.MIN_DAILY_MISSION_STAGE_NO);
         }
         // 일일 레시피 정보가 갱신되었을 경우 세팅
         else if (CheckToSetNewDailyMission() || Common.isDailyMissionDebug)
@@ -647,13 +647,13 @@ public class UserDataManager : UniFramework.Generic.SingletonMonoBehaviour<UserD
             Common.isDailyMissionDebug = false;
             UpdateExpiredDailyMissionStage();
 
-            int passedBasicStageNum = userInfo.userDailyMissionInfo.expiredDailyMissionList.Max() - 1000;
+            int passedBasicStageNum = userInfo.userDailyMissionInfo.expiredDailyMissionList.Max() - Common.MIN_DAILY_MISSION_STAGE_NO;
             int dailyMissionInfosLength = MasterDataManager.Instance.GetDailyMissionInfos().dailyMissionInfos.Length;
 
             if (passedBasicStageNum == dailyMissionInfosLength - 1)
             {
                 userInfo.userDailyMissionInfo.expiredDailyMissionList.Clear();
-                SetDailyMissionInfo(1000);
+                SetDailyMissionInfo(Common.MIN_DAILY_MISSION_STAGE_NO);
             }
             else
             {

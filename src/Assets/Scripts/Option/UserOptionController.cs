@@ -40,14 +40,14 @@ public class UserOptionController : MonoBehaviour {
 
         BGMToggleOn.isOn = optionInfo.playBGM;
         BGMToggleOn.onValueChanged.AddListener(OnBGMValueChanged);
-        BGMToggleOff.isOn = optionInfo.playBGM ^ true;
+        BGMToggleOff.isOn = !optionInfo.playBGM;
 
         if (optionController != null) optionController.BGMValueOnAwake = optionInfo.playBGM;
         else if (pauseController != null) pauseController.BGMValueOnAwake = optionInfo.playBGM;
 
         SEToggleOn.isOn = optionInfo.playSE;
         SEToggleOn.onValueChanged.AddListener(OnSEValueChanged);
-        SEToggleOff.isOn = optionInfo.playSE ^ true;
+        SEToggleOff.isOn = !optionInfo.playSE;
 
         if (optionController != null) optionController.SEValueOnAwake = optionInfo.playSE;
         else if (pauseController != null) pauseController.SEValueOnAwake = optionInfo.playSE;

@@ -183,7 +183,7 @@ public class StageSelectController : BaseSceneController{
 			stageHandle.stageNumber = SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo().userHunterModeInfo.hunterModeRecipeId;
 			stageDataArgs.Add("stage", stageHandle);
 		} else {
-			timeAttackPlayButton.SetActive(stageNumber > 5);
+			timeAttackPlayButton.SetActive(stageNumber > Common.TUTORIAL_LAST_STAGE_NO);
 			normalPlayButton.SetActive(true);
 			normalPlayButton.transform.localPosition = new Vector2(timeAttackPlayButton.activeInHierarchy ? -timeAttackPlayButton.transform.localPosition.x : 0, normalPlayButton.transform.localPosition.y);
 		}
@@ -275,7 +275,7 @@ public class StageSelectController : BaseSceneController{
 				index++;
 			}
 		} else {
-			if (stageNumber <= 5) {
+			if (stageNumber <= Common.TUTORIAL_LAST_STAGE_NO) {
 				return;
 			}
 
@@ -612,7 +612,7 @@ public class StageSelectController : BaseSceneController{
 		param.Add("sceneNameRequests","StageSelect");
 
 		System.Action act = OnCloseAdPopupCallBack;
-		param.Add("OnCloseCallback", (System.Object)act);
+		param.Add("OnCloseCallback", act);
 			
 		Popup("AdPopup", param);
 	}

@@ -131,9 +131,9 @@ public class CollectionController : BaseSceneController
 					new string[] { SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.ButtonText, "OK") },
 					new System.Action[1]);
 			
-			this.Popup("CommonPopup", parameters, null, new System.Action<BaseSceneController>((BaseSceneController controller) =>
+			this.Popup("CommonPopup", parameters, null, (BaseSceneController controller) =>
 		                             {	this.TurnChefSelectedOff();
-		                            }));
+		                            });
 		}
 	}
 

@@ -39,9 +39,8 @@ public class Fader : SingletonMonoBehaviour<Fader> {
 	 */
   public void FadeOut( float duration, Color fadeColor, System.Action Onfinish )
   {
-      Color endColor = new Color();
+      Color endColor = fadeColor;
       image.enabled = true;
-      endColor = fadeColor;
       endColor.a = 0;
       image.color = endColor;  // 完全に透過
       image.DOColor(fadeColor, duration).OnComplete(()=> {

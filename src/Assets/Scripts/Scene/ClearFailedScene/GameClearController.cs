@@ -318,9 +318,7 @@ public class GameClearController : BaseSceneController
         Transform recipeIconTrans = imageRecipeIcon.transform; 
         Vector3 zeroPos = Vector2.zero;
         explosionStarsEffect.transform.localPosition = zeroPos; //explodeStar
-        zeroPos = zeroPos;
         twinkleRoot.transform.localPosition = zeroPos; //twinkel
-        zeroPos = zeroPos;
         imageBackgroundCircle.transform.localPosition = zeroPos; //background circle
         recipeIconTrans.localPosition = zeroPos; //recipeIcon
     }

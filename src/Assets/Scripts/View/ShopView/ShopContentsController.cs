@@ -93,10 +93,10 @@ public class ShopContentsController : MonoBehaviour
         }
 
         //パッケージアイテム
-        this.itemNameText1.text = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.ItemName, 1000.ToString());
-        this.itemNameText2.text = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.ItemName, 1001.ToString());
-        this.itemNameText3.text = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.ItemName, 1002.ToString());
-        this.itemNameText4.text = string.Format(PACKAGE_COIN_FORMAT, SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.UserResourceItemName, 1.ToString()));
+        this.itemNameText1.text = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.ItemName, Common.ITEM_PACKAGE_BOMB_ID.ToString());
+        this.itemNameText2.text = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.ItemName, Common.ITEM_PACKAGE_LOCK_ID.ToString());
+        this.itemNameText3.text = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.ItemName, Common.ITEM_PACKAGE_STOPWATCH_ID.ToString());
+        this.itemNameText4.text = string.Format(PACKAGE_COIN_FORMAT, SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.UserResourceItemName, ((int)UserResourceItem.Coin).ToString()));
 
         //パッケージ未購入の場合は、ボタンを表示する
         if (!SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo().premiumPackageBuy)

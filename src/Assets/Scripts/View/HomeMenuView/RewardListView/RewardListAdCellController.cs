@@ -25,8 +25,8 @@ public class RewardListAdCellController : MonoBehaviour {
         ButtonCreator.CreateButton(watchAdButton, this.OnClickWatchAd);
         watchAdButtonText.text = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.ButtonText, "WatchAd");
 
-        titleText.text = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.RewardTitleText, "10000");
-        detailText.text = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.RewardDetailText, "10000");
+        titleText.text = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.RewardTitleText, Common.TEXT_KEY_AD_IN_REWARD);
+        detailText.text = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.RewardDetailText, Common.TEXT_KEY_AD_IN_REWARD);
 
         AdItemInfo info = SingletonMonoBehaviour<MasterDataManager>.Instance.GetAdItemInfos().adItemInfos.First((AdItemInfo o)=> { return o.adItemType == AdItemType.ItemInRewardScene; });
 

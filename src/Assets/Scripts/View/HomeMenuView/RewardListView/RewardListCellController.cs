@@ -67,7 +67,7 @@ public class RewardListCellController : MonoBehaviour
         this.gaugeImage.fillAmount = 0;
         if (progressCurrentValue > 0)
         {
-            this.gaugeImage.fillAmount = (float)progressCurrentValue / this.targetRewardInfo.rewardConditionValue;
+            this.gaugeImage.fillAmount = progressCurrentValue / this.targetRewardInfo.rewardConditionValue;
         }
 
         //GetボタンのButton設定
