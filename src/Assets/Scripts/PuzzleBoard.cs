@@ -25,8 +25,8 @@ public class PuzzleBoard : MonoBehaviour
     public GameObject destroyPrefab;
     public GameObject blockDropPrefab;
 
-    public HashSet<Block> result1 = new HashSet<Block>();
-    public HashSet<Block> result2 = new HashSet<Block>();
+    public HashSet<Block> swapBlocks = new HashSet<Block>();
+    public HashSet<Block> swapPartners = new HashSet<Block>();
 
     public List<Block> popBlockList = new List<Block>();
     FSMSystem fsm;
@@ -123,7 +123,7 @@ public class PuzzleBoard : MonoBehaviour
         }
     }
 
-    public float Hightest
+    public float Highest
     {
         get
         {
@@ -317,8 +317,7 @@ public class PuzzleBoard : MonoBehaviour
         {
             for (int i = 0; i < blockHeight; i++)
             {
-                Block block = null;
-                block = this.BlockFactory.BasicSpawn(this.BlockFactory.RandomColor());
+                Block block = this.BlockFactory.BasicSpawn(this.BlockFactory.RandomColor());
                 block.OnDropBlock += OnDropBlock;
                 PushBlock(block, j);
 
@@ -410,7 +409,7 @@ public class PuzzleBoard : MonoBehaviour
     public void PushBlock(Block block, int column)
     {
         AddBlock(block, column, lines[column].GetBlockCount());
-        block.Position = (Vector3)CalcPosition(block.Column, lines[column].GetBlockCount() - 1);
+        block.Position = CalcPosition(block.Column, lines[column].GetBlockCount() - 1);
     }
 
     public void PushBlock(string specialBlockIdx, BlockColor color, int column)
@@ -418,7 +417,7 @@ public class PuzzleBoard : MonoBehaviour
         Block block = this.BlockFactory.SpecialBlockSpawnWithIndex(specialBlockIdx, color, 1);
         block.OnDropBlock += OnDropBlock;
         AddBlock(block, column, lines[column].GetBlockCount());
-        block.Position = (Vector3)CalcPosition(block.Column, lines[column].GetBlockCount() - 1);
+        block.Position = CalcPosition(block.Column, lines[column].GetBlockCount() - 1);
     }
 
     public void SwitchBlock(string specialBlockIdx, BlockColor color, Block original)
@@ -450,9 +449,9 @@ public class PuzzleBoard : MonoBehaviour
         }
     }
 
-    public void SwitchBlock(BlockColor type, int column, int row)
+    public void SwitchBlock(BlockColor color, int column, int row)
     {
-        SwitchBlock("BasicBlock", type, column, row);
+        SwitchBlock("BasicBlock", color, column, row);
     }
 
     public void LockSeesaw()
@@ -484,16 +483,16 @@ public class PuzzleBoard : MonoBehaviour
     {
         RemoveBlock(block);
 
-        foreach (Block addtional in block.DFS())
+        foreach (Block additional in block.DFS())
         {
-            BlockConnection conn = Array.Find(block.Connections, con => con.dest == addtional);
+            BlockConnection conn = Array.Find(block.Connections, con => con.dest == additional);
             if (conn != null)
             {
-                AddBlockInternal(addtional, column + conn.dirCol, row + conn.dirRow);
+                AddBlockInternal(additional, column + conn.dirCol, row + conn.dirRow);
             }
             else
             {
-                AddBlockInternal(addtional, column, row);
+                AddBlockInternal(additional, column, row);
             }
         }
     }
@@ -575,7 +574,7 @@ public class PuzzleBoard : MonoBehaviour
 
     public Vector2 CalcPosition(int column, int row)
     {
-        return lines[column].CalculatePosiiton(row);
+        return lines[column].CalculatePosition(row);
     }
 
     public int GetColumn(Block block)
@@ -697,37 +696,37 @@ public class PuzzleBoard : MonoBehaviour
 
     void OnDropBlock(Block block)
     {
-        GameObject bleffect = Instantiate(blockDropPrefab, block.Position, Quaternion.identity, this.transform);
-        SpriteStudioUtil.Init(bleffect);
+        GameObject dropEffect = Instantiate(blockDropPrefab, block.Position, Quaternion.identity, this.transform);
+        SpriteStudioUtil.Init(dropEffect);
     }
 
     Block[][] PerformMoveBlock(List<Block> list, PuzzleDirection direction)
     {
-        Block[][] column = ToArray();
-        int mod = 0;
+        Block[][] grid = ToArray();
+        int dirCol = 0;
 
         if (direction == PuzzleDirection.RIGHT)
         {
-            mod = 1;
+            dirCol = 1;
         }
         else
         {
-            mod = -1;
+            dirCol = -1;
         }
 
         foreach (Block block in list)
         {
             int col = block.Column;
             int row = GetRow(block);
-            column[col][row] = null;
-            column[col + mod][row] = block;
+            grid[col][row] = null;
+            grid[col + dirCol][row] = block;
         }
 
-        for (int i = 0; i < column.Length; i++)
+        for (int i = 0; i < grid.Length; i++)
         {
-            for (int j = column[i].Length - 1; j >= 1; j--)
+            for (int j = grid[i].Length - 1; j >= 1; j--)
             {
-                Block[] rows = column[i];
+                Block[] rows = grid[i];
                 if (rows[j] != null && rows[j - 1] == null)
                 {
                     Array.Copy(rows, j, rows, j - 1, rows.Length - j);
@@ -735,21 +734,21 @@ public class PuzzleBoard : MonoBehaviour
             }
         }
 
-        return column;
+        return grid;
     }
 
     Block[][] PerformSwapBlock(HashSet<Block> list, PuzzleDirection direction)
     {
-        Block[][] column = ToArray();
-        int mod = 0;
+        Block[][] grid = ToArray();
+        int dirCol = 0;
 
         if (direction == PuzzleDirection.RIGHT)
         {
-            mod = 1;
+            dirCol = 1;
         }
         else
         {
-            mod = -1;
+            dirCol = -1;
         }
 
         foreach (Block block in list)
@@ -757,15 +756,15 @@ public class PuzzleBoard : MonoBehaviour
             int col = block.Column;
             int row = GetRow(block);
 
-            column[col][row] = column[col - mod][row];
-            column[col - mod][row] = block;
+            grid[col][row] = grid[col - dirCol][row];
+            grid[col - dirCol][row] = block;
         }
 
-        for (int i = 0; i < column.Length; i++)
+        for (int i = 0; i < grid.Length; i++)
         {
-            for (int j = column[i].Length - 1; j >= 1; j--)
+            for (int j = grid[i].Length - 1; j >= 1; j--)
             {
-                Block[] rows = column[i];
+                Block[] rows = grid[i];
                 if (rows[j] != null && rows[j - 1] == null)
                 {
                     Array.Copy(rows, j, rows, j - 1, rows.Length - j);
@@ -773,7 +772,7 @@ public class PuzzleBoard : MonoBehaviour
             }
         }
 
-        return column;
+        return grid;
     }
 
     public void ApplyArray(Block[][] blockArray)
@@ -808,8 +807,8 @@ public class PuzzleBoard : MonoBehaviour
         }
         else
         {
-            result1.Clear();
-            result2.Clear();
+            swapBlocks.Clear();
+            swapPartners.Clear();
         }
     }
 
@@ -835,36 +834,36 @@ public class PuzzleBoard : MonoBehaviour
         yield return new WaitForSeconds(EFFECT_WAIT_TIME);
         waitForEffect = false;
 
-        AddToList(block, dirCol, 1);
-        Block[][] blockArray = PerformSwapBlock(result1, direction);
+        AddSwapBlocks(block, dirCol, 1);
+        Block[][] blockArray = PerformSwapBlock(swapBlocks, direction);
 
         ApplyArray(blockArray);
         isChanged = true;
         checkWaitCondition = true;
-        result1.Clear();
-        result2.Clear();
+        swapBlocks.Clear();
+        swapPartners.Clear();
 
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(SEIndex.Mitten);
     }
 
-    void AddToList(Block block, int dirCol, int num)
+    void AddSwapBlocks(Block block, int dirCol, int num)
     {
-        foreach (Block addtional in block.DFS())
+        foreach (Block additional in block.DFS())
         {
             if (num == 1)
             {
-                if (result1.Add(addtional))
+                if (swapBlocks.Add(additional))
                 {
-                    Block str = GetBlock(addtional.Column - dirCol, GetRow(addtional));
-                    AddToList(str, -1 * dirCol, 0);
+                    Block neighbor = GetBlock(additional.Column - dirCol, GetRow(additional));
+                    AddSwapBlocks(neighbor, -1 * dirCol, 0);
                 }
             }
             else
             {
-                if (result2.Add(addtional))
+                if (swapPartners.Add(additional))
                 {
-                    Block str = GetBlock(addtional.Column - dirCol, GetRow(addtional));
-                    AddToList(str, -1 * dirCol, 1);
+                    Block neighbor = GetBlock(additional.Column - dirCol, GetRow(additional));
+                    AddSwapBlocks(neighbor, -1 * dirCol, 1);
                 }
             }
         }
@@ -1468,10 +1467,10 @@ public class PuzzleBoard : MonoBehaviour
 
                             if  (board.CheckMove(block, direction, resultMoveBlockList) && resultMoveBlockList.Count >= 1)
                             {
-                                Block[][] ar = board.PerformMoveBlock(resultMoveBlockList, direction);
+                                Block[][] movedArray = board.PerformMoveBlock(resultMoveBlockList, direction);
 
-                                var ar2 = PuzzleBoard.FindMatchedBlock(ar);
-                                if (ar2.Count >= 1)
+                                var matches = PuzzleBoard.FindMatchedBlock(movedArray);
+                                if (matches.Count >= 1)
                                 {
                                     return false;
                                 }

@@ -83,9 +83,9 @@ public class PuzzleController : BaseSceneController {
 			if (stageHandler.isDailyMissionStage) {
 				SingletonMonoBehaviour<UserDataManager>.Instance.ReduceDailyMissionLeftChallengeCount();
 				// 反転描画
-				var scale = character.transform.parent;
-				scale.localScale = new Vector3(-scale.localScale.x, scale.localScale.y, scale.localScale.z);
-				scale.localPosition = new Vector3(-scale.localPosition.x, scale.localPosition.y, scale.localPosition.z);
+				var characterParent = character.transform.parent;
+				characterParent.localScale = new Vector3(-characterParent.localScale.x, characterParent.localScale.y, characterParent.localScale.z);
+				characterParent.localPosition = new Vector3(-characterParent.localPosition.x, characterParent.localPosition.y, characterParent.localPosition.z);
 				container.ui.leftText.text = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.GameSceneText, "Daily_Mission_Left_Message");
 			}
 
@@ -437,7 +437,7 @@ public class PuzzleController : BaseSceneController {
 	}
 
 	public bool IsHowToPlayMode() {
-		return 5 >= stageHandler.stageNumber;
+		return Common.TUTORIAL_LAST_STAGE_NO >= stageHandler.stageNumber;
 	}
 
 	public bool IsHowToPlayMode1_1() {
@@ -516,10 +516,7 @@ public class PuzzleController : BaseSceneController {
 
 	private ItemData GetItemData() {
 		var items = SingletonMonoBehaviour<MasterDataManager>.Instance.GetItemInfos().infos
-		                                                     .Where(o => {
-			var answer = true;
-			return o.isTemporaryItem == answer;
-		}).ToArray();
+		                                                     .Where(o => o.isTemporaryItem).ToArray();
 
 		var index = 0;
 

@@ -89,7 +89,7 @@ public class GridColumn
         }
     }
 
-    public Vector2 CalculatePosiiton(int row)
+    public Vector2 CalculatePosition(int row)
     {
         var offset = this.Offset;
         return new Vector2(offset.x, this.GridSize / 2 + row * GridSize + offset.y);

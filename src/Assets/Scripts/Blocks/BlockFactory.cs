@@ -90,7 +90,7 @@ public class BlockFactory : MonoBehaviour
     /// <returns></returns>
     public Block SpecialBlockSpawnWithIndex(string idx, BlockColor color, int ingredientIndex = 1)
     {
-        var instance = GameObject.Instantiate(MasterDataManager.Instance.GetBlockInfos().infos.First(o => { return string.Equals(o.BlockIdentifier, idx); }).prefab, Vector2.zero, Quaternion.identity, world.transform) as GameObject;
+        var instance = GameObject.Instantiate(MasterDataManager.Instance.GetBlockInfos().infos.First(o => { return string.Equals(o.BlockIdentifier, idx); }).prefab, Vector2.zero, Quaternion.identity, world.transform);
 
         var block = instance.GetComponent<Block>();
         if (block != null)
@@ -111,11 +111,11 @@ public class BlockFactory : MonoBehaviour
             {
                 var ingredientBlock = block as IngredientBlock;
 
-                var namsarai = MasterDataManager.Instance.GetIngredientInfos().infos.First(o => o.ingredientId == ingredientIndex);
-                if (namsarai != null)
+                var ingredientInfo = MasterDataManager.Instance.GetIngredientInfos().infos.First(o => o.ingredientId == ingredientIndex);
+                if (ingredientInfo != null)
                 {
-                    ingredientBlock.IconSprite = MasterDataManager.Instance.GetIngredientIcon(namsarai.iconIndex);
-                    ingredientBlock.ingredientId = namsarai.ingredientId;
+                    ingredientBlock.IconSprite = MasterDataManager.Instance.GetIngredientIcon(ingredientInfo.iconIndex);
+                    ingredientBlock.ingredientId = ingredientInfo.ingredientId;
                 }
             }
 

@@ -33,14 +33,14 @@ public abstract class ColorBlock : Block
         {
             spriteRenderer = this.GetComponent<SpriteRenderer>();
         }
-        BlockColorInfo namsarai = System.Array.Find(blockColorInfos, (o) =>
+        BlockColorInfo colorInfo = System.Array.Find(blockColorInfos, (o) =>
         {
             return o.color == color;
         });
 
-        if (namsarai.sprite != null)
+        if (colorInfo.sprite != null)
         {
-            this.spriteRenderer.sprite = namsarai.sprite;
+            this.spriteRenderer.sprite = colorInfo.sprite;
         }
     }
 

@@ -142,8 +142,7 @@ public class ScoreManager
     {
         if (comboCount < 1) return;
         
-        var s = (float)score;
-        score = Mathf.RoundToInt(s * (1f + (comboAddValue * (comboCount - 1))));
+        score = Mathf.RoundToInt(score * (1f + (comboAddValue * (comboCount - 1))));
     }
     
     /// <summary>

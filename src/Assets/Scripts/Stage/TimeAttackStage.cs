@@ -58,7 +58,7 @@ public class TimeAttackStage : StageHandle
             sliderTime.value = playTime - time;
         }
 
-        cloche.transform.position = new Vector2(0f, container.board.Hightest - 20f);
+        cloche.transform.position = new Vector2(0f, container.board.Highest - 20f);
     }
     
     public override bool IsClear()
@@ -91,7 +91,7 @@ public class TimeAttackStage : StageHandle
         yield return new WaitForSeconds(1.5f);
         
         var v = new Vector2();
-        var dest = container.board.Hightest - 30f;
+        var dest = container.board.Highest - 30f;
         while (cloche.transform.position.y >= dest)
         {
             yield return null;
@@ -107,9 +107,9 @@ public class TimeAttackStage : StageHandle
     public override void FixClochePosition()
     {
         base.FixClochePosition();
-        if (cloche.transform.position.y != container.board.Hightest)
+        if (cloche.transform.position.y != container.board.Highest)
         {
-            cloche.transform.position = new Vector2(0f, container.board.Hightest - 20f);            
+            cloche.transform.position = new Vector2(0f, container.board.Highest - 20f);            
         }
     }
 

@@ -13,9 +13,9 @@ public class ActionManager : IBlockActionListener {
 
     public void RunAction(BaseAction action,int column,int row,bool isDir = false) {
         if(action.IsAllowSameAction() == false) {
-            BaseAction action2 = actionList.Find(o => o.GetType().IsInstanceOfType(action));
-            if(action2 != null) {
-                action2.OnAddedSameAction(action);
+            BaseAction sameAction = actionList.Find(o => o.GetType().IsInstanceOfType(action));
+            if(sameAction != null) {
+                sameAction.OnAddedSameAction(action);
                 return;
             }
         }

@@ -35,12 +35,12 @@ public class GurumeHunterFeature : Feature {
 
         currentTime += Time.deltaTime;
         if(currentTime > interval){
-            Action();
+            Attack();
             currentTime = 0;
         }
     }
 
-    protected void Action() {
+    protected void Attack() {
         var dir = Random.Range(0,2);
         if(dir == 0) {
             hunter.GetComponent<Animator>().SetTrigger("left");

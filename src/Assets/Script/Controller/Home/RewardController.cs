@@ -77,19 +77,19 @@ public class RewardController : BaseSceneController
             if (groupRewardInfo.Key == RewardItemType.Coin)
             {
                 message += string.Format(ITEM_NAME_FORMAT,
-                    SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.UserResourceItemName, 1.ToString()),
+                    SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.UserResourceItemName, ((int)UserResourceItem.Coin).ToString()),
                     total);
             }
             else if (groupRewardInfo.Key == RewardItemType.Item)
             {
                 message += string.Format(ITEM_NAME_FORMAT,
-                    SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.ItemName, 1.ToString()),
+                    SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.ItemName, Common.ITEM_BOMB_ID.ToString()),
                     total);
             }
             else if(groupRewardInfo.Key == RewardItemType.Mitten)
             {
                 message += string.Format(ITEM_NAME_FORMAT,
-                                         SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.ItemName, 4.ToString()),
+                                         SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.ItemName, Common.ITEM_MITTEN_ID.ToString()),
                                          total);
                                          
             }
@@ -113,7 +113,7 @@ public class RewardController : BaseSceneController
         string itemName = null;
         if (rewardInfo.rewardItemType == RewardItemType.Coin)
         {
-            itemName = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.UserResourceItemName, 1.ToString());
+            itemName = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.UserResourceItemName, ((int)UserResourceItem.Coin).ToString());
         }
         else
         {

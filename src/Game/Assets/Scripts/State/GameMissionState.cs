@@ -33,12 +33,12 @@ public class GameMissionState : GameBaseState
 			UserDataManager.Instance.SaveUserData ();
 		}
 
-		var m_CurrentPos = Camera.main.transform.position;
-		var tmpPos = m_CurrentPos;
-		tmpPos.y = container.board.GridSize
+		var currentPos = Camera.main.transform.position;
+		var startPos = currentPos;
+		startPos.y = container.board.GridSize
 			* (container.board.MaxRowCount >= container.board.NeedRowCount ? container.board.MaxRowCount : container.board.NeedRowCount);
-		Camera.main.transform.position = tmpPos;
-		Camera.main.transform.DOMoveY(m_CurrentPos.y, 2f)
+		Camera.main.transform.position = startPos;
+		Camera.main.transform.DOMoveY(currentPos.y, 2f)
 			.SetDelay(2f)
 			.OnComplete(() => {
 				if (container.board.IsHowToPlayMode1_1())

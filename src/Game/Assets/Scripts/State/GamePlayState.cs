@@ -95,7 +95,7 @@ public class GamePlayState : GameBaseState
 			moveCountInDailyMission = MasterDataManager.Instance.GetDailyMissionMoveCount (stageHandle.stageNumber);
 			container.board.puzzleController.UpdateMoveCountInDailyMission(moveCountInDailyMission);
 
-			if((int)UserDataManager.Instance.GetUserInfo ().userOptionInfo.selectedLanguage == 0)
+			if(UserDataManager.Instance.GetUserInfo ().userOptionInfo.selectedLanguage == LanguageType.Japanese)
 			{
 				container.ui.moveCountText.transform.localPosition = new Vector2(container.ui.moveCountText.transform.localPosition.x, 16);
 			}
@@ -115,14 +115,14 @@ public class GamePlayState : GameBaseState
 
 	public void OnNoValidMoveBlock()
 	{
-		var itemMitten = container.playerData.itemList.FirstOrDefault (o => o.item.index == 1);
-		if(itemMitten == null || itemMitten.count.Value < 1)
+		var itemBomb = container.playerData.itemList.FirstOrDefault (o => o.item.index == Common.ITEM_BOMB_ID);
+		if(itemBomb == null || itemBomb.count.Value < 1)
 		{
-			var itemLeopan = container.playerData.itemList.FirstOrDefault (o => o.item.index == 100);
-			if(itemLeopan == null || itemLeopan.count.Value < 1)
+			var itemTemporaryBomb = container.playerData.itemList.FirstOrDefault (o => o.item.index == Common.ITEM_TEMPORARY_BOMB_ID);
+			if(itemTemporaryBomb == null || itemTemporaryBomb.count.Value < 1)
 			{
-				var itemBubbleNoDraw = container.playerData.itemList.FirstOrDefault (o => o.item.index == 4);
-				if(itemBubbleNoDraw == null || itemBubbleNoDraw.count.Value < 1)
+				var itemMitten = container.playerData.itemList.FirstOrDefault (o => o.item.index == Common.ITEM_MITTEN_ID);
+				if(itemMitten == null || itemMitten.count.Value < 1)
 				{
 					SendEvent (GameState.GAME_OVER.ToString());
 				}
@@ -405,7 +405,7 @@ public class GamePlayState : GameBaseState
 
 	void SetButtonAction(ButtonItem buttonItem)
 	{
-		buttonItem.image.onClick.AsObservable ().Where (e => Fsm.IsPlay && Fsm.CurrentState == (IState)this).Subscribe (_ => {
+		buttonItem.image.onClick.AsObservable ().Where (e => Fsm.IsPlay && Fsm.CurrentState == this).Subscribe (_ => {
 			if (this.clicked)
 			{
 				return;

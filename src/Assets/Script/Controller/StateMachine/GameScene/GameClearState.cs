@@ -117,23 +117,22 @@ public class GameClearState : GameBaseState
     {
         container.board.PlayBackgroundAnimation ();
 
-        Block[][] block = container.board.ToArray();
+        Block[][] blocks = container.board.ToArray();
         container.board.LockSeesaw();
-        int maxHeight = block[0].Length;
+        int maxHeight = blocks[0].Length;
 
         for (int j = 0; j < maxHeight; j++)
         {
-            for (int i = 0; i < block.Length; i++)
+            for (int i = 0; i < blocks.Length; i++)
             {
-                if (block[i][j] != null)
+                if (blocks[i][j] != null)
                 {
-                    container.board.RemoveBlock(block[i][j]);
+                    container.board.RemoveBlock(blocks[i][j]);
                     if (j < container.board.ValidGridRow)
                     {
-                        SpriteRenderer[] spRenders = block[i][j].GetComponentsInChildren<SpriteRenderer>();
+                        SpriteRenderer[] spRenders = blocks[i][j].GetComponentsInChildren<SpriteRenderer>();
                         foreach (SpriteRenderer sr in spRenders)
                         {
-                            Shader orgShader = sr.material.shader;
                             sr.material.shader = container.resource.flashShader;
                             sr.material.DOFloat(1f, "_FlashAmount", 1f)
                                 .SetDelay(0.1f * j);
@@ -152,13 +151,13 @@ public class GameClearState : GameBaseState
             Text message = container.ui.panelGameMissonClear.GetComponentInChildren<Text>();
             message.text = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.GameSceneText, "Mission_Clear");
 
-            Image panelMisson = container.ui.panelGameMissonClear.GetComponent<Image>();
-            Vector3 pos = panelMisson.rectTransform.localPosition;
+            Image missionPanel = container.ui.panelGameMissonClear.GetComponent<Image>();
+            Vector3 pos = missionPanel.rectTransform.localPosition;
 
             pos.x = 750;
 
-            panelMisson.rectTransform.localPosition = pos;
-            panelMisson.rectTransform.DOLocalMoveX(0f, 1f)
+            missionPanel.rectTransform.localPosition = pos;
+            missionPanel.rectTransform.DOLocalMoveX(0f, 1f)
                 .SetEase (Ease.OutElastic)
                 .OnStart(() =>
                          {
@@ -167,7 +166,7 @@ public class GameClearState : GameBaseState
 
             yield return new WaitForSeconds(1.5f);
 
-            panelMisson.rectTransform.DOLocalMoveX(-750f, 1f)
+            missionPanel.rectTransform.DOLocalMoveX(-750f, 1f)
                 .SetEase(Ease.InElastic)
                 .OnComplete(() => container.ui.panelGameMissonClear.SetActive(false));
         }
@@ -179,19 +178,19 @@ public class GameClearState : GameBaseState
         }
         for (int j = 0; j < maxHeight; j++)
         {
-            for (int i = 0; i < block.Length; i++)
+            for (int i = 0; i < blocks.Length; i++)
             {
-                if (block[i][j] != null)
+                if (blocks[i][j] != null)
                 {
                     if(leftBlocks != null)
                     {
-                        leftBlocks.Add(block[i][j]);
+                        leftBlocks.Add(blocks[i][j]);
                     }
                     
                     if (j < container.board.ValidGridRow)
                     {
-                        Block b = block[i][j];
-                        SpriteRenderer[] spRenders = block[i][j].GetComponentsInChildren<SpriteRenderer>();
+                        Block b = blocks[i][j];
+                        SpriteRenderer[] spRenders = blocks[i][j].GetComponentsInChildren<SpriteRenderer>();
                         foreach (SpriteRenderer sr in spRenders)
                         {
                             Color color = sr.color;

@@ -124,17 +124,17 @@ public class GameOverState : GameBaseState
     {
         yield return new WaitForSeconds(1.5f);
 
-        Image panelMisson = container.ui.panelGameOver.GetComponent<Image>();
-        Vector3 pos = panelMisson.rectTransform.localPosition;
+        Image gameOverPanel = container.ui.panelGameOver.GetComponent<Image>();
+        Vector3 pos = gameOverPanel.rectTransform.localPosition;
 
         Vector3 origin = pos;
         pos.y = 500;
 
-        panelMisson.DOFade(1f, 1f);
-        panelMisson.GetComponentInChildren<Text>().DOFade(1f, 1f);
+        gameOverPanel.DOFade(1f, 1f);
+        gameOverPanel.GetComponentInChildren<Text>().DOFade(1f, 1f);
 
-        panelMisson.rectTransform.localPosition = pos;
-        panelMisson.rectTransform.DOLocalMoveY(origin.y, 1f)
+        gameOverPanel.rectTransform.localPosition = pos;
+        gameOverPanel.rectTransform.DOLocalMoveY(origin.y, 1f)
             .SetEase(Ease.OutCubic)
             .OnStart(()=>
                      {
@@ -143,10 +143,10 @@ public class GameOverState : GameBaseState
 
         yield return new WaitForSeconds(2.5f);
 
-        panelMisson.DOFade(0f, 0.5f);
-        panelMisson.GetComponentInChildren<Text>().DOFade(0f, 0.5f);
+        gameOverPanel.DOFade(0f, 0.5f);
+        gameOverPanel.GetComponentInChildren<Text>().DOFade(0f, 0.5f);
 
-        panelMisson.rectTransform.DOLocalMoveY(-500f, 2f)
+        gameOverPanel.rectTransform.DOLocalMoveY(-500f, 2f)
             .SetEase(Ease.OutCubic);
 
         yield return new WaitForSeconds(1.5f);
