@@ -76,7 +76,7 @@ public class SelleDorLoginController
 			PPLoginMemberInfo.SetPPIsLogin(true);
 
 			SelleDorLoginResultJSON resultJson = JsonUtility.FromJson<SelleDorLoginResultJSON>(msg);
-			PPLoginMemberInfo.SetPPMembarId(resultJson.value.member.member_id);
+			PPLoginMemberInfo.SetPPMemberId(resultJson.value.member.member_id);
 			PPLoginMemberInfo.SetPPAccessToken(resultJson.value.access_token);
 			PPLoginMemberInfo.SetPPRegNation(resultJson.value.member.reg_nation);
 			PPLoginMemberInfo.SetIsGuestLogin(resultJson.value.is_guest_login);

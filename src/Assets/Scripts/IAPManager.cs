@@ -59,7 +59,7 @@ public class IAPManager : SingletonMonoBehaviour<IAPManager> {
 		}
 		switch(nextState) {
 		    case State.SEND:
-			    if(tapBlocker == null) MakeTabBlocker();
+			    if(tapBlocker == null) MakeTapBlocker();
 			    break;
 		    case State.DONE:
 			    DoProcessSuccess();
@@ -118,7 +118,7 @@ public class IAPManager : SingletonMonoBehaviour<IAPManager> {
 		return id;
 	}
 
-	private void MakeTabBlocker() {
+	private void MakeTapBlocker() {
 		if (tapBlocker == null) {
 			tapBlocker = (Instantiate(Resources.Load("prefabs/tapBlocker/TapBlocker")) as GameObject).GetComponent<TapBlocker>();
 		}

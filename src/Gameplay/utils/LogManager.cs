@@ -128,15 +128,15 @@ public class LogManager : UniFramework.Generic.SingletonMonoBehaviour<LogManager
 
 	public void SendAFLogReward(List<RewardInfo> rewardList)
 	{
-		string value1 = string.Empty;
+		string rewardIds = string.Empty;
 		foreach (RewardInfo rewardInfo in rewardList) {
-			if (value1.Length > 0) {
-				value1 += ",";
+			if (rewardIds.Length > 0) {
+				rewardIds += ",";
 			}
-			value1 += rewardInfo.rewardId;
+			rewardIds += rewardInfo.rewardId;
 		}
 		Dictionary<string, string> value = new Dictionary<string, string>();
-		value.Add("rewardClear", value1);
+		value.Add("rewardClear", rewardIds);
 		SendAFLog("Reward", value);
 	}
 
@@ -150,7 +150,6 @@ public class LogManager : UniFramework.Generic.SingletonMonoBehaviour<LogManager
 	public void SendAFLogWatchAD(bool isRequest, AdsUnit adUnit, AdItemInfo adItemInfo, string sceneName)
 	{
 		Dictionary<string, string> value = new Dictionary<string, string>();
-		string place = sceneName;
 		string adPlacement = null;
 		switch (adUnit) {
 			case AdsUnit.COIN: adPlacement = "Coin"; break;
@@ -158,7 +157,7 @@ public class LogManager : UniFramework.Generic.SingletonMonoBehaviour<LogManager
 			case AdsUnit.ITEM2: adPlacement = "Item2"; break;
 			case AdsUnit.ITEM3: adPlacement = "Item3"; break;
 		}
-		value.Add("place", place);
+		value.Add("place", sceneName);
 		value.Add("adPlacement", adPlacement);
 		value.Add("preCoin", GetCurrentCoinAmount().ToString());
 		value.Add("rewardId", adItemInfo != null ? adItemInfo.id.ToString() : string.Empty);
@@ -382,7 +381,7 @@ public class LogManager : UniFramework.Generic.SingletonMonoBehaviour<LogManager
 
 	private string Format6digitsWithZero(int value)
 	{
-		return string.Format("{0:000000}", Mathf.FloorToInt((float)value * 0.001f) * 1000);
+		return string.Format("{0:000000}", Mathf.FloorToInt(value * 0.001f) * 1000);
 	}
 	#endregion
 

@@ -130,8 +130,7 @@ public class VersionCheckManager : UniFramework.Generic.SingletonMonoBehaviour<V
 
 	private void GoToShop()
 	{
-		string storeURL = null;
-		storeURL = "market://details?id=com.example.cookpuzzle";
+		string storeURL = "market://details?id=com.example.cookpuzzle";
 		if (storeURL != null) {
 			Application.OpenURL(storeURL);
 		}

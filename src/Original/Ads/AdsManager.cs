@@ -328,7 +328,7 @@ public class AdsManager : SingletonMonoBehaviour<AdsManager>
 			if (adItemInfo.adItemType == AdItemType.Coin)
 			{
 				SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo().coinAmount += adItemInfo.adItemAmount;
-				displayName = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.UserResourceItemName, "1");
+				displayName = SingletonMonoBehaviour<TextManager>.Instance.GetText(LocalizedTextType.UserResourceItemName, ((int)UserResourceItem.Coin).ToString());
 			}
 			else
 			{
@@ -386,10 +386,8 @@ public class AdsManager : SingletonMonoBehaviour<AdsManager>
 		}
 
 	}
-	public void OnAdLoadFailed(object sender, object arg)
+	public void OnAdLoadFailed(object sender, AdFailedToLoadEventArgs args)
 	{
-		AdFailedToLoadEventArgs args = (AdFailedToLoadEventArgs)arg;
-
 		errorString = args.Message;
 		Debug.Log("★★★ Admob Ad Load Failed.... " + args.Message);
 		nextState = State.LOADERROR;
@@ -488,12 +486,12 @@ public class AdsManager : SingletonMonoBehaviour<AdsManager>
 
 	string GetAdURL()
 	{
-		string ad = "https://ad-condition.example/v{0}-ad";
+		string url = "https://ad-condition.example/v{0}-ad";
 
 		string version = Common.CURRENT_APP_VERSION.Replace('.', '-');
 
 		return string.Format(
-			ad,
+			url,
 			version
 		);
 	}

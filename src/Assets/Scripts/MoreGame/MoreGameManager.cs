@@ -183,10 +183,10 @@ public class MoreGameManager : SingletonMonoBehaviour<MoreGameManager>
         string url = MOREGAMELIST_API_URL_RELEASE;
 
         url += string.Format(INSTALLCONFIRM_API_PARAMS, memberId, APP_ID);
-        StartCoroutine(this.Connect(url, this.OnSucessInstallConfirm));
+        StartCoroutine(this.Connect(url, this.OnSuccessInstallConfirm));
     }
 
-    private void OnSucessInstallConfirm(WWW www) {
+    private void OnSuccessInstallConfirm(WWW www) {
         SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo().installConfirm = true;
         SingletonMonoBehaviour<UserDataManager>.Instance.SaveUserData();
     }

@@ -70,7 +70,7 @@ public class MoreGameSlot : MonoBehaviour
             isPortraitMovie = data.CheckPortraitMovie();
         } else {
             // Set Image
-            slotImage.texture = Resources.Load<Texture>("moregame/" + data.GetImageName()) as Texture;
+            slotImage.texture = Resources.Load<Texture>("moregame/" + data.GetImageName());
             movieName = data.GetMovieName();
 
             showPlayMark = movieName != null && movieName.Length > 0;

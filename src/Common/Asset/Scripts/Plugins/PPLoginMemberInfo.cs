@@ -20,7 +20,7 @@ public class PPLoginMemberInfo{
     {
         return PPIsLogin;
     }
-    public static void SetPPMembarId(string value)
+    public static void SetPPMemberId(string value)
     {
         PPMemberId = value;
     }
