@@ -7,16 +7,16 @@ namespace DG.Tweening
 {
     public static class ShortcutExtensions
     {
-        static float L(float a, float b, float t) { return a + (b - a) * t; }
-        static Vector3 L(Vector3 a, Vector3 b, float t) { return new Vector3(L(a.x, b.x, t), L(a.y, b.y, t), L(a.z, b.z, t)); }
-        static Color L(Color a, Color b, float t) { return new Color(L(a.r, b.r, t), L(a.g, b.g, t), L(a.b, b.b, t), L(a.a, b.a, t)); }
-        static float S(float v, bool snap) { return snap ? (float)Math.Round(v) : v; }
-        static Vector3 S(Vector3 v, bool snap) { return new Vector3(S(v.x, snap), S(v.y, snap), S(v.z, snap)); }
+        static float Lerp(float a, float b, float t) { return a + (b - a) * t; }
+        static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return new Vector3(Lerp(a.x, b.x, t), Lerp(a.y, b.y, t), Lerp(a.z, b.z, t)); }
+        static Color Lerp(Color a, Color b, float t) { return new Color(Lerp(a.r, b.r, t), Lerp(a.g, b.g, t), Lerp(a.b, b.b, t), Lerp(a.a, b.a, t)); }
+        static float Snap(float v, bool snap) { return snap ? (float)Math.Round(v) : v; }
+        static Vector3 Snap(Vector3 v, bool snap) { return new Vector3(Snap(v.x, snap), Snap(v.y, snap), Snap(v.z, snap)); }
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
             Vector3 from = default(Vector3);
-            return new Tweener(target, duration, () => from = target.position, t => target.position = S(L(from, endValue, t), snapping));
+            return new Tweener(target, duration, () => from = target.position, t => target.position = Snap(Lerp(from, endValue, t), snapping));
         }
 
         // Moves one axis (x or y) of the position (or the local position), leaving the others as they are.
@@ -30,7 +30,7 @@ namespace DG.Tweening
             }, t =>
             {
                 Vector3 p = local ? target.localPosition : target.position;
-                float v = S(L(from, endValue, t), snapping);
+                float v = Snap(Lerp(from, endValue, t), snapping);
                 if (y) p.y = v; else p.x = v;
                 if (local) target.localPosition = p; else target.position = p;
             });
@@ -44,7 +44,7 @@ namespace DG.Tweening
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
             Vector3 from = default(Vector3);
-            return new Tweener(target, duration, () => from = target.localPosition, t => target.localPosition = S(L(from, endValue, t), snapping));
+            return new Tweener(target, duration, () => from = target.localPosition, t => target.localPosition = Snap(Lerp(from, endValue, t), snapping));
         }
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
@@ -60,7 +60,7 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
             Vector3 from = default(Vector3);
-            return new Tweener(target, duration, () => from = target.localScale, t => target.localScale = L(from, endValue, t));
+            return new Tweener(target, duration, () => from = target.localScale, t => target.localScale = Lerp(from, endValue, t));
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
@@ -72,7 +72,7 @@ namespace DG.Tweening
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
         {
             Vector3 from = default(Vector3);
-            return new Tweener(target, duration, () => from = target.eulerAngles, t => target.eulerAngles = L(from, endValue, t));
+            return new Tweener(target, duration, () => from = target.eulerAngles, t => target.eulerAngles = Lerp(from, endValue, t));
         }
 
         // Shakes the scale by punch, vibrato times, fading out to the start scale.
@@ -92,7 +92,7 @@ namespace DG.Tweening
             Color from = default(Color);
             return new Tweener(target, duration, () => from = get(), t =>
             {
-                Color c = L(from, endValue, t);
+                Color c = Lerp(from, endValue, t);
                 if (fade) { Color now = get(); now.a = c.a; c = now; }
                 set(c);
             });
@@ -121,7 +121,7 @@ namespace DG.Tweening
         public static Tweener DOFloat(this Material target, float endValue, string property, float duration)
         {
             float from = 0f;
-            return new Tweener(target, duration, () => from = target.GetFloat(property), t => target.SetFloat(property, L(from, endValue, t)));
+            return new Tweener(target, duration, () => from = target.GetFloat(property), t => target.SetFloat(property, Lerp(from, endValue, t)));
         }
     }
 }

@@ -8,8 +8,8 @@ namespace UnityEngine
     public static class Time
     {
         static float scale = 1f;
-        public static float deltaTime { get; internal set; } = 1f / 60;
-        public static float unscaledDeltaTime { get; internal set; } = 1f / 60;
+        public static float deltaTime { get; internal set; } = Player.FrameSeconds;
+        public static float unscaledDeltaTime { get; internal set; } = Player.FrameSeconds;
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static int frameCount { get; internal set; }
@@ -21,7 +21,7 @@ namespace UnityEngine
             deltaTime = frame * scale; unscaledDeltaTime = frame;
             time += deltaTime; unscaledTime += frame;
         }
-        internal static void Reset() { scale = 1f; deltaTime = unscaledDeltaTime = 1f / 60; time = unscaledTime = 0f; frameCount = 0; }
+        internal static void Reset() { scale = 1f; deltaTime = unscaledDeltaTime = Player.FrameSeconds; time = unscaledTime = 0f; frameCount = 0; }
     }
 
     public class YieldInstruction { }

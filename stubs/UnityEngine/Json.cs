@@ -34,7 +34,7 @@ namespace UnityEngine
 
         internal static JsonSerializerSettings Make(bool assets)
         {
-            var s = new JsonSerializerSettings
+            return new JsonSerializerSettings
             {
                 ContractResolver = new UnityContractResolver { EngineProperties = assets },
                 ObjectCreationHandling = ObjectCreationHandling.Replace,
@@ -42,7 +42,6 @@ namespace UnityEngine
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                 MissingMemberHandling = MissingMemberHandling.Ignore,
             };
-            return s;
         }
     }
 

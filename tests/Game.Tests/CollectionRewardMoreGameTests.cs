@@ -3,7 +3,7 @@ using UniFramework.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 8: the collection, the rewards and the more-games list.</summary>
+/// <summary>The collection, the rewards and the more-games list.</summary>
 public class CollectionRewardMoreGameTests
 {
 	static UserInfo User { get { return SingletonMonoBehaviour<UserDataManager>.Instance.GetUserInfo(); } }

@@ -6,7 +6,7 @@ using UniFramework.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 5: playing a stage (the puzzle scene and the pause popup).</summary>
+/// <summary>Playing a stage (the puzzle scene and the pause popup).</summary>
 public class PuzzleTests
 {
 	static UserDataManager User { get { return SingletonMonoBehaviour<UserDataManager>.Instance; } }

@@ -7,7 +7,7 @@ using UniFramework.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 6: clearing and failing a stage, the result scenes.</summary>
+/// <summary>Clearing and failing a stage, the result scenes.</summary>
 public class ResultTests
 {
 	static UserDataManager User { get { return SingletonMonoBehaviour<UserDataManager>.Instance; } }

@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 3: the maker's server (version check, cloud save) and analytics, against the server stand-in.</summary>
+/// <summary>The maker's server (version check, cloud save) and analytics, against the server stand-in.</summary>
 public class ServerTests : IDisposable
 {
 	static readonly HttpClient client = new HttpClient();

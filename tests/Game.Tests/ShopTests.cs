@@ -5,7 +5,7 @@ using UniFramework.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 7: the shop, the premium package and rewarded ads.</summary>
+/// <summary>The shop, the premium package and rewarded ads.</summary>
 public class ShopTests : IDisposable
 {
 	GameServer.Server server;

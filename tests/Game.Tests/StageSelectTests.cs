@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 4: stage select, the menu and the option popup.</summary>
+/// <summary>Stage select, the menu and the option popup.</summary>
 public class StageSelectTests
 {
 	static readonly string[] Explains = { "collectionEgg", "gameMode", "itemselect_longtap", "dailyMissionUI" };

@@ -2,7 +2,7 @@ using UniFramework.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 2: start the game.</summary>
+/// <summary>Start the game.</summary>
 public class StartTests
 {
 	[Fact]
