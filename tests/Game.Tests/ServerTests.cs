@@ -134,6 +134,7 @@ public class ServerTests : IDisposable
 
 		Game.Run("tap tapToStart", "wait 1");
 		Assert.True(Game.Loaded("StageSelect"));
+		Game.WaitFor(() => ServerSave(server).saveCount == Local.saveCount, 5);  // the last save is still on its way
 		UserInfo sent = ServerSave(server);
 		Assert.True(sent.saveCount > 11);
 		Assert.Equal(Local.saveCount, sent.saveCount);
